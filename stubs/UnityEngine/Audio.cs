@@ -1,0 +1,10 @@
+// Stand-in for the engine's AudioSource and AudioListener: no sound is made; a source keeps its clip.
+namespace UnityEngine
+{
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip { get; set; }
+	}
+
+	public class AudioListener : Behaviour { }
+}
