@@ -1,7 +1,9 @@
 // The start: does the engine's part and no more. Loads the first scene and runs the player loop; standard
 // input takes a player's touches as typed commands.
 using System;
+using System.IO;
 using UnityEngine;
+using UnityEngine.Networking;
 
 namespace Host
 {
@@ -29,10 +31,19 @@ namespace Host
 			return 0;
 		}
 
-		// Sets the engine up as the player does at start-up: the scenes, the first one loaded.
+		static GameServer.Server server;
+
+		// Sets the engine up as the player does at start-up: the game-server stand-in (unless
+		// GAME_SERVER_URL names a server already), the scenes, the first one loaded.
 		public static void Start()
 		{
 			PlayerLoop.Reset();
+			if (Environment.GetEnvironmentVariable("GAME_SERVER_URL") == null)
+			{
+				server?.Dispose();
+				server = new GameServer.Server(Path.Combine(Application.persistentDataPath, "server-store.json"), Path.Combine(AppContext.BaseDirectory, "Resources", "NamePack-2019-04")).Start();
+				Http.serverUrl = server.Url;
+			}
 			Scenes.Register();
 			Scenes.LoadFirst();
 		}

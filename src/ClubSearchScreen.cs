@@ -691,7 +691,7 @@ namespace cyberio
             {
                 // Days are converted to whole months at an average of 30.44 days per month, then
                 // truncated: 400 days becomes 13 months.
-                results = results.Where(kvp => ((int)((Player.GetDaysRemainingOnContract(kvp.Key) / 30.44) <= maxContractMonths))).ToDictionary(i => i.Key, i => i.Value);
+                results = results.Where(kvp => ((int)(Player.GetDaysRemainingOnContract(kvp.Key) / 30.44) <= maxContractMonths)).ToDictionary(i => i.Key, i => i.Value);
             }
             // Age and value lookups run back on the main thread, between the jumps to Unity and
             // back.

@@ -63,7 +63,7 @@ namespace cyberio
 		
 		public enum MatchAdvertProvider {NO_EXTERNAL_ADS, SELF_HOSTED, BIDSTACK = 2, OTHER = 99}
 		
-		public enum PackState{ WaitForNextPack, PackAvailable, Offline};
+		public enum PackState{ WaitForNextPack, PackAvailable, Offline, Cooldown};
 		
 		public static string SM20AppLink = string.Empty;
 		public static string SM20Text = string.Empty;
@@ -88,6 +88,7 @@ namespace cyberio
 			On,
 			ExistingUsersOnly,
 			OnRestricted,
+			SFOG,
 		}
 
 		private static bool runAuthenticate = true;

@@ -217,7 +217,7 @@ namespace cyberio
         /// GIFs and requests with a null name go straight to a placeholder without a request. Note
         /// that imageType is passed as the URL argument of LoadDefaultImage.
         /// </summary>
-        public IEnumerator LoadImage(string imageUrl, string imageName, Image imageToChange, Dictionary<string, Cache> imageCache, string saveFileName, string imageType) {
+        public IEnumerator LoadImage(string imageUrl, string imageName, Image imageToChange, Dictionary<string, Cache> imageCache, string saveFileName = "", string imageType = "") {
             if (imageUrl.EndsWith(".gif") || imageName == null) {
                 LoadDefaultImage(imageType, imageToChange);
             } else {

@@ -372,7 +372,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 			#region Cheats
 			// HACK: FORCE GAME RESULTS
 			// Replaces player attributes
-			if (debugForceResults != DebugForceResults.NORMAL){
+			if (debugForceResults != DebugForceResults.OFF){
 				// The fixture check uses user 0's club, but the side being boosted is judged
 				// against the current user's club.
 				int managedClubId = instance.ManagedClub[0].ClubID;

@@ -24,24 +24,6 @@ namespace cyberio
 
 		public static bool isInternational;
 
-		public enum PackState
-		{
-			Locked,
-			Unlocked,			
-			Unlocking,
-			Paused,
-			INAPP_PACK			
-		};
-
-
-		public enum SM20PromoStaus
-		{
-			PROMO_LOCKED,
-			PROMO_LIVE,
-			PROMO_FINISHED,
-			PROMO_UNAVAILABLE
-		};
-
         public bool DEBUG_TOOLS_PROCESSING;
 
 		[HideInInspector]
@@ -79,7 +61,7 @@ namespace cyberio
 		
 		public int g_managedFixturesLength;
 		public SeFixtureInfo g_fixInfo = new SeFixtureInfo();
-		public InjuredPlayers g_injuredPlayers;
+		public InjuredPlayers g_injuredPlayers = new InjuredPlayers();
 		
 		public int g_PlayerData_NextPlayerID;
 		public int g_ClubDataLastClubIndex;

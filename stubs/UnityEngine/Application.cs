@@ -212,6 +212,7 @@ namespace UnityEngine
 		internal TextAsset(byte[] data) { this.data = data; }
 		public string text { get { return Encoding.UTF8.GetString(data); } }
 		public byte[] bytes { get { return data; } }
+		public override string ToString() { return text; }
 	}
 
 	// Art is blank: textures, sprites, materials and sounds keep what is set on them and draw nothing.

@@ -4,6 +4,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip { get; set; }
+		public void PlayOneShot(AudioClip clip) { }
 	}
 
 	public class AudioListener : Behaviour { }

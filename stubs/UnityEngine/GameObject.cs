@@ -170,7 +170,8 @@ namespace UnityEngine
 			if (destroyed) return;
 			Deactivate();
 			foreach (var child in transform.children.ToList()) child.gameObject.DestroyNow();
-			foreach (var c in components.ToList()) c.DestroyNow();
+			foreach (var c in components.Skip(1).ToList()) c.DestroyNow();
+			transform.destroyed = true;
 			destroyed = true;
 			if (transform.parentValue != null) transform.parentValue.children.Remove(transform);
 			roots.Remove(this);

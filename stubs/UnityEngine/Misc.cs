@@ -1,7 +1,7 @@
 // Stand-in for the engine's JsonUtility (real JSON through System.Text.Json, by the engine's rule of what
 // is serialized) and Social with its UnityEngine.SocialPlatforms interfaces (nobody signs in on this
-// player unless a platform, such as a sign-in stand-in, is made active), the Android bridge (no device) and
-// SortingLayer.
+// player unless a platform, such as a sign-in stand-in, is made active), the Android bridge (no device), AssetBundle
+// and SortingLayer.
 using System;
 using System.Reflection;
 using System.Text.Json;
@@ -85,6 +85,13 @@ namespace UnityEngine
 	{
 		public AndroidJavaClass(string className) : base(className) { }
 		public T GetStatic<T>(string fieldName) { return (T)System.Activator.CreateInstance(typeof(T), fieldName, new object[0]); }
+	}
+
+	// An asset bundle: this player downloads none, so no bundle is ever loaded and none holds an asset.
+	public class AssetBundle : Object
+	{
+		public T LoadAsset<T>(string name) where T : Object { return null; }
+		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 
 	// The sorting layers by name, each given an id the first time it is named.

@@ -31,6 +31,7 @@ namespace UnityEngine
 		// One frame of the game.
 		public static void Step()
 		{
+			Networking.Http.WaitForRequests();
 			Time.Advance();
 			RunStarts();
 			foreach (var b in Live()) if (!b.destroyed && b.isActiveAndEnabled && b.Has("FixedUpdate")) b.CallMessage("FixedUpdate", null);

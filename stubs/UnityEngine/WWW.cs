@@ -39,7 +39,7 @@ namespace UnityEngine
 			string contentType = null;
 			if (headers != null && headers.TryGetValue("Content-Type", out contentType)) headers = headers.Where(h => h.Key != "Content-Type").ToDictionary(h => h.Key, h => h.Value);
 			if (postData != null && contentType == null) contentType = "application/x-www-form-urlencoded";
-			Http.Send(postData == null ? "GET" : "POST", url, postData, contentType, headers).ContinueWith(t => { reply = t.Result; done = true; });
+			Http.Send(postData == null ? "GET" : "POST", url, postData, contentType, headers, r => { reply = r; done = true; });
 		}
 
 		public override bool keepWaiting { get { return !done; } }

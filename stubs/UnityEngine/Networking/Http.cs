@@ -30,7 +30,26 @@ namespace UnityEngine.Networking
 			return new UriBuilder(uri) { Scheme = server.Scheme, Host = server.Host, Port = server.Port }.Uri;
 		}
 
-		internal static async Task<Reply> Send(string method, string url, byte[] body, string contentType, IDictionary<string, string> headers)
+		static readonly List<Task> inFlight = new List<Task>();
+
+		// A request made in a frame has its answer by the next frame: the loop waits for the
+		// requests in flight before it runs a frame.
+		internal static void WaitForRequests()
+		{
+			Task[] pending;
+			lock (inFlight) pending = inFlight.ToArray();
+			if (pending.Length > 0) Task.WaitAll(pending, TimeSpan.FromSeconds(40));
+			lock (inFlight) inFlight.RemoveAll(t => t.IsCompleted);
+		}
+
+		internal static Task<Reply> Send(string method, string url, byte[] body, string contentType, IDictionary<string, string> headers, Action<Reply> done)
+		{
+			var task = Request(method, url, body, contentType, headers).ContinueWith(t => { done(t.Result); return t.Result; });
+			lock (inFlight) inFlight.Add(task);
+			return task;
+		}
+
+		static async Task<Reply> Request(string method, string url, byte[] body, string contentType, IDictionary<string, string> headers)
 		{
 			var reply = new Reply();
 			try
@@ -126,9 +145,9 @@ namespace UnityEngine.Networking
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
 			var op = new UnityWebRequestAsyncOperation { webRequest = this };
-			Http.Send(method, url, uploadHandler?.data, uploadHandler?.contentType, headers).ContinueWith(t =>
+			Http.Send(method, url, uploadHandler?.data, uploadHandler?.contentType, headers, r =>
 			{
-				reply = t.Result;
+				reply = r;
 				if (downloadHandler != null) { downloadHandler.bytes = reply.data; downloadHandler.isDone = true; }
 				isDone = true;
 				op.isDone = true;

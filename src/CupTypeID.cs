@@ -1,0 +1,8 @@
+namespace cyberio
+{
+	public enum CupTypeID
+	{
+		DomesticCup,
+		ContinentalCup
+	}
+}

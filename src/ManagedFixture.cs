@@ -1,0 +1,9 @@
+using System;
+
+namespace cyberio
+{
+	[Serializable]
+	public class ManagedFixture
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace cyberio
+{
+	public class ManagerList
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace cyberio
+{
+	public static class Physio
+	{
+		public static bool Process()
+		{
+			throw new NotImplementedException();
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace cyberio
+{
+	/// <summary>
+	/// Position bits of the player position mask.
+	/// </summary>
+	public enum PlayerPosition
+	{
+		GoalKeeper = 1
+	}
+}

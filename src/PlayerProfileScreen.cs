@@ -1,0 +1,141 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace cyberio
+{
+	/// <summary>
+	/// The player profile, as a modal card on the tactics pitch (InitPlayerProfileScreenCard) or as
+	/// the full profile modal (InitPlayerProfileScreen + ShowPlayer). The boosts bought from the
+	/// card act on the player last opened; ParticleObject is his figure on the pitch.
+	/// </summary>
+	public class PlayerProfileScreen : MonoBehaviour
+	{
+		public const int BOOST_COST = 25;
+		private const string CARD_PATH = "BottomPanel/Container/PlayerCardContainer";
+
+		public static GameObject ParticleObject;
+
+		private static PlayerProfileScreen current;
+
+		private int playerID;
+		private int clubID;
+
+		public void InitPlayerProfileScreenCard(bool isUsersPlayer, int playerID, int clubID)
+		{
+			SetPlayer(playerID, clubID);
+			DrawCard(transform.Find(CARD_PATH + "/CardHolder/PlayerCard"));
+		}
+
+		public void InitPlayerProfileScreen(bool isUsersPlayer, int playerID, int clubID)
+		{
+			SetPlayer(playerID, clubID);
+		}
+
+		/// <summary>
+		/// The full profile: card, club, value, wage, fitness and morale.
+		/// </summary>
+		public void ShowPlayer(int playerID)
+		{
+			this.playerID = playerID;
+			DateTime currentDate = Game.instance.CurrentDate;
+			DrawCard(transform.Find("BottomPanel/PlayerCardContainer/CardHolder/PlayerCard"));
+
+			Transform details = transform.Find("BottomPanel/Details");
+			details.Find("Club/Title").GetComponent<Text>().text = Translation.GetText("club");
+			details.Find("Club/Value").GetComponent<Text>().text = clubID != 0 ? Club.GetName((short)clubID) : Translation.GetText("free-agent");
+			details.Find("Value/Title").GetComponent<Text>().text = Translation.GetText("Squad-Value");
+			details.Find("Value/Value").GetComponent<Text>().text = Helpers.GetValueText((int)Player.GetValue(playerID, false, currentDate), true);
+			details.Find("Wage/Title").GetComponent<Text>().text = Translation.GetText("wages");
+			details.Find("Wage/Value").GetComponent<Text>().text = clubID != 0 ? Helpers.GetValueText(Player.GetWages(playerID, (short)clubID, currentDate), true) : "-";
+			details.Find("Fitness/Title").GetComponent<Text>().text = Translation.GetText("fitness-title");
+			details.Find("Fitness/Value").GetComponent<Text>().text = Player.GetFitness(playerID, currentDate) + "%";
+			details.Find("Morale/Title").GetComponent<Text>().text = Translation.GetText("Squad-Morale");
+			details.Find("Morale/Value").GetComponent<Text>().text = Player.GetMoraleName(Player.GetMorale(playerID, currentDate));
+			details.Find("Morale/Image").GetComponent<Image>().sprite = UI.GetInstance().GetMoralSprite(Player.GetMorale(playerID, currentDate));
+		}
+
+		/// <summary>
+		/// Fitness to 100% for BOOST_COST credits.
+		/// </summary>
+		public static void BoostFitness()
+		{
+			if (current == null || !SpendCredits())
+			{
+				return;
+			}
+
+			PlayerStatusInfo status = Game.GetCurrentUserClub(Game.instance.g_currUser).PlayerStatus[current.playerID];
+			status.fitness = 100;
+			PlayBoostEffect();
+
+			// A fit player is offered no fitness boost, as when the card opens.
+			current.transform.Find(CARD_PATH + "/BoostPanel/Fitness").gameObject.SetActive(false);
+		}
+
+		/// <summary>
+		/// Morale to the top of the scale for BOOST_COST credits.
+		/// </summary>
+		public static void BoostMoral()
+		{
+			if (current == null || !SpendCredits())
+			{
+				return;
+			}
+
+			PlayerStatusInfo status = Game.GetCurrentUserClub(Game.instance.g_currUser).PlayerStatus[current.playerID];
+			status.morale = 10;
+			PlayBoostEffect();
+
+			// Morale of 9 or more is offered no boost, as when the card opens.
+			current.transform.Find(CARD_PATH + "/BoostPanel/Morale").gameObject.SetActive(false);
+		}
+
+		public static void HealPlayer(double healCost)
+		{
+			throw new NotImplementedException();
+		}
+
+		private void SetPlayer(int playerID, int clubID)
+		{
+			this.playerID = playerID;
+			this.clubID = clubID;
+			current = this;
+		}
+
+		private void DrawCard(Transform card)
+		{
+			PlayerCard playerCard = card.GetComponent<PlayerCard>();
+			playerCard.InitAttributesPanel();
+			playerCard.FillPlayerDetails(playerID);
+			playerCard.DrawPlayerMiniAttributes(playerID, true);
+			playerCard.GetPlayerImage(playerID);
+		}
+
+		private static bool SpendCredits()
+		{
+			if (Game.instance.SMCredits < BOOST_COST)
+			{
+				Helpers.ShowToast(Translation.GetText("not-enough-credits"));
+				return false;
+			}
+
+			Game.instance.RemoveSMCredits(BOOST_COST);
+			return true;
+		}
+
+		private static void PlayBoostEffect()
+		{
+			if (ParticleObject == null)
+			{
+				return;
+			}
+
+			GameObject effect = Resources.Load<GameObject>("Particles/BoostParticle");
+			if (effect != null)
+			{
+				Destroy(Instantiate(effect, ParticleObject.transform, false), 2f);
+			}
+		}
+	}
+}

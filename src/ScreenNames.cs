@@ -1,0 +1,10 @@
+namespace cyberio
+{
+	/// <summary>
+	/// Indexes of UI.screens.
+	/// </summary>
+	public enum ScreenNames
+	{
+		SHOP = 8
+	}
+}

@@ -1,0 +1,10 @@
+namespace cyberio
+{
+	/// <summary>
+	/// Where a TacticsPlayer is drawn.
+	/// </summary>
+	public enum UsedFor
+	{
+		Pitch
+	}
+}
