@@ -31,7 +31,7 @@ namespace Host
 			return 0;
 		}
 
-		static GameServer.Server server;
+		public static GameServer.Server server { get; private set; }
 
 		// Sets the engine up as the player does at start-up: the game-server stand-in (unless
 		// GAME_SERVER_URL names a server already), the scenes, the first one loaded.
