@@ -23,9 +23,16 @@ namespace cyberio
 			{
 				return DateTime.MinValue;
 			}
-			// Needs the dates held in a ListDate (e.g. a List<DateTime> List, as ListInt has):
-			// the first-commit files only Add to it and test Contains.
-			throw new NotImplementedException();
+			List<DateTime> starts = InjuryStart[playerID].List;
+			List<DateTime> ends = InjuryEnd[playerID].List;
+			for (int i = 0; i < starts.Count && i < ends.Count; i++)
+			{
+				if (starts[i] <= date && date < ends[i])
+				{
+					return ends[i];
+				}
+			}
+			return DateTime.MinValue;
 		}
 	}
 }

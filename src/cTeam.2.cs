@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
-using Tactics;
+using PlayerRoles = cyberio.Tactics.PlayerRoles;
 using UnityEngine;
 namespace cyberio
 {
