@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace cyberio
 {
@@ -115,10 +116,86 @@ namespace cyberio
 			get { return new ManagerPointAward { ManagerPoints = 25, ReasonTextKey = "manager-points-win-match" }; }
 		}
 
-		// Indexed by FacilityTrees.TYPE.
+		// Indexed by FacilityTrees.TYPE. Each facility is a FacilityUnlockable on an object of
+		// its own, as the nodes of the facility screens carry them, under a holder kept across
+		// scene loads; made again if the holder is gone.
 		public static FacilityTree[] CONST_FACILITY_TECH_TREES
 		{
-			get { throw new NotImplementedException(); }
+			get
+			{
+				if (facilityTechTrees == null || facilityTechTreeHolder == null)
+				{
+					BuildFacilityTechTrees();
+				}
+				return facilityTechTrees;
+			}
+		}
+
+		static FacilityTree[] facilityTechTrees;
+		static GameObject facilityTechTreeHolder;
+
+		// The facilities: tree, id, branch, tier, levels, cost in club points, beneficiary and
+		// boost per level. Ids are the ones the game's rules ask Facilities for: training 67 to
+		// 72 (fitness, opposition analysis, recovery), medical 64 (shorter injuries), stadium 56,
+		// 63, 65 and 66 (match-day income, crowds, running costs, parking), commercial 58 to 62
+		// (sponsors, merchandise, TV, innovation).
+		static readonly object[][] FACILITY_DEFINITIONS = new object[][]
+		{
+			new object[] { FacilityTrees.TYPE.Training, 67, "fitness", 1, 3, 5, "home-fitness", 0.05f },
+			new object[] { FacilityTrees.TYPE.Training, 68, "fitness", 2, 3, 10, "home-fitness", 0.05f },
+			new object[] { FacilityTrees.TYPE.Training, 69, "fitness", 3, 3, 15, "home-fitness", 0.05f },
+			new object[] { FacilityTrees.TYPE.Training, 72, "fitness", 4, 3, 20, "away-fitness", 0.05f },
+			new object[] { FacilityTrees.TYPE.Training, 70, "analysis", 1, 3, 10, "opposition", 0.03f },
+			new object[] { FacilityTrees.TYPE.Training, 71, "analysis", 2, 3, 15, "opposition-keeper", 0.03f },
+			new object[] { FacilityTrees.TYPE.Medical, 64, "medical", 1, 3, 10, "injury-recovery", 0.1f },
+			new object[] { FacilityTrees.TYPE.Stadium, 56, "matchday", 1, 3, 5, "matchday-income", 0.05f },
+			new object[] { FacilityTrees.TYPE.Stadium, 63, "matchday", 2, 3, 10, "attendance", 0.05f },
+			new object[] { FacilityTrees.TYPE.Stadium, 66, "matchday", 3, 3, 15, "parking", 0.05f },
+			new object[] { FacilityTrees.TYPE.Stadium, 65, "grounds", 1, 3, 10, "running-costs", 0.05f },
+			new object[] { FacilityTrees.TYPE.Commercial, 59, "retail", 1, 3, 5, "merchandise", 0.05f },
+			new object[] { FacilityTrees.TYPE.Commercial, 62, "retail", 2, 3, 10, "administration", 0.05f },
+			new object[] { FacilityTrees.TYPE.Commercial, 58, "media", 1, 3, 10, "league-sponsor", 0.05f },
+			new object[] { FacilityTrees.TYPE.Commercial, 60, "media", 2, 3, 15, "tv-money", 0.05f }
+		};
+
+		static void BuildFacilityTechTrees()
+		{
+			facilityTechTreeHolder = new GameObject("FacilityTechTrees");
+			facilityTechTreeHolder.SetActive(false);
+			UnityEngine.Object.DontDestroyOnLoad(facilityTechTreeHolder);
+
+			facilityTechTrees = new FacilityTree[Enum.GetValues(typeof(FacilityTrees.TYPE)).Length];
+			for (int i = 0; i < facilityTechTrees.Length; i++)
+			{
+				facilityTechTrees[i] = new FacilityTree();
+			}
+
+			foreach (object[] definition in FACILITY_DEFINITIONS)
+			{
+				int id = (int)definition[1];
+				GameObject node = new GameObject("Facility" + id);
+				node.transform.SetParent(facilityTechTreeHolder.transform, false);
+
+				FacilityUnlockable unlockable = node.AddComponent<FacilityUnlockable>();
+				unlockable.ID = id;
+				unlockable.Name = "facility-" + id;
+				unlockable.Description = "facility-" + id + "-desc";
+				unlockable.Branch = (string)definition[2];
+				unlockable.Tier = (int)definition[3];
+				unlockable.NumLevels = (int)definition[4];
+				unlockable.Cost = (int)definition[5];
+				unlockable.imagePath = "Facilities/facility" + id;
+				unlockable.Benefits = new List<FacilityBenefit>
+				{
+					new FacilityBenefit
+					{
+						TemplateText = "facility-benefit",
+						Beneficiary = "facility-beneficiary-" + definition[6],
+						BoostPerLevel = (float)definition[7]
+					}
+				};
+				facilityTechTrees[(int)(FacilityTrees.TYPE)definition[0]].Unlockables.Add(unlockable);
+			}
 		}
 
 		// Outfield position bitmasks: defence, midfield, attack (centre).

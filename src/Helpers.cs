@@ -188,14 +188,35 @@ namespace cyberio
 			return new Dictionary<BalanceType, double> { { BalanceType.Season, season } };
 		}
 
+		/// <summary>
+		/// Cash given to the managed club (bought or won) goes to its balance and is shared
+		/// between the wage and the transfer budget as the chosen split shares them (as the
+		/// budgets stand when none is chosen).
+		/// </summary>
 		public static void AddToBudgets(float cash)
 		{
-			throw new NotImplementedException();
+			ManagedClub mc = Game.GetCurrentUserClub(Game.instance.g_currUser);
+			if (mc == null)
+			{
+				return;
+			}
+			mc.Balance += cash;
+
+			double total = mc.WageBudget + mc.TransferBudget;
+			double wageShare = mc.BudgetSplit > 0 ? mc.BudgetSplit : (total > 0 ? mc.WageBudget / total : 0);
+			mc.WageBudget += cash * wageShare;
+			mc.TransferBudget += cash * (1 - wageShare);
 		}
 
+		/// <summary>
+		/// The cash a manager level is worth: it grows with the level and with the square of the
+		/// league's reputation (0 to 100), e.g. level 2 in a league of reputation 60 gives
+		/// 180,000. Rounded to the thousand.
+		/// </summary>
 		public static int GetManagerLevelCashReward(int managerLevel, int leagueReputation)
 		{
-			throw new NotImplementedException();
+			double cash = (double)managerLevel * leagueReputation * leagueReputation * 25;
+			return (int)(Math.Round(cash / 1000) * 1000);
 		}
 
 		#endregion
@@ -519,14 +540,101 @@ namespace cyberio
 			return (int)Math.Round((double)total / players.Count);
 		}
 
+		/// <summary>
+		/// A new career: the association is made and its season running at the start date (or,
+		/// before its first season opens, the first one) is set up with the clubs of the static
+		/// data.
+		/// </summary>
 		public static void CreateAndInitAssociation(int associationId)
 		{
-			throw new NotImplementedException();
+			Game game = Game.instance;
+			if (!game.g_association.ContainsKey(associationId))
+			{
+				game.g_association.Add(associationId, new Association(associationId));
+			}
+
+			List<string> seasonIDs = Association.GetAllSeasonIDsForDate(associationId, game.StartDate);
+			string seasonID = seasonIDs.Count > 0 ? seasonIDs[seasonIDs.Count - 1] : Association.GetFirstSeasonDetails(associationId).SeasonID;
+			Season.Init(seasonID, game.g_season, associationId, Association.GetSeasonStartDate(associationId, seasonID), true);
 		}
 
+		/// <summary>
+		/// Builds every league table of the season again from its played league fixtures, in the
+		/// order they were played, and sorts it.
+		/// </summary>
 		public static void calculateTableEntries()
 		{
-			throw new NotImplementedException();
+			Season season = Game.instance.g_season;
+			foreach (League league in season.Leagues)
+			{
+				for (int i = 0; i < league.NumClubs; i++)
+				{
+					league.GamesPld[i] = 0;
+					league.GamesWon[i] = 0;
+					league.GamesDrawn[i] = 0;
+					league.GoalsFor[i] = 0;
+					league.GoalsAgainst[i] = 0;
+					league.Form[i] = string.Empty;
+				}
+			}
+
+			foreach (FixtureSet set in season.Schedule.schedule)
+			{
+				foreach (Fixture fixture in set.Fixtures)
+				{
+					if (fixture.competitiontype != (int)Fixture.CompetitionTypes.LeagueFixture || fixture.possession[0] == 0)
+					{
+						continue;
+					}
+					League league = GetLeagueFromSeason(fixture.competitionid);
+					if (league != null)
+					{
+						AddFixtureToTable(league, fixture);
+					}
+				}
+			}
+
+			foreach (League league in season.Leagues)
+			{
+				League.SortLeagueTables(league);
+			}
+		}
+
+		/// <summary>
+		/// Adds a played league fixture to the table of its league (not sorted). Form keeps the
+		/// last five results, newest last.
+		/// </summary>
+		public static void AddFixtureToTable(League league, Fixture fixture)
+		{
+			for (int side = 0; side < 2; side++)
+			{
+				int slot = Array.IndexOf(league.ClubID, fixture.clubid[side], 0, league.NumClubs);
+				if (slot < 0)
+				{
+					continue;
+				}
+				int scored = fixture.score[side];
+				int conceded = fixture.score[1 - side];
+				league.GamesPld[slot]++;
+				league.GoalsFor[slot] += (short)scored;
+				league.GoalsAgainst[slot] += (short)conceded;
+				string result = "D";
+				if (scored > conceded)
+				{
+					league.GamesWon[slot]++;
+					result = "W";
+				}
+				else if (scored == conceded)
+				{
+					league.GamesDrawn[slot]++;
+				}
+				else
+				{
+					result = "L";
+				}
+				string form = (league.Form[slot] ?? string.Empty) + result;
+				league.Form[slot] = form.Length > 5 ? form.Substring(form.Length - 5) : form;
+			}
 		}
 
 		#endregion

@@ -3,7 +3,8 @@ namespace cyberio
 	/// <summary>
 	/// A manager row of the data file. Fields: 0 id, 1 forename, 2 surname, 3 club id (0 for
 	/// none), 4 date of birth in epoch seconds, 5 nationality (country id), 6 reputation, 7 active
-	/// (only "1" rows are loaded), 8 preferred formation, 9 contract end year; 0 to 3 are read.
+	/// (only "1" rows are loaded), 8 preferred formation, 9 contract end year; 0 to 3 and 6 are
+	/// read.
 	/// Id 0 is the player's own manager, which the game adds itself.
 	/// </summary>
 	public class ManagerData
@@ -11,12 +12,14 @@ namespace cyberio
 		public string Forename;
 		public string Surname;
 		public short ClubID;
+		public short Reputation;
 
 		public ManagerData(string[] row)
 		{
 			Forename = row[1];
 			Surname = row[2];
 			ClubID = short.Parse(row[3]);
+			Reputation = short.Parse(row[6]);
 		}
 
 		public static string GetName(int managerID)

@@ -1,18 +1,35 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine.SceneManagement;
 
 namespace cyberio
 {
 	/// <summary>
 	/// Match days in the game clock. At a fixture hour every due fixture of other clubs is played
 	/// through the quick result engine and posted, and league tables and season ends follow. The
-	/// managed club's own fixture stops the clock for the match flow (g_matchday_flowpos).
+	/// managed club's own fixture stops the clock for the match flow (g_matchday_flowpos, one of
+	/// the FLOWPOS_ values): the fixture is due (the manager screen), its preview, then either
+	/// the match scene ("Match", which hands back through Game.ResumeGameAfterMatch) or, for a
+	/// quick play, the result at once; the match report last. Time stays locked
+	/// (Game.timeLocked) from the fixture being due until the report is left, so each continue
+	/// in between is one step of the flow.
 	/// </summary>
 	public static class Matchday
 	{
+		public const int FLOWPOS_NONE = 0;
+		public const int FLOWPOS_MATCH_DUE = 1;
+		public const int FLOWPOS_PREVIEW = 2;
+		public const int FLOWPOS_REPORT = 3;
+		public const int FLOWPOS_MATCH_SCENE = 12;
+		// Left at once: Game.Continue goes back to the manager screen and to FLOWPOS_NONE.
+		public const int FLOWPOS_FINISHED = 13;
+
+		const string MATCH_SCENE = "Match";
+
 		/// <summary>
 		/// Plays the due fixtures of other clubs. Returns true when the managed club's fixture is
-		/// due, after making it g_matchday_nextfix.
+		/// due, after making it g_matchday_nextfix; while its match flow runs, takes the flow a
+		/// step on and returns true.
 		/// </summary>
 		public static bool Process()
 		{
@@ -20,6 +37,10 @@ namespace cyberio
 			if (game.g_season == null || game.g_season.Schedule == null)
 			{
 				return false;
+			}
+			if (game.g_matchday_flowpos != FLOWPOS_NONE)
+			{
+				return ProcessManagedFixture();
 			}
 			DateTime now = game.CurrentDate;
 			short managedClubID = Game.GetCurrentUserClubID();
@@ -70,13 +91,73 @@ namespace cyberio
 			{
 				return false;
 			}
-			if (game.g_matchday_flowpos != 0)
-			{
-				throw new NotImplementedException("Matchday.Process: managed fixture at flow position " + game.g_matchday_flowpos);
-			}
 			game.g_matchday_nextfix = managedFixture;
 			game.g_fixtureTime = managedTime;
+			game.timeLocked = true;
 			return true;
+		}
+
+		// One step of the managed club's match flow; Game.Continue moves FLOWPOS_NONE on to
+		// FLOWPOS_MATCH_DUE and FLOWPOS_FINISHED back to FLOWPOS_NONE itself.
+		static bool ProcessManagedFixture()
+		{
+			Game game = Game.instance;
+			Fixture fixture = game.g_matchday_nextfix;
+			if (fixture == null)
+			{
+				EndMatchFlow();
+				return false;
+			}
+
+			switch (game.g_matchday_flowpos)
+			{
+				case FLOWPOS_MATCH_DUE:
+					Game.PreFixture(fixture, game.g_fixtureTime);
+					game.SkipMatch = false;
+					game.nextScreen = (int)UI.SCREEN.MATCH_PREVIEW;
+					game.g_matchday_flowpos = FLOWPOS_PREVIEW;
+					return true;
+
+				case FLOWPOS_PREVIEW:
+					if (game.SkipMatch)
+					{
+						EngineQuick.PlayFixture(fixture);
+						FinishManagedFixture();
+						game.nextScreen = (int)UI.SCREEN.MATCH_REPORT;
+						return true;
+					}
+					game.g_matchday_saveseed = game.Random.GetSeed();
+					Game.LoadFixtureToSE(fixture, game.g_fixtureTime, game.g_matchday_saveseed);
+					game.ReturningFromMatchday = true;
+					game.g_matchday_flowpos = FLOWPOS_MATCH_SCENE;
+					SceneManager.LoadScene(MATCH_SCENE);
+					return true;
+
+				case FLOWPOS_MATCH_SCENE:
+					// Continue is only on the menu scene's screens, so the match scene is not
+					// running: it did not load, or it came back without handing over
+					// (ProcessAfterMatchDay). The match ends here, played by the quick result
+					// engine if the match scene did not play it.
+					if (fixture.possession[0] == 0)
+					{
+						EngineQuick.PlayFixture(fixture);
+					}
+					game.ReturningFromMatchday = false;
+					FinishManagedFixture();
+					game.nextScreen = (int)UI.SCREEN.MATCH_REPORT;
+					return true;
+
+				case FLOWPOS_REPORT:
+					EndMatchFlow();
+					game.g_matchday_flowpos = FLOWPOS_FINISHED;
+					// The match day is over: this continue saves the career.
+					Game.SaveNextContinue = true;
+					return true;
+
+				default:
+					EndMatchFlow();
+					return false;
+			}
 		}
 
 		/// <summary>
@@ -86,6 +167,10 @@ namespace cyberio
 		public static bool BuildUpProcess()
 		{
 			Game game = Game.instance;
+			if (game.g_matchday_flowpos != FLOWPOS_NONE)
+			{
+				return false;
+			}
 			Fixture fixture = Game.ClubHasUnplayedMatchToday(Game.GetCurrentUserClubID());
 			if (fixture != null)
 			{
@@ -95,9 +180,43 @@ namespace cyberio
 			return false;
 		}
 
+		/// <summary>
+		/// Back from the match scene: the managed fixture, as the match left it, is posted and the
+		/// match report comes up; its continue ends the match flow.
+		/// </summary>
 		public static void ProcessAfterMatchDay()
 		{
-			throw new NotImplementedException();
+			Game game = Game.instance;
+			if (game.g_matchday_flowpos != FLOWPOS_MATCH_SCENE || game.g_matchday_nextfix == null)
+			{
+				return;
+			}
+			FinishManagedFixture();
+			UI.GetInstance().ChangeScreen((int)UI.SCREEN.MATCH_REPORT, null);
+		}
+
+		// The managed fixture has been played: posted, its league table brought up to date, and
+		// the flow waits on the report.
+		static void FinishManagedFixture()
+		{
+			Game game = Game.instance;
+			Fixture fixture = game.g_matchday_nextfix;
+			Game.PostFixture(fixture, game.g_fixtureTime);
+			if (fixture.competitiontype == (int)Fixture.CompetitionTypes.LeagueFixture)
+			{
+				UpdateLeagueTable(fixture);
+			}
+			game.g_matchday_flowpos = FLOWPOS_REPORT;
+		}
+
+		// The clock runs again; a pre-match boost was for this match only.
+		static void EndMatchFlow()
+		{
+			Game game = Game.instance;
+			game.timeLocked = false;
+			game.matchdayBoost = null;
+			game.SkipMatch = false;
+			game.g_matchday_flowpos = FLOWPOS_NONE;
 		}
 
 		static void PlayAndPost(Fixture fixture, DateTime fixturetime)
@@ -111,50 +230,16 @@ namespace cyberio
 			}
 		}
 
-		/// <summary>
-		/// Adds a played league fixture to its table and re-sorts it. Form keeps the last five
-		/// results, newest last.
-		/// </summary>
+		// Adds a played league fixture to its table and re-sorts it.
 		static void UpdateLeagueTable(Fixture fixture)
 		{
-			foreach (League league in Game.instance.g_season.Leagues)
+			League league = Helpers.GetLeagueFromSeason(fixture.competitionid);
+			if (league == null)
 			{
-				if (league.LeagueDataID != fixture.competitionid)
-				{
-					continue;
-				}
-				for (int side = 0; side < 2; side++)
-				{
-					int slot = Array.IndexOf(league.ClubID, fixture.clubid[side], 0, league.NumClubs);
-					if (slot < 0)
-					{
-						continue;
-					}
-					int scored = fixture.score[side];
-					int conceded = fixture.score[1 - side];
-					league.GamesPld[slot]++;
-					league.GoalsFor[slot] += (short)scored;
-					league.GoalsAgainst[slot] += (short)conceded;
-					string result = "D";
-					if (scored > conceded)
-					{
-						league.GamesWon[slot]++;
-						result = "W";
-					}
-					else if (scored == conceded)
-					{
-						league.GamesDrawn[slot]++;
-					}
-					else
-					{
-						result = "L";
-					}
-					string form = (league.Form[slot] ?? string.Empty) + result;
-					league.Form[slot] = form.Length > 5 ? form.Substring(form.Length - 5) : form;
-				}
-				League.SortLeagueTables(league);
 				return;
 			}
+			Helpers.AddFixtureToTable(league, fixture);
+			League.SortLeagueTables(league);
 		}
 
 		/// <summary>

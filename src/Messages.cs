@@ -13,6 +13,7 @@ namespace cyberio
 	{
 		// Types sent by this group's own processing (the others are sent by the game flow).
 		public const int TRAINING_INJURY = 107;
+		public const int INJURY_RECOVERED = 108;
 		public const int SCOUT_REPORT_READY = 301;
 		public const int YOUTH_PLAYER_PROMOTED = 401;
 		public const int MEDIA_QUESTION = 601;
@@ -113,11 +114,25 @@ namespace cyberio
 					values.Add("Date", ArgText(Arg(args, 2)));
 					break;
 				case 220:
+				case INJURY_RECOVERED:
 				case YOUTH_PLAYER_PROMOTED:
 					values.Add("Player", PlayerName(Arg(args, 0)));
 					break;
+				case 1009:
+					values.Add("Home", ClubName(Arg(args, 0)));
+					values.Add("Away", ClubName(Arg(args, 1)));
+					// A domestic cup is found by the home club's association.
+					values.Add("Competition", Helpers.getCompetitionName(Convert.ToInt32(Arg(args, 2) ?? 0), Convert.ToInt32(Arg(args, 3) ?? -1), Club.GetAssociationID(Convert.ToInt16(Arg(args, 0) ?? 0))));
+					break;
 				case 1011:
+				case Player.MESSAGE_CONTRACT_EXPIRY_WARNING:
+				case Transfers.MESSAGE_RETIREMENT_WARNING:
 					values.Add("Players", PlayerNames(Arg(args, 0)));
+					break;
+				case Transfers.MESSAGE_TRANSFER_WINDOW_OPEN:
+				case Transfers.MESSAGE_TRANSFER_DEADLINE_DAY:
+					values.Add("Country", Arg(args, 0) == null ? string.Empty : CountryData.GetName(Convert.ToInt32(Arg(args, 0))));
+					values.Add("Date", ArgText(Arg(args, 1)));
 					break;
 				case MEDIA_QUESTION:
 					key = "message-601-" + ((RandomEvent.QuestionType)Convert.ToInt32(Arg(args, 0) ?? 0)).ToString().ToLower();

@@ -648,6 +648,23 @@ namespace cyberio
 		}
 
 		/// <summary>
+		/// The state of every player outside the managed club (the managed club keeps its own
+		/// players' in ManagedClub.PlayerStatus), as a save holds it.
+		/// </summary>
+		public static Dictionary<int, PlayerStatusInfo> GetAllStatuses()
+		{
+			return statuses;
+		}
+
+		/// <summary>
+		/// The players' state as a loaded career left it.
+		/// </summary>
+		public static void SetAllStatuses(Dictionary<int, PlayerStatusInfo> savedStatuses)
+		{
+			statuses = savedStatuses ?? new Dictionary<int, PlayerStatusInfo>();
+		}
+
+		/// <summary>
 		/// Sets up every player's state for a new career: full fitness, neutral morale, and the
 		/// 25 best-rated players of each club in its first team.
 		/// </summary>

@@ -45,6 +45,11 @@ namespace cyberio
 		// The 28 attributes (1 to 20) separated by commas, in match engine order.
 		public string AttributesRank = string.Empty;
 
+		// For a saved career being loaded.
+		public PlayerData()
+		{
+		}
+
 		public PlayerData(bool generated)
 		{
 			Status = generated ? (byte)2 : (byte)0;

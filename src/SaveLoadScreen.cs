@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using CielaSpike;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -113,12 +116,112 @@ namespace cyberio
 
 		private void LoadSlot(int slot)
 		{
-			throw new NotImplementedException();
+			ModalController.Instance().CloseModal();
+			Game.instance.StartCoroutine(LoadCareer(slot));
 		}
 
+		// The saved career is read into the game, then the in-game UI opens on the manager
+		// screen.
+		private static IEnumerator LoadCareer(int slot)
+		{
+			UI ui = UI.GetInstance();
+			UI.SetLoadingScreenStatus(Translation.GetText("loading"), 0.5f);
+			yield return null;
+
+			if (!Save.LoadData(slot))
+			{
+				ui.HideGenericLoading();
+				Helpers.ShowToast(Translation.GetText("load-failed"));
+				yield break;
+			}
+
+			NameManager(Game.instance);
+			ui.HideGenericLoading();
+			ui.DrawInGameUI();
+		}
+
+		// The player's manager (id 0) goes by the name the player chose, as the start screen
+		// shows it.
+		private static void NameManager(Game game)
+		{
+			string name = PlayerPrefs.GetString("playerusernamekey1234");
+			ManagerData manager;
+			if (string.IsNullOrEmpty(name) || name.ToLower() == "null" || !game.g_ManagerData.TryGetValue(0, out manager))
+			{
+				return;
+			}
+			manager.Forename = name;
+			manager.Surname = string.Empty;
+		}
+
+		/// <summary>
+		/// A new career in the slot: the list shows the clubs of the chosen countries, league by
+		/// league, and the club tapped is the one the career starts at.
+		/// </summary>
 		private void StartNewGame(int slot)
 		{
-			throw new NotImplementedException();
+			Save.currentSlot = slot;
+			Game game = Game.instance;
+			game.ChosenCountries = new List<int>();
+			foreach (int continent in game.GetAllContinents())
+			{
+				game.ChosenCountries.AddRange(game.GetCountriesFromContinent(continent));
+			}
+			drawClubs();
+		}
+
+		private void drawClubs()
+		{
+			Transform list = transform.Find("BottomPanel/ScrollView/Content");
+			GameObject template = list.Find("SlotRow").gameObject;
+			foreach (Transform child in list)
+			{
+				if (child.gameObject != template)
+				{
+					Destroy(child.gameObject);
+				}
+			}
+
+			transform.Find("TopPanel").GetComponentInChildren<Text>().text = Translation.GetText("select-club");
+			Game game = Game.instance;
+			foreach (int associd in game.ChosenCountries)
+			{
+				foreach (int leagueDataID in Association.GetLeagueDataIDs(associd))
+				{
+					string leagueName = LeagueData.GetName(leagueDataID) + " (" + CountryData.GetName(associd) + ")";
+					foreach (short clubID in game.g_LeagueData[leagueDataID].ClubIDs)
+					{
+						GameObject row = Instantiate(template, list, false);
+						row.name = "Club" + clubID;
+						row.transform.Find("Title").GetComponent<Text>().text = Club.GetName(clubID);
+						row.transform.Find("Date").GetComponent<Text>().text = leagueName;
+
+						Button button = row.GetComponent<Button>();
+						button.interactable = true;
+						short chosenClub = clubID;
+						button.onClick.AddListener(() =>
+						{
+							ModalController.Instance().CloseModal();
+							Game.instance.StartCoroutine(StartCareer(chosenClub));
+						});
+						row.SetActive(true);
+					}
+				}
+			}
+		}
+
+		// Sets the career up as the continue button runs the game (Game.Init on Thread Ninja);
+		// the in-game UI then opens on the manager screen.
+		private static IEnumerator StartCareer(short clubID)
+		{
+			Game game = Game.instance;
+			NameManager(game);
+			Task task;
+			yield return game.StartCoroutineAsync(game.Init(clubID), out task);
+
+			UI ui = UI.GetInstance();
+			ui.HideGenericLoading();
+			ui.DrawInGameUI();
 		}
 
 		// The server's slot count (more for VIP), else the default.

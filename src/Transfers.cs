@@ -57,6 +57,51 @@ namespace cyberio
 				.ToList();
 		}
 
+		/// <summary>
+		/// The market state kept here (the best-players list is rebuilt, so it is not part of it),
+		/// as a save holds it.
+		/// </summary>
+		[Serializable]
+		public class MarketState
+		{
+			public List<int> LoanList = new List<int>();
+			public Dictionary<int, short> Loans = new Dictionary<int, short>();
+			public Dictionary<int, DateTime> LoanEnds = new Dictionary<int, DateTime>();
+			public List<TransferBid> Bids = new List<TransferBid>();
+		}
+
+		public static MarketState GetMarketState()
+		{
+			MarketState state = new MarketState();
+			state.LoanList = new List<int>(loanList);
+			state.Loans = new Dictionary<int, short>(loans);
+			state.LoanEnds = new Dictionary<int, DateTime>(loanEnds);
+			state.Bids = new List<TransferBid>(bids);
+			return state;
+		}
+
+		/// <summary>
+		/// The market as a loaded career left it; none gives an empty market.
+		/// </summary>
+		public static void SetMarketState(MarketState state)
+		{
+			ResetTransferData();
+			if (state == null)
+			{
+				return;
+			}
+			loanList.AddRange(state.LoanList);
+			foreach (KeyValuePair<int, short> loan in state.Loans)
+			{
+				loans[loan.Key] = loan.Value;
+			}
+			foreach (KeyValuePair<int, DateTime> loanEnd in state.LoanEnds)
+			{
+				loanEnds[loanEnd.Key] = loanEnd.Value;
+			}
+			bids.AddRange(state.Bids);
+		}
+
 		public static void ResetTransferData()
 		{
 			bigPlayers = null;

@@ -268,6 +268,9 @@ namespace cyberio
 				case (int)SCREEN.LEAGUE_TABLES:
 					leagueTablesScreen = (LeagueTablesScreen)component;
 					break;
+				case (int)SCREEN.MATCH_REPORT:
+					((MatchReportScreen)component).InitMatchReportScreen();
+					break;
 			}
 		}
 
@@ -303,7 +306,19 @@ namespace cyberio
 					screenObject.GetComponent<ClubSearchScreen>().drawClubSearchScreen();
 					break;
 				case (int)SCREEN.MATCH_PREVIEW:
+					// DrawMatchPreview adds its play and quick play handlers at every draw: the
+					// earlier draws' are dropped first, so that one tap plays one match.
+					foreach (string buttonPath in new string[] { "TopPanel/PlayMatch", "MiddlePanel/SkipMatch" })
+					{
+						Button button = screenObject.transform.Find(buttonPath).GetComponent<Button>();
+						button.onClick.RemoveAllListeners();
+						button.onClick.AddListener(PlayButtonClickSound);
+					}
 					screenObject.GetComponent<MatchPreviewScreen>().DrawMatchPreview();
+					break;
+				case (int)SCREEN.MATCH_REPORT:
+					// The managed club's last match.
+					screenObject.GetComponent<MatchReportScreen>().DrawMatchReport(Game.instance.g_matchday_nextfix);
 					break;
 				case (int)SCREEN.INBOX:
 					int lastMessage = Game.instance.ManagedClub[Game.instance.g_currUser].messages.Count - 1;
@@ -515,6 +530,9 @@ namespace cyberio
 
 		/// <summary>
 		/// Runs Game.Continue with the button disabled and the spinner showing, once at a time.
+		/// The run belongs to the game's object, so it goes on to its end even when the screen
+		/// that started this is hidden by the screen Continue leads to (a hidden object's
+		/// coroutines stop).
 		/// </summary>
 		public IEnumerator ContinueButtonClick(Button continueBtn)
 		{
@@ -524,6 +542,11 @@ namespace cyberio
 			}
 
 			continuing = true;
+			yield return Game.instance.StartCoroutine(RunContinue(continueBtn));
+		}
+
+		private IEnumerator RunContinue(Button continueBtn)
+		{
 			if (continueBtn != null)
 			{
 				continueBtn.interactable = false;
@@ -897,15 +920,16 @@ namespace cyberio
 			return null;
 		}
 
-		// A direct child by name, made empty when it is missing.
+		// A direct child by name (as the element's prefab has it), made empty when it is missing.
 		private static GameObject GetChild(Transform parent, string childName)
 		{
-			GameObject child = FindChild(parent, childName);
-			if (child == null)
+			Transform found = parent.Find(childName);
+			if (found != null)
 			{
-				child = new GameObject(childName);
-				child.transform.SetParent(parent, false);
+				return found.gameObject;
 			}
+			GameObject child = new GameObject(childName);
+			child.transform.SetParent(parent, false);
 			return child;
 		}
 	}

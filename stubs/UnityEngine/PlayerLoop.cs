@@ -46,12 +46,26 @@ namespace UnityEngine
 			foreach (var b in Live()) foreach (var c in b.coroutines.ToList()) if (!c.waitEndOfFrame) c.Step();
 			foreach (var b in Live()) if (!b.destroyed && b.isActiveAndEnabled && b.Has("LateUpdate")) b.CallMessage("LateUpdate", null);
 			foreach (var b in Live()) foreach (var c in b.coroutines.ToList()) if (c.waitEndOfFrame) c.Step();
+			DestroyPending();
+			SceneManager.RunPending();
+			DestroyPending();
+		}
+
+		static void DestroyPending()
+		{
 			foreach (var o in destroyQueue.ToList()) o.DestroyNow();
 			destroyQueue.Clear();
-			SceneManager.RunPending();
 		}
 
 		public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
+
+		// A script whose object is destroyed in the frame it was made in never starts.
+		static bool PendingDestroy(Component c)
+		{
+			for (var t = c.transform; t != null; t = t.parentValue)
+				if (destroyQueue.Contains(t.gameObject)) return true;
+			return destroyQueue.Contains(c);
+		}
 
 		static void RunStarts()
 		{
@@ -60,7 +74,7 @@ namespace UnityEngine
 				var list = starting.ToList();
 				starting.Clear();
 				foreach (var b in list)
-					if (!b.started && !b.destroyed && b.isActiveAndEnabled) { b.started = true; (b as MonoBehaviour)?.CallMessage("Start", null); }
+					if (!b.started && !b.destroyed && b.isActiveAndEnabled && !PendingDestroy(b)) { b.started = true; (b as MonoBehaviour)?.CallMessage("Start", null); }
 			}
 		}
 
