@@ -82,6 +82,14 @@ namespace cyberio
 			return Game.instance.g_ClubData.ContainsKey(clubID);
 		}
 
+		/// <summary>
+		/// The club's players injured on the game's current date.
+		/// </summary>
+		public static int GetCurrentInjuryCount(short clubID)
+		{
+			return ClubPlayer.GetPlayers(clubID).Count(id => Player.IsInjured(id, Game.instance.CurrentDate));
+		}
+
 		public static string GetName(short clubID)
 		{
 			Club club = Get(clubID);

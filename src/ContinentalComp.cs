@@ -25,11 +25,19 @@ namespace cyberio
 		public Cup qualifiers = new Cup();
 		public List<int> stadiums = new List<int>();
 		public ContinentalCompStatus Status = ContinentalCompStatus.NotInitialised;
+		/// <summary>
+		/// The clubs drawn into one group.
+		/// </summary>
+		public class Group : List<short>
+		{
+			public int numclubs { get { return Count; } }
+		}
+
 		public string SeasonID = string.Empty;
 		public int CurrentCupTurnID;
 		// Player id to the matches of a ban still to serve in this competition.
 		public Dictionary<int, int> matchban = new Dictionary<int, int>();
-		public List<List<short>> groups = new List<List<short>>();
+		public List<Group> groups = new List<Group>();
 		public DateTime GroupStageEnd = DateTime.MinValue;
 		// The clubs of the current knockout round, paired in order (0 v 1, 2 v 3, ...), and the
 		// day the round's first games are played.
@@ -159,7 +167,7 @@ namespace cyberio
 			pot = pot.OrderBy(c => Club.GetAssociationID(c)).ToList();
 			for (int g = 0; g < numGroups; g++)
 			{
-				groups.Add(new List<short>());
+				groups.Add(new Group());
 			}
 			for (int i = 0; i < pot.Count; i++)
 			{

@@ -48,6 +48,29 @@ namespace cyberio
 			awayKitStyle = awayWearsAwayKit ? awayAwayKitStyle : awayHomeKitStyle;
 		}
 
+		/// <summary>
+		/// The shirt and number colours a figure wears: the sides' kits for their players, and
+		/// fixed kits for the keepers (yellow and green), the referee (black) and the staff (white).
+		/// </summary>
+		public Color[] GetColourUsingPlayerType(SeController.PitchPlayerType type)
+		{
+			switch (type)
+			{
+			case SeController.PitchPlayerType.HOME_PLAYER:
+				return new[] { homeColour1, homeColour2 };
+			case SeController.PitchPlayerType.AWAY_PLAYER:
+				return new[] { awayColour1, awayColour2 };
+			case SeController.PitchPlayerType.HOME_GOALKEEPER:
+				return new[] { Color.yellow, Color.black };
+			case SeController.PitchPlayerType.AWAY_GOALKEEPER:
+				return new[] { Color.green, Color.black };
+			case SeController.PitchPlayerType.REFEREE:
+				return new[] { Color.black, Color.white };
+			default:
+				return new[] { Color.white, Color.black };
+			}
+		}
+
 		static bool Clashes(Color a, Color b)
 		{
 			float dr = a.r - b.r;

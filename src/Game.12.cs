@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace cyberio
 {
@@ -11,6 +12,25 @@ namespace cyberio
 		{
 			StartScreen = (int)UI.SCREEN.START,
 			ManagerScreen = (int)UI.SCREEN.MANAGER
+		}
+
+		void OnEnable()
+		{
+			SceneManager.sceneLoaded += OnSceneLoaded;
+		}
+
+		void OnDisable()
+		{
+			SceneManager.sceneLoaded -= OnSceneLoaded;
+		}
+
+		// Back in the menu scene (build index 1) after a match, the career resumes.
+		void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+		{
+			if (instance == this && scene.buildIndex == 1)
+			{
+				ResumeGameAfterMatch();
+			}
 		}
 	}
 }

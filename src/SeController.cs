@@ -304,13 +304,13 @@ namespace cyberio {
                 playerPosition = PlayerData.GetPreferredPosition(seFixInfo.fixtureInfo.home.players[i + 1].id);
                 homePlayerAway = ((playerPosition & 1) == 0);
 
-                GeneratePlayerModel(ref team1Players[i], seFixInfo.fixtureInfo.home.players[i + 1], homePlayerAway ? PitchPlayerType.HOME : PitchPlayerType.HOME_GOALKEEPER);
+                GeneratePlayerModel(ref team1Players[i], seFixInfo.fixtureInfo.home.players[i + 1], homePlayerAway ? PitchPlayerType.HOME_PLAYER : PitchPlayerType.HOME_GOALKEEPER);
                 team1Players[i].playerObject.name = "PlayerModelHome" + i;
 
                 playerPosition = PlayerData.GetPreferredPosition(seFixInfo.fixtureInfo.away.players[i + 1].id);
                 homePlayerAway = ((playerPosition & 1) == 0);
 
-                GeneratePlayerModel(ref team2Players[i], seFixInfo.fixtureInfo.away.players[i + 1], homePlayerAway ? PitchPlayerType.AWAY : PitchPlayerType.AWAY_GOALKEEPER);
+                GeneratePlayerModel(ref team2Players[i], seFixInfo.fixtureInfo.away.players[i + 1], homePlayerAway ? PitchPlayerType.AWAY_PLAYER : PitchPlayerType.AWAY_GOALKEEPER);
                 team2Players[i].playerObject.name = "PlayerModelAway" + i;
             }
 

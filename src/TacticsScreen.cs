@@ -13,6 +13,10 @@ namespace cyberio
 		public bool isMatch;
 		public bool firstDraw;
 		public cTactics tacticsMatch;
+		// In a match: the instructions as the screen opened (to restore on cancel) and the side's
+		// player stats.
+		public cInstructions originalInst = new cInstructions();
+		public cPlayerStats[] matchPlayerStats;
 
 		public cTactics GetTacticsReference()
 		{
@@ -58,6 +62,16 @@ namespace cyberio
 
 			transform.Find("FormationName/Text").GetComponent<Text>().text = FormationData.GetName(formationID);
 			firstDraw = false;
+		}
+
+		/// <summary>
+		/// Draws the screen for the tactics it shows: the formation and the boost panel.
+		/// </summary>
+		public void InitTacticsScreen()
+		{
+			firstDraw = true;
+			DrawFormation(GetTacticsReference().inst.formationid);
+			DrawPreMatchPlayerBoost();
 		}
 
 		/// <summary>

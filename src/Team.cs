@@ -338,6 +338,306 @@ namespace cyberio
 			tm.deadballtakerright = (byte)Math.Max(freekicks, 0);
 		}
 
+		#region match AI manager
+		// ChangeTactics result bits
+		private const uint TACTIC_CHANGE_INST = 1;
+		private const uint TACTIC_CHANGE_SUB = 2;
+		private const uint TACTIC_CHANGE_FORMATION = 4;
+
+		/// <summary>
+		/// The match AI manager. Reads the side's state from SeController.seTacticInfo (filled by
+		/// the engine just before) and writes the wanted tactics into SeController.seTacticAction:
+		/// a keeper from the bench when an outfield player is in goal, injured starters replaced,
+		/// mentality, tempo and pressing by score and minute (chasing a game from the hour, holding
+		/// a lead from 75 minutes, safer with fewer men), and late in the game an attacking or a
+		/// defensive formation. Scores are home and away; isAway 1 = the away side.
+		/// Returns 0 for no change, else TACTIC_CHANGE_* bits.
+		/// </summary>
+		public static uint ChangeTactics(int minute, byte homeScore, byte awayScore, int isAway)
+		{
+			SeController se = SeController.instance;
+			if (se == null || se.seTacticInfo == null || se.seTacticAction == null)
+			{
+				return 0;
+			}
+			TacticInfo info = se.seTacticInfo;
+			TacticAction action = se.seTacticAction;
+			CopyTacticInfo(info, action);
+
+			string side = isAway != 0 ? "away" : "home";
+			int goalDiff = isAway != 0 ? awayScore - homeScore : homeScore - awayScore;
+			uint change = 0;
+			int subsLeft = TacticInfo.MAX_SUBS - info.numsubsmade;
+			List<int> broughtOn = new List<int>();
+
+			// an outfield player in goal makes way for a bench keeper
+			if (subsLeft > 0)
+			{
+				int inGoal = PlayerInSlot(action.plyix, 0);
+				if (inGoal >= 0 && !IsKeeper(side, inGoal))
+				{
+					int keeper = PickSub(side, action.plyix, 0, action.formationid, broughtOn);
+					if (keeper >= 0)
+					{
+						SwapSlots(action.plyix, inGoal, keeper);
+						broughtOn.Add(keeper);
+						subsLeft--;
+						change |= TACTIC_CHANGE_SUB;
+					}
+				}
+			}
+
+			// injured starters come off
+			for (int i = 0; i < info.numinj && i < info.injinfo.Length && subsLeft > 0; i++)
+			{
+				int injured = info.injinfo[i].plyoff;
+				if (injured < 0 || injured >= action.plyix.Length || broughtOn.Contains(injured))
+				{
+					continue;
+				}
+				int slot = action.plyix[injured];
+				if (slot >= NUM_STARTERS || IsSentOff(info, injured))
+				{
+					continue;
+				}
+				int sub = PickSub(side, action.plyix, slot, action.formationid, broughtOn);
+				if (sub >= 0)
+				{
+					SwapSlots(action.plyix, injured, sub);
+					broughtOn.Add(sub);
+					subsLeft--;
+					change |= TACTIC_CHANGE_SUB;
+				}
+			}
+
+			// mentality (3 neutral, 5 all-out attack), tempo and pressing by the score
+			int mentality = info.mentality >= 1 && info.mentality <= 5 ? info.mentality : 3;
+			int wanted = mentality;
+			if (goalDiff < 0 && minute >= 60)
+			{
+				wanted = Math.Max(mentality, (goalDiff <= -2 || minute >= 75) ? 5 : 4);
+			}
+			else if (goalDiff > 0 && minute >= 75)
+			{
+				wanted = Math.Min(mentality, 2);
+			}
+			if (info.numreds > info.numreds_opp && goalDiff >= 0)
+			{
+				wanted = Math.Min(wanted, 2);
+			}
+			if (wanted != mentality)
+			{
+				action.mentality = (byte)wanted;
+				action.tempoid = (byte)(wanted >= 4 ? 3 : (wanted <= 2 ? 1 : 2));
+				action.pressingid = (byte)(wanted >= 4 ? 1 : 2);
+				action.counterattack = (byte)(wanted <= 2 ? 1 : 0);
+				change |= TACTIC_CHANGE_INST;
+			}
+
+			// 4-4-2 A (0), 4-3-3 A (1), 4-5-1 A (2) share their back five, so the AI moves
+			// between them only
+			int formation = info.formationid;
+			if (formation == 0 || formation == 1 || formation == 2)
+			{
+				int wantedFormation = formation;
+				if (goalDiff < 0 && minute >= 75)
+				{
+					wantedFormation = 1;
+				}
+				else if (goalDiff > 0 && minute >= 80 && info.numreds <= info.numreds_opp)
+				{
+					wantedFormation = 2;
+				}
+				if (wantedFormation != formation)
+				{
+					action.formationid = wantedFormation;
+					change |= TACTIC_CHANGE_FORMATION;
+				}
+			}
+
+			return change;
+		}
+
+		/// <summary>
+		/// The bench player (0-based squad index) best suited to take over line-up slot slot,
+		/// for the side isAway (1 = away), or -1 when there is none or the player in that slot
+		/// can't be replaced. Refreshes SeController.seTacticInfo and seTacticAction from the
+		/// engine for that side first, so the engine's plyix swap builds on its current line-up.
+		/// </summary>
+		public static int GetBestSub(int isAway, int slot)
+		{
+			SeController se = SeController.instance;
+			if (se == null || cMatch.instance == null || se.seTacticInfo == null || se.seTacticAction == null)
+			{
+				return -1;
+			}
+			string side = isAway != 0 ? "away" : "home";
+			cMatch match = cMatch.instance;
+			cTeam team = match.teams[side];
+			team.fillTacticObjectFromSETactics(se.seTacticInfo, match.getTeamTactics(side, false));
+			CopyTacticInfo(se.seTacticInfo, se.seTacticAction);
+
+			int[] plyix = se.seTacticAction.plyix;
+			int current = PlayerInSlot(plyix, slot);
+			if (current < 0 || slot < 0 || slot >= NUM_STARTERS)
+			{
+				return -1;
+			}
+			cSquad squad = match.squads[side];
+			if (current < squad.totalPlayers && !squad.isAvailable(current) && !IsInjured(match, side, current))
+			{
+				// a man sent off (or already gone) leaves no place to fill
+				return -1;
+			}
+			// the substitutions already made and those queued share the limit
+			int subsMade = match.matchStats.teams[side].sub.Count + squad.testPendingInstructions().subs[0].Count;
+			if (subsMade >= TacticInfo.MAX_SUBS)
+			{
+				return -1;
+			}
+			return PickSub(side, plyix, slot, se.seTacticAction.formationid, null);
+		}
+
+		private static void CopyTacticInfo(TacticInfo info, TacticAction action)
+		{
+			action.formationid = info.formationid;
+			action.attackingstyle = (byte)info.attackingstyle;
+			action.passingstyleid = (byte)info.passingstyleid;
+			action.pressingid = (byte)info.pressingid;
+			action.tempoid = (byte)info.tempoid;
+			action.mentality = (byte)info.mentality;
+			action.width = (byte)info.width;
+			action.backline = (byte)info.backline;
+			action.creativity = (byte)info.creativity;
+			action.counterattack = (byte)info.counterattack;
+			action.menbehindball = (byte)info.menbehindball;
+			action.tacklingstyle = (byte)info.tacklingstyle;
+			action.tightmarking = (byte)info.tightmarking;
+			action.useplaymaker = (byte)info.useplaymaker;
+			action.usetargetman = (byte)info.usetargetman;
+			action.attforwards = (byte)info.attforwards;
+			action.attmidfielders = (byte)info.attmidfielders;
+			action.attwingers = (byte)info.attwingers;
+			action.playoffside = info.playoffside;
+			action.captain = (byte)info.captain;
+			// the manager's view holds one taker per kind; both sides get it
+			action.cornertakerleft = (byte)info.cornertakerleft;
+			action.cornertakerright = (byte)info.cornertakerleft;
+			action.deadballtakerleft = (byte)info.deadballtakerleft;
+			action.deadballtakerright = (byte)info.deadballtakerleft;
+			action.penaltytaker = (byte)info.penaltytaker;
+			Array.Copy(info.plyix, action.plyix, Math.Min(info.plyix.Length, action.plyix.Length));
+			Array.Copy(info.plyrinst, action.plyrinst, Math.Min(info.plyrinst.Length, action.plyrinst.Length));
+			Array.Copy(info.playerRoles, action.playerRoles, Math.Min(info.playerRoles.Length, action.playerRoles.Length));
+		}
+
+		// plyix[squad index] = line-up slot
+		private static int PlayerInSlot(int[] plyix, int slot)
+		{
+			return Array.IndexOf(plyix, slot);
+		}
+
+		private static void SwapSlots(int[] plyix, int a, int b)
+		{
+			int temp = plyix[a];
+			plyix[a] = plyix[b];
+			plyix[b] = temp;
+		}
+
+		private static bool IsSentOff(TacticInfo info, int player)
+		{
+			for (int i = 0; i < info.numreds && i < info.redinfo.Length; i++)
+			{
+				if (info.redinfo[i].plyoff == player)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private static bool IsInjured(cMatch match, string side, int player)
+		{
+			return match.matchStats.teams[side].injIDs.Contains(player + 1);
+		}
+
+		private static SeFixtureInfo.SePlayerInfo GetMatchPlayer(string side, int player)
+		{
+			if (cMatch.instance == null)
+			{
+				return null;
+			}
+			SeFixtureInfo.SePlayerInfo[] players = cMatch.instance.teams[side].teamInfo.players;
+			if (player < 0 || player + 1 >= players.Length)
+			{
+				return null;
+			}
+			return players[player + 1];
+		}
+
+		private static bool IsKeeper(string side, int player)
+		{
+			SeFixtureInfo.SePlayerInfo p = GetMatchPlayer(side, player);
+			return p != null && (p.pos & (int)Player.Positions.GK) != 0;
+		}
+
+		/// <summary>
+		/// The best available bench player for slot of the given formation: a keeper for slot 0
+		/// (none else), otherwise an outfield player, one of the slot's position before one of
+		/// its line, the higher rating first. -1 when there is none.
+		/// </summary>
+		private static int PickSub(string side, int[] plyix, int slot, int formationID, List<int> exclude)
+		{
+			if (cMatch.instance == null)
+			{
+				return -1;
+			}
+			cSquad squad = cMatch.instance.squads[side];
+
+			int slotMask = 0;
+			if (formationID >= 0 && formationID < FormationData.g_formations.Length && slot < FormationData.g_formations[formationID].Length)
+			{
+				slotMask = GetSlotPositionMask(FormationData.g_formations[formationID][slot].pos);
+			}
+			int lineMask = GetLineMask(slotMask);
+
+			int best = -1;
+			int bestScore = int.MinValue;
+			for (int player = 0; player < squad.totalPlayers && player < plyix.Length; player++)
+			{
+				if (plyix[player] < NUM_STARTERS || !squad.isAvailable(player) || (exclude != null && exclude.Contains(player)))
+				{
+					continue;
+				}
+				SeFixtureInfo.SePlayerInfo p = GetMatchPlayer(side, player);
+				if (p == null)
+				{
+					continue;
+				}
+				bool keeper = (p.pos & (int)Player.Positions.GK) != 0;
+				if ((slot == 0) != keeper)
+				{
+					continue;
+				}
+				int score = p.rating;
+				if ((p.pos & slotMask) != 0)
+				{
+					score += 40;
+				}
+				else if ((p.pos & lineMask) != 0)
+				{
+					score += 20;
+				}
+				if (score > bestScore)
+				{
+					bestScore = score;
+					best = player;
+				}
+			}
+			return best;
+		}
+		#endregion
+
 		private static int Clamp(int value, int min, int max)
 		{
 			return value < min ? min : (value > max ? max : value);

@@ -63,6 +63,28 @@ namespace cyberio
 			return stage != null && stage.WaitForMatch;
 		}
 
+		/// <summary>
+		/// Readies a tutorial made for a scene: nothing highlighted, no action awaited.
+		/// </summary>
+		public void InitTutorial()
+		{
+			DisableActiveHighlightImages();
+			waitingForAction = false;
+		}
+
+		/// <summary>
+		/// True at the stage shown on the match day.
+		/// </summary>
+		public bool isMatchDayTutorial()
+		{
+			return getWaitForMatch();
+		}
+
+		public void GotoNextStage()
+		{
+			NextStage();
+		}
+
 		public bool showPreMatchTutorial()
 		{
 			return showTutorialOnNextContinue && !skipMatch;

@@ -330,9 +330,7 @@ namespace cyberio
 					squadScreen.DrawSquad(Game.GetCurrentUserClubID());
 					break;
 				case (int)SCREEN.TACTICS:
-					tacticsScreen.firstDraw = true;
-					tacticsScreen.DrawFormation((byte)Game.instance.ManagedClub[Game.instance.g_currUser].currentTactics.inst.formationid);
-					tacticsScreen.DrawPreMatchPlayerBoost();
+					tacticsScreen.InitTacticsScreen();
 					break;
 				case (int)SCREEN.LEAGUE_TABLES:
 					leagueTablesScreen.drawLeagueTablesScreen(Club.GetLeagueDataId(Game.GetCurrentUserClubID()));
@@ -646,6 +644,15 @@ namespace cyberio
 			GetOverlayElement("TopBar").SetActive(active);
 			GetOverlayElement("SideBar").SetActive(active);
 			GetOverlayElement("BottomBar").SetActive(active);
+		}
+
+		/// <summary>
+		/// Readies the UI for the match scene: the menu's bars and the loading spinner are hidden.
+		/// </summary>
+		public void SetupUIMatch()
+		{
+			SetBarsActive(false);
+			HideGenericLoading();
 		}
 
 		public void ShowGenericLoading()

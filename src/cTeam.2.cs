@@ -118,9 +118,9 @@ namespace cyberio
             {
                 urgency += 0.25f;
             }
-            // Urgency grows with match time. At time 0 the factor is 1; at time 40 it is 40/80*60
-            // = 30, so trailing then adds 7.5. The result is not kept within 0..1.
-            float relativity = Mathf.Max(1f, ((float)match.time / 80f) * 60f);
+            // Urgency grows with match time (in seconds). At time 0 the factor is 1; at minute 40 it
+            // is 40/80*60 = 30, so trailing then adds 7.5. The result is not kept within 0..1.
+            float relativity = Mathf.Max(1f, ((float)match.time / 60f / 80f) * 60f);
             int scoreDiff = match.homeScore - match.awayScore;
             // The difference is flipped for the away side, so a positive value always means this
             // team leads.

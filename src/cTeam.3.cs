@@ -346,7 +346,7 @@ namespace cyberio
 			return maxTime;
 		}
 
-		public int getClosePlayer(v3d vPos, float t, List<int> ignore = null)
+		public int getClosePlayer(v3d vPos, float t = 0f, List<int> ignore = null)
 		{
 			int closestNum = 0;
 			float closestDist = float.PositiveInfinity;

@@ -678,9 +678,9 @@ namespace cyberio
 
 				// The same t33 array is passed to both calls, so the second call sees whatever the
 				// first wrote into it.
-				this.getOtherTeam ().returnPlayersToKickOffPositions (samePlayer: 0, teamName: match.teamInPlay, minTime: t33, settingFormations: true);
+				this.getOtherTeam ().returnPlayersToKickOffPositions (0, match.teamInPlay, t33, true);
 
-				int[] kickoffRes = this.returnPlayersToKickOffPositions (samePlayer: 0, teamName: match.teamInPlay, minTime: t33, settingFormations: true);
+				int[] kickoffRes = this.returnPlayersToKickOffPositions (0, match.teamInPlay, t33, true);
 
 				playerNum = kickoffRes [0];
 				playerNum2 = kickoffRes [1];
@@ -797,8 +797,8 @@ namespace cyberio
 				// Both calls write into tim, and the next state waits for the larger value.
 				float[] tim = new float[2];
 
-				getOtherTeam ().returnPlayersToKickOffPositions (samePlayer: 3, teamName: ss.teamInPlay, minTime: tim, settingFormations: true);
-				returnPlayersToKickOffPositions (samePlayer: 3, teamName: ss.teamInPlay, minTime: tim, settingFormations: true);
+				getOtherTeam ().returnPlayersToKickOffPositions (3, ss.teamInPlay, tim, true);
+				returnPlayersToKickOffPositions (3, ss.teamInPlay, tim, true);
 
 				walkSpeed = Mathf.Max (tim [0], tim [1]);
 				ss.nextEngineState = CONST.TEAM_TALK_101;
@@ -1031,7 +1031,7 @@ namespace cyberio
 			this.formationID = formationID;
 			FormationData.FormationDataFor2DPitch ff = FormationData.GetFormation (formationID);
 
-			v2d[] x = this.formationGridToPercentage (ff);
+			this.formationGridToPercentage (ff);
 			this.formationMetres = this.formationToMetres (this.formation);
 			int i = 0;
 			// Counts leading entries with x == 0, and needs at least one non-zero x to stop. If

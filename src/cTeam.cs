@@ -463,7 +463,7 @@ namespace cyberio {
 				this.playerCache.Add(playerNum, new cPlayer(this, this.teamInfo, playerNum, this.soccerEngine));
 				this.playerCache[playerNum].initState();
 
-			    if (playerNum <= this.numStarting && this.squad.isAvailable(playerNum)) {
+			    if (playerNum <= this.numStarting && this.squad.isAvailable(playerNum - 1)) {
 			        this.players.Add(playerNum, this.playerCache[playerNum]);
 			        this.teamPos.Add(playerNum, this.playerCache[playerNum]);
 			        this.playerCache[playerNum].onPitch = true;
@@ -595,7 +595,7 @@ namespace cyberio {
 					// well, even if the squad no longer lists him on the pitch. The index into
 					// currentLineUp is 0-based, and the player number is 1-based.
 					if ((string)stateInfo["team"] == this.homeAway) {
-						teamPosn = this.squad.currentLineUp[(int)stateInfo["playerNum"] - 1];
+						teamPosn = this.squad.currentLineUp[(int)stateInfo["playerNum"] - 1] + 1;
 						this.players[(int)stateInfo["playerNum"]] = this.playerCache[(int)stateInfo["playerNum"]];
 						this.players[(int)stateInfo["playerNum"]].prepareNextState(nextStateInterval, teamPosn);
 						this.teamPos[teamPosn] = this.playerCache[(int)stateInfo["playerNum"]];
@@ -844,7 +844,7 @@ namespace cyberio {
 			float var = -100000;
 		    // This is the midpoint between the first and the "first"-indexed ball points. Players
 		    // within 15 m of it (225 is 15 squared) are tried first.
-		    v3d val = v3d.add(ballPoints[idxList[0]], ballPoints[idxList[first]]);
+		    v3d val = v3d.add(ballPoints[idxList[0]], ballPoints[idxList[first]], true);
 		    val = v3d.scale(val, 0.5f);
 
 		    List<cPlayer> closePlayers = new List <cPlayer>();

@@ -27,7 +27,12 @@ namespace UnityEngine
 		public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
 		public Transform root { get { var t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
 		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
+		// A placeholder has what is asked of it: its missing children are made blank.
+		public Transform GetChild(int index)
+		{
+			while (gameObject.placeholder && index >= children.Count) GameObject.Placeholder("Child" + children.Count, this);
+			return children[index];
+		}
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 		public bool IsChildOf(Transform parent) { for (var t = this; t != null; t = t.parentValue) if (t == parent) return true; return false; }
 
