@@ -1,0 +1,133 @@
+using cyberio;
+using UnityEngine;
+using Xunit;
+
+// A new career's first match day, as a player plays it: the name, New Game, the first slot, a club,
+// Continue until the match preview, Play Match, the match scene to full time, back to the menu.
+[Collection("started game")]
+public class MatchDayTests
+{
+	const string Modal = "OverlayCanvas/ModalPanel(Clone)/";
+	static bool played;
+	static string managerScreen, fullTimeScreen, reportScreen;
+	static Fixture fixture;
+	static cMatchStats stats;
+
+	static void Tap(string path)
+	{
+		TestScreen.Tap(path);
+		PlayerLoop.Run(30);
+	}
+
+	// Runs frames, looking at the screen every second, until it shows what is awaited.
+	static void RunUntil(string shown, int seconds)
+	{
+		for (int i = 0; i < seconds && !TestScreen.Dump().Contains(shown); i++)
+			PlayerLoop.Run(30);
+	}
+
+	internal static void PlayFirstMatchDay()
+	{
+		if (played) return;
+		played = true;
+		TestScreen.Type(Modal + "UsernameModal(Clone)/BottomPanel/InfoPanel/NameInputField", "Alex Morgan");
+		Tap(Modal + "UsernameModal(Clone)/BottomPanel/InfoPanel/Confirm");
+		Tap("GameCanvas/startScreen/NewGameBtn");
+		Tap(Modal + "SaveLoadModal(Clone)/BottomPanel/ScrollView/Content/Slot0");
+		Tap(Modal + "SaveLoadModal(Clone)/BottomPanel/ScrollView/Content/Club3");
+		PlayerLoop.Run(60);
+		managerScreen = TestScreen.Dump();
+		for (int i = 0; i < 20 && !TestScreen.Dump().Contains("Button GameCanvas/matchPreviewScreen/TopPanel/PlayMatch"); i++)
+			Tap("OverlayCanvas/BottomBar/ContinueBtn");
+
+		// The first tap shows the interstitial advert, the second plays the match.
+		Tap("GameCanvas/matchPreviewScreen/TopPanel/PlayMatch");
+		Tap("GameCanvas/matchPreviewScreen/TopPanel/PlayMatch");
+		RunUntil("ScorePanel/FullTimeString = FT", 900);
+		fullTimeScreen = TestScreen.Dump("OverlayCanvasMatch");
+		fixture = Game.instance.g_matchday_nextfix;
+		stats = cMatch.instance.matchStats;
+
+		Tap("OverlayCanvasMatch/MatchOverlay/EndContinueButton");
+		RunUntil("GameCanvas/matchReportScreen/TopPanel/ScorePanel", 20);
+		reportScreen = TestScreen.Dump("GameCanvas");
+	}
+
+	[Fact]
+	public void ANewCareerStartsAtTheChosenClub()
+	{
+		PlayFirstMatchDay();
+
+		var club = Club.GetName(Game.GetCurrentUserClubID());
+		Assert.Contains("= " + club, managerScreen);
+		Assert.Contains("Button OverlayCanvas/BottomBar/ContinueBtn", managerScreen);
+	}
+
+	[Fact]
+	public void AMatchPlayedFromTheGameReachesFullTimeAndItsResultStandsInTheFixture()
+	{
+		PlayFirstMatchDay();
+
+		Assert.Contains("CommentryBox/Text = Full time", fullTimeScreen);
+		Assert.Equal(stats.teams["home"].score, fixture.score[0]);
+		Assert.Equal(stats.teams["away"].score, fixture.score[1]);
+		Assert.Contains("hometeamscore = " + fixture.score[0], reportScreen);
+		Assert.Contains("awayteamscore = " + fixture.score[1], reportScreen);
+	}
+}
+
+[Collection("started game")]
+public class SaveTests
+{
+	[Fact]
+	public void ASavedCareerLoadsBackItsDateAndClub()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		var game = Game.instance;
+		var mc = game.ManagedClub[game.g_currUser];
+		var date = game.CurrentDate;
+		var club = mc.ClubID;
+		Save.SaveData(Save.currentSlot, false);
+
+		game.CurrentDate = date.AddDays(30);
+		Assert.True(Save.LoadData(Save.currentSlot));
+
+		mc = game.ManagedClub[game.g_currUser];
+		Assert.Equal(date, game.CurrentDate);
+		Assert.Equal(club, mc.ClubID);
+	}
+}
+
+[Collection("started game")]
+public class MatchSeedTests
+{
+	// The first match day's fixture played by a new engine with the seed; the score and who scored when.
+	static string Play(int seed)
+	{
+		var pitch = new GameObject("PitchHolder");
+		pitch.SetActive(false);
+		var controller = pitch.AddComponent<SeController>();
+		controller.seFixInfo = Game.instance.g_fixInfo;
+		var engine = new cSoccerEngine(seed, controller);
+		for (int i = 0; i < 1000 && !engine.step(60f); i++) { }
+		var result = "";
+		foreach (var side in new[] { "home", "away" })
+		{
+			var stats = engine.match.matchStats.teams[side];
+			result += side + " " + stats.score + ":";
+			foreach (var scorer in stats.scorerIDs)
+				foreach (var goal in stats.scorerInfo[scorer]) result += " " + scorer + "@" + (int)goal.time;
+			result += "\n";
+		}
+		UnityEngine.Object.DestroyImmediate(pitch);
+		return result;
+	}
+
+	[Fact]
+	public void TheSameSeedPlaysTheSameMatch()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+
+		Assert.Equal(Play(7), Play(7));
+	}
+}
