@@ -323,9 +323,31 @@ namespace cyberio
 			return count;
 		}
 
+		/// <summary>
+		/// The club's fixtures this season, played or not, in date order.
+		/// </summary>
 		public static List<ClubScheduleInfo> GetSchedule(short clubID)
 		{
-			throw new NotImplementedException();
+			List<ClubScheduleInfo> result = new List<ClubScheduleInfo>();
+			if (Game.instance.g_season == null)
+			{
+				return result;
+			}
+			FixtureSetList schedule = Game.instance.g_season.Schedule.schedule;
+			for (int i = 0, n = schedule.Count(); i < n; i++)
+			{
+				for (int j = 0; j < schedule[i].Fixtures.Count; j++)
+				{
+					Fixture fixture = schedule[i].Fixtures[j];
+					if (fixture.clubid[0] == clubID || fixture.clubid[1] == clubID)
+					{
+						ClubScheduleInfo info = new ClubScheduleInfo();
+						info.HomeClubID = fixture.clubid[0];
+						result.Add(info);
+					}
+				}
+			}
+			return result;
 		}
 
 		/// <summary>

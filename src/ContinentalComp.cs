@@ -48,6 +48,9 @@ namespace cyberio
 		const int FIRST_GROUP_DAY = 10;
 		const int DAYS_BETWEEN_GROUP_GAMES = 14;
 		const int DAYS_BEFORE_KNOCKOUT_ROUND = 21;
+		const int DAYS_BEFORE_PLAYOFF_ROUND = 7;
+		// CurrentCupTurnID while the play-off round before the group stage is played.
+		const int PLAYOFF_TURN = -1;
 
 		/// <summary>
 		/// Name pack cup record: field 1 the name, field 2 the logo file.
@@ -84,6 +87,16 @@ namespace cyberio
 				}
 				return;
 			}
+			StartSeason(seasonid);
+			SetUpGroupStage(seasonid);
+		}
+
+		/// <summary>
+		/// The season's entrants: the data file's default entrants in the first season (those of
+		/// the played countries), then the clubs PickEntrants finds.
+		/// </summary>
+		void StartSeason(string seasonid)
+		{
 			bool firstSeason = SeasonID == string.Empty;
 			SeasonID = seasonid;
 			matchban.Clear();
@@ -98,6 +111,14 @@ namespace cyberio
 			{
 				clubs.RemoveAll(c => !Game.instance.ChosenCountries.Contains(Club.GetAssociationID(c)));
 			}
+		}
+
+		/// <summary>
+		/// Draws the entrants into the groups and schedules the group games; too few entrants end
+		/// the competition for the season.
+		/// </summary>
+		void SetUpGroupStage(string seasonid)
+		{
 			int numGroups = Math.Max(numgroups, 1);
 			if (clubs.Count < numGroups * 2)
 			{
@@ -323,7 +344,11 @@ namespace cyberio
 			{
 				if (AllPlayed(comp.GetFixtures(comp.CurrentRoundStart, DateTime.MaxValue)))
 				{
-					if (comp.cupClubs.Count <= 2)
+					if (comp.CurrentCupTurnID == PLAYOFF_TURN)
+					{
+						comp.FinishPlayoffRound();
+					}
+					else if (comp.cupClubs.Count <= 2)
 					{
 						comp.Status = ContinentalCompStatus.Complete;
 					}
@@ -508,11 +533,113 @@ namespace cyberio
 
 		/// <summary>
 		/// The knockout play-off between the qualifying-round winners and the auto-qualified
-		/// clubs (qualifiers.InCup, playoffAutoQualifyClubs).
+		/// clubs (qualifiers.InCup, playoffAutoQualifyClubs), before the group stage: the season's
+		/// direct entrants are picked as Init picks them, the ties are two legs a week apart (their
+		/// dates join qualifiers.Turn), and once they are played the winners join the entrants and
+		/// the groups are drawn (PostFixture).
 		/// </summary>
 		public void DrawPlayoffRound(string seasonid)
 		{
-			throw new NotImplementedException();
+			if (Status != ContinentalCompStatus.AwaitingPlayoffDraw)
+			{
+				return;
+			}
+			StartSeason(seasonid);
+
+			List<short> qualified = PlayoffEntrants(qualifiers.InCup);
+			List<short> seeded = PlayoffEntrants(playoffAutoQualifyClubs);
+			seeded.RemoveAll(c => qualified.Contains(c));
+			Shuffle(qualified);
+			Shuffle(seeded);
+
+			// A qualifier meets an auto-qualified club, who is at home in the second leg; the
+			// clubs left over meet each other, and an odd one out goes through.
+			List<short> rest = new List<short>();
+			int pairs = Math.Min(qualified.Count, seeded.Count);
+			for (int i = 0; i < pairs; i++)
+			{
+				cupClubs.Add(qualified[i]);
+				cupClubs.Add(seeded[i]);
+			}
+			rest.AddRange(seeded.Skip(pairs));
+			rest.AddRange(qualified.Skip(pairs));
+			for (int i = 0; i + 1 < rest.Count; i += 2)
+			{
+				cupClubs.Add(rest[i]);
+				cupClubs.Add(rest[i + 1]);
+			}
+			// The play-off's places come off the bottom of the direct entrants when the
+			// competition has a size.
+			int places = cupClubs.Count / 2 + rest.Count % 2;
+			if (numclubs > 0 && clubs.Count + places > numclubs)
+			{
+				int keep = Math.Max(numclubs - places, 0);
+				clubs.RemoveRange(keep, clubs.Count - keep);
+			}
+			if (rest.Count % 2 != 0)
+			{
+				clubs.Add(rest[rest.Count - 1]);
+			}
+
+			qualifiers.InCup = new List<short>(cupClubs);
+			if (cupClubs.Count == 0)
+			{
+				SetUpGroupStage(seasonid);
+				return;
+			}
+
+			DateTime date = NextDay(Game.instance.CurrentDate.Date.AddDays(DAYS_BEFORE_PLAYOFF_ROUND), DayOfWeek.Tuesday).AddHours(KICK_OFF_HOUR);
+			CurrentRoundStart = date.Date;
+			CurrentCupTurnID = PLAYOFF_TURN;
+			for (int i = 0; i + 1 < cupClubs.Count; i += 2)
+			{
+				AddFixture(cupClubs[i], cupClubs[i + 1], date, Club.GetStadiumDataID(cupClubs[i]), 0);
+				AddFixture(cupClubs[i + 1], cupClubs[i], date.AddDays(7), Club.GetStadiumDataID(cupClubs[i + 1]), 0);
+			}
+			qualifiers.Turn.Add(new Cup.CupTurn(date));
+			qualifiers.Turn.Add(new Cup.CupTurn(date.AddDays(7)));
+			Status = ContinentalCompStatus.CupStage;
+		}
+
+		/// <summary>
+		/// Clubs of the played countries that are not already in the group stage.
+		/// </summary>
+		List<short> PlayoffEntrants(List<short> candidates)
+		{
+			List<int> countries = Game.instance.ChosenCountries;
+			return candidates
+				.Where(c => Club.Exists(c) && !clubs.Contains(c) && (countries.Count == 0 || countries.Contains(Club.GetAssociationID(c))))
+				.Distinct()
+				.ToList();
+		}
+
+		static void Shuffle(List<short> list)
+		{
+			for (int i = list.Count - 1; i > 0; i--)
+			{
+				int j = Game.instance.Random.GetRand() % (i + 1);
+				short temp = list[i];
+				list[i] = list[j];
+				list[j] = temp;
+			}
+		}
+
+		/// <summary>
+		/// The play-off's tie winners join the group stage, which is then drawn.
+		/// </summary>
+		void FinishPlayoffRound()
+		{
+			List<Fixture> fixtures = GetFixtures(CurrentRoundStart, DateTime.MaxValue);
+			List<short> winners = new List<short>();
+			for (int i = 0; i + 1 < cupClubs.Count; i += 2)
+			{
+				winners.Add(GetTieWinner(cupClubs[i], cupClubs[i + 1], fixtures));
+			}
+			qualifiers.InCup = winners;
+			clubs.AddRange(winners.Where(c => !clubs.Contains(c)));
+			cupClubs.Clear();
+			CurrentCupTurnID = 0;
+			SetUpGroupStage(SeasonID);
 		}
 	}
 }

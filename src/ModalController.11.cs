@@ -344,11 +344,63 @@ namespace cyberio
 		}
 
 		/// <summary>
-		/// World search: lists the leagues of the picked country. Belongs to the scouting job.
+		/// World search: lists the leagues of the picked country (top division first) under the
+		/// modal's league heading. Picking a league closes the modal and sets the player search's
+		/// country and league, on the search screen.
 		/// </summary>
 		public void SelectCountry(int countryID, GameObject modal)
 		{
-			throw new NotImplementedException();
+			Transform leagueContainer = modal.transform.Find("BottomPanel/LeagueContainer/Content");
+			Transform leagueContent = leagueContainer.Find("LeagueContent");
+			GameObject leagueRow = leagueContent.Find("LeagueRow").gameObject;
+			GameObject noLeagues = leagueContent.Find("NoLeagues").gameObject;
+
+			string countryName = CountryData.GetName(countryID);
+			leagueContainer.Find("LeagueHeading/Title").GetComponent<Text>().text = countryName;
+
+			// The template and the empty-list line stay; the last country's leagues go.
+			foreach (Transform child in leagueContent)
+			{
+				if (child.gameObject != leagueRow && child.gameObject != noLeagues)
+				{
+					child.gameObject.SetActive(false);
+					Destroy(child.gameObject);
+				}
+			}
+
+			List<LeagueData> leagues = Game.instance.g_LeagueData.Values
+				.Where(league => league.AssociationID == countryID)
+				.OrderBy(league => league.Division)
+				.ToList();
+			noLeagues.SetActive(leagues.Count == 0);
+			noLeagues.GetComponent<Text>().text = Translation.GetText("gn-No-Results");
+
+			foreach (LeagueData leagueData in leagues)
+			{
+				LeagueData league = leagueData;
+				GameObject entry = Instantiate(leagueRow, leagueContent, false);
+				entry.transform.localScale = leagueRow.transform.localScale;
+				entry.name = "League " + league.LeagueID;
+				entry.transform.Find("RowContent/Name").GetComponent<Text>().text = league.Name;
+				Image badge = entry.transform.Find("RowContent/Image").GetComponent<Image>();
+				if (string.IsNullOrEmpty(league.PhotoFilename))
+					Game.instance.LoadDefaultImage("https://images.soccer-game.example/images/logos/leagues/", badge);
+				else
+					StartCoroutine(Game.instance.LoadImage(Helpers.GetLeagueImageUrl(league.PhotoFilename), league.PhotoFilename, badge, Game.instance.cachedLeagueImages, "SM2018_league_image_cache", "https://images.soccer-game.example/images/logos/leagues/"));
+
+				entry.GetComponent<Button>().onClick.AddListener(() =>
+				{
+					CloseModal();
+					// Opening the search screen resets its filters, so it is opened first.
+					if (UI.GetInstance().g_currentscreen != (int)UI.SCREEN.SEARCH)
+						UI.GetInstance().ChangeScreen((int)UI.SCREEN.SEARCH, null);
+					ClubSearchScreen.SetCountryToSearch(countryID, countryName);
+					ClubSearchScreen.PopulateLeagues(countryID);
+					ClubSearchScreen.SetLeagueIdToSearch(league.LeagueID, league.Name);
+					ClubSearchScreen.PopulateClubs(league);
+				});
+				entry.SetActive(true);
+			}
 		}
 
 		/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,6 +21,14 @@ namespace cyberio
 
 		private int playerID;
 		private int clubID;
+
+		/// <summary>
+		/// The player the profile shows.
+		/// </summary>
+		public int PlayerID
+		{
+			get { return playerID; }
+		}
 
 		public void InitPlayerProfileScreenCard(bool isUsersPlayer, int playerID, int clubID)
 		{
@@ -91,9 +100,46 @@ namespace cyberio
 			current.transform.Find(CARD_PATH + "/BoostPanel/Morale").gameObject.SetActive(false);
 		}
 
+		/// <summary>
+		/// Ends the player's injury today for healCost credits (Player.getHealCost, read when the
+		/// card opened). A fit player is not charged.
+		/// </summary>
 		public static void HealPlayer(double healCost)
 		{
-			throw new NotImplementedException();
+			if (current == null)
+			{
+				return;
+			}
+
+			Game game = Game.instance;
+			DateTime today = game.CurrentDate;
+			if (!Player.IsInjured(current.playerID, today))
+			{
+				return;
+			}
+
+			// A card opened while he was fit priced the heal at 0; he is not healed for nothing.
+			int cost = (int)Math.Ceiling(healCost > 0 ? healCost : Player.getHealCost(current.playerID));
+			if (game.SMCredits < cost)
+			{
+				Helpers.ShowToast(Translation.GetText("not-enough-credits"));
+				return;
+			}
+			game.RemoveSMCredits(cost);
+
+			// The injury carried today ends now; the physio reports him fit.
+			List<DateTime> starts = game.g_injuredPlayers.InjuryStart[current.playerID].List;
+			List<DateTime> ends = game.g_injuredPlayers.InjuryEnd[current.playerID].List;
+			for (int i = 0; i < starts.Count && i < ends.Count; i++)
+			{
+				if (starts[i] <= today && today < ends[i])
+				{
+					ends[i] = today;
+				}
+			}
+			PlayBoostEffect();
+
+			current.transform.Find(CARD_PATH + "/BoostPanel/Injury").gameObject.SetActive(false);
 		}
 
 		private void SetPlayer(int playerID, int clubID)

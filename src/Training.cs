@@ -80,7 +80,7 @@ namespace cyberio
 			{
 				return;
 			}
-			if (game.Random.GetRand(INJURY_CHANCE) != 0)
+			if (game.Random.GetRand(INJURY_CHANCE - 1) != 0)
 			{
 				return;
 			}
@@ -90,8 +90,8 @@ namespace cyberio
 			{
 				return;
 			}
-			int playerId = fitPlayers[game.Random.GetRand(fitPlayers.Count)];
-			int length = 1 + game.Random.GetRand(MAX_INJURY_DAYS);
+			int playerId = fitPlayers[game.Random.GetRand(fitPlayers.Count - 1)];
+			int length = 1 + game.Random.GetRand(MAX_INJURY_DAYS - 1);
 			DateTime injuryEnd = today.AddDays(length);
 			int injuryType = 0;
 
@@ -109,11 +109,41 @@ namespace cyberio
 			Messages.Add(Messages.TRAINING_INJURY, new object[] { playerId, length, injuryEnd });
 		}
 
+		/// <summary>
+		/// Each attribute the drill trains goes up one, to at most Attributes.MAX_VALUE. The
+		/// player's attribute data (PlayerData.AttributesRank, kept in the save) then lists all
+		/// his engine values, so Attributes reads the raised ones. Keeper slots share numbers
+		/// with outfield ones, so a keeper in an outfield drill and an outfield player in the
+		/// goalkeeping drill leave those slots alone.
+		/// </summary>
 		static void ImprovePlayer(int playerId, int drillId)
 		{
-			// Raising the attributes the drill trains belongs to the training job (the managed
-			// players' attribute store).
-			throw new NotImplementedException();
+			PlayerData data;
+			if (!Game.instance.g_PlayerData.TryGetValue(playerId, out data))
+			{
+				return;
+			}
+			PlayerAttributes attributes = Attributes.GetAttributesForMatchEngine(playerId);
+			bool keeperDrill = drillId == TrainingDrills.GOALKEEPING_DRILL;
+			int[] values = (int[])attributes.attrs.Clone();
+			bool improved = false;
+			foreach (int slot in TrainingDrills.GetDrillAttributes(drillId))
+			{
+				bool keeperSlot = slot >= Attributes.GK_COMMAND_OF_AREA && slot <= Attributes.GK_SAVING_PENALTIES;
+				if (keeperSlot && attributes.isKeeper != keeperDrill)
+				{
+					continue;
+				}
+				if (values[slot] < Attributes.MAX_VALUE)
+				{
+					values[slot]++;
+					improved = true;
+				}
+			}
+			if (improved)
+			{
+				data.AttributesRank = string.Join(",", values.Select(v => v.ToString()).ToArray());
+			}
 		}
 	}
 }

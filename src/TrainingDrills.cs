@@ -26,6 +26,23 @@ namespace cyberio
 		// Facility id of each drill; -1 for the basic drills.
 		static readonly int[] DrillFacilities = { -1, -1, -1, -1, 68, 69, 70, 71, 72 };
 
+		public const int GOALKEEPING_DRILL = 7;
+
+		// The engine attribute slots (Attributes) each drill trains; the goalkeeping drill's are
+		// keeper slots.
+		static readonly int[][] DrillAttributes =
+		{
+			new int[] { Attributes.FINISHING, Attributes.MOVEMENT, Attributes.DRIBBLING, Attributes.LONGSHOTS },
+			new int[] { Attributes.MARKING, Attributes.TACKLING, Attributes.POSITIONING, Attributes.AERIAL },
+			new int[] { Attributes.PASSING, Attributes.LONGPASSING, Attributes.CROSSING, Attributes.CONTROL },
+			new int[] { Attributes.STAMINA, Attributes.PACE, Attributes.STRENGTH },
+			new int[] { Attributes.STAMINA, Attributes.STRENGTH },
+			new int[] { Attributes.PACE, Attributes.WORKRATE },
+			new int[] { Attributes.CONCENTRATION, Attributes.POSITIONING, Attributes.MARKING },
+			new int[] { Attributes.GK_HANDLING, Attributes.GK_SHOT_STOPPING, Attributes.GK_ONE_ON_ONES, Attributes.GK_COMMAND_OF_AREA },
+			new int[] { Attributes.STAMINA, Attributes.CONCENTRATION }
+		};
+
 		public static string getDrillName(int drillId)
 		{
 			if (drillId < 0 || drillId >= DrillNames.Length)
@@ -47,6 +64,18 @@ namespace cyberio
 				return -1;
 			}
 			return DrillFacilities[drillId];
+		}
+
+		/// <summary>
+		/// The attribute slots the drill trains; none for an unknown drill.
+		/// </summary>
+		public static int[] GetDrillAttributes(int drillId)
+		{
+			if (drillId < 0 || drillId >= DrillAttributes.Length)
+			{
+				return new int[0];
+			}
+			return DrillAttributes[drillId];
 		}
 
 		public static Sprite GetDrillSprite(int drillId)

@@ -689,7 +689,7 @@ namespace cyberio
 
             for (ind = 0; ind < subs[1].Count; ind++)
             {
-                match.matchStats.registerSub(homeAway, subs[1][ind], subs[0][ind], Mathf.Floor(match.time));
+                match.matchStats.registerSub(homeAway, subs[1][ind], subs[0][ind], Mathf.Floor(match.simTimeToMatchTime(match.time)));
             }
         }
 
