@@ -51,6 +51,8 @@ public class MatchDayTests
 		Tap("OverlayCanvasMatch/MatchOverlay/EndContinueButton");
 		RunUntil("GameCanvas/matchReportScreen/TopPanel/ScorePanel", 20);
 		reportScreen = TestScreen.Dump("GameCanvas");
+		RunUntil("Button OverlayCanvas/SideBar/Squad", 20);
+		Tap("GameCanvas/matchReportScreen/TopPanel/ContinueBtn");
 	}
 
 	[Fact]
@@ -73,6 +75,22 @@ public class MatchDayTests
 		Assert.Equal(stats.teams["away"].score, fixture.score[1]);
 		Assert.Contains("hometeamscore = " + fixture.score[0], reportScreen);
 		Assert.Contains("awayteamscore = " + fixture.score[1], reportScreen);
+	}
+
+	[Fact]
+	public void TheSideBarShowsTheSquadAndTheLeagueTable()
+	{
+		PlayFirstMatchDay();
+		var club = Game.GetCurrentUserClubID();
+
+		Tap("OverlayCanvas/SideBar/Squad");
+		Assert.Contains("= " + Player.GetName(ClubPlayer.GetPlayers(club)[0], false), TestScreen.Dump("GameCanvas"));
+
+		Tap("OverlayCanvas/SideBar/Tables");
+		var table = TestScreen.Dump("GameCanvas");
+		Assert.Contains("= " + Club.GetName(club), table);
+		foreach (var other in Game.instance.g_LeagueData[Club.GetLeagueDataId(club)].ClubIDs)
+			Assert.Contains("= " + Club.GetName(other), table);
 	}
 }
 
