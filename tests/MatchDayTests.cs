@@ -78,6 +78,27 @@ public class MatchDayTests
 	}
 
 	[Fact]
+	public void AQuickPlayedMatchDayEndsWithItsReport()
+	{
+		PlayFirstMatchDay();
+		var first = Game.instance.g_matchday_nextfix;
+		for (int i = 0; i < 30 && !TestScreen.Dump().Contains("Button GameCanvas/matchPreviewScreen/MiddlePanel/SkipMatch"); i++)
+			Tap("OverlayCanvas/BottomBar/ContinueBtn");
+
+		// The first tap shows the interstitial advert, the second plays the match.
+		Tap("GameCanvas/matchPreviewScreen/MiddlePanel/SkipMatch");
+		Tap("GameCanvas/matchPreviewScreen/MiddlePanel/SkipMatch");
+		RunUntil("GameCanvas/matchReportScreen/TopPanel/ScorePanel", 20);
+
+		var played = Game.instance.g_matchday_nextfix;
+		Assert.NotSame(first, played);
+		var report = TestScreen.Dump("GameCanvas/matchReportScreen");
+		Assert.Contains("hometeamscore = " + played.score[0], report);
+		Assert.Contains("awayteamscore = " + played.score[1], report);
+		Assert.Contains("teamname = " + Club.GetName(Game.GetCurrentUserClubID()), report);
+	}
+
+	[Fact]
 	public void TheSideBarShowsTheSquadAndTheLeagueTable()
 	{
 		PlayFirstMatchDay();
