@@ -80,8 +80,8 @@ namespace cyberio
 					PlayerPrefs.SetInt ("LastHighlightMode_1.0.5", 2);
 				}
 
-				// Listeners are added each time the screen is drawn and are never removed here, so
-				// repeated draws can stack handlers on the same buttons.
+				// The listeners of earlier draws are removed first, so one tap plays one match.
+				playMatchBtn.onClick.RemoveAllListeners ();
 				playMatchBtn.onClick.AddListener (delegate { 
 					//Set match speed and match highlights to the last value selected by the player
 					if(PlayerPrefs.HasKey ("LastMatchSpeed"))
@@ -99,6 +99,7 @@ namespace cyberio
 					ShowMatchOrAd(playMatchBtn);
 				} );
 
+				skipMatchBtn.onClick.RemoveAllListeners ();
 				skipMatchBtn.onClick.AddListener (delegate { 
 					//Set match speed and match highlights to skip settings
 					PlayerPrefs.SetInt ("MatchSpeed", 5);

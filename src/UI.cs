@@ -306,14 +306,6 @@ namespace cyberio
 					screenObject.GetComponent<ClubSearchScreen>().drawClubSearchScreen();
 					break;
 				case (int)SCREEN.MATCH_PREVIEW:
-					// DrawMatchPreview adds its play and quick play handlers at every draw: the
-					// earlier draws' are dropped first, so that one tap plays one match.
-					foreach (string buttonPath in new string[] { "TopPanel/PlayMatch", "MiddlePanel/SkipMatch" })
-					{
-						Button button = screenObject.transform.Find(buttonPath).GetComponent<Button>();
-						button.onClick.RemoveAllListeners();
-						button.onClick.AddListener(PlayButtonClickSound);
-					}
 					screenObject.GetComponent<MatchPreviewScreen>().DrawMatchPreview();
 					break;
 				case (int)SCREEN.MATCH_REPORT:
