@@ -267,19 +267,11 @@ namespace cyberio
 		{
 			Fixture f = new Fixture();
 			f.countryid = Club.GetAssociationID(home);
-			f.possession[0] = 0;
-			f.possession[1] = 0;
 			f.dateoffset = round;
 			f.competitiontype = Constants.COMPETITION_TYPE_CONTINENTAL;
 			f.competitionid = competitionid;
 			f.clubid[0] = home;
 			f.clubid[1] = away;
-			f.injury = new List<Injury>();
-			f.red = new List<GameEvent>();
-			f.yellow = new List<GameEvent>();
-			f.sub = new List<Sub>();
-			f.assist = new List<Assist>();
-			f.goal = new List<Goal>();
 			f.Time = date;
 			f.stadiumid = stadiumID;
 			Game.instance.g_season.Schedule.AddFixture(f, f.Time, true);

@@ -1120,6 +1120,18 @@ namespace cyberio
         #region Following the ball
 
         // what a kick is and who may play it
+        // A ball knocked away (no pass, no shot): it may go in, and nobody is offside from it.
+        cPlayResult resolveLooseKick(v3d from, v3d vel)
+        {
+            cKickPlan plan = new cKickPlan();
+            plan.kick = new p3d(from, vel);
+            plan.kicker = this;
+            plan.action = CONST.NONE;
+            plan.ignore = new List<cPlayer> { this };
+            plan.noOffside = true;
+            return resolveKick(plan);
+        }
+
         private class cKickPlan
         {
             public p3d kick;
@@ -2002,14 +2014,7 @@ namespace cyberio
             }
             v3d.normalize(d, false);
             v3d vel = new v3d(d.vx * speed, d.vy * speed, soccerEngine.rand.minMax(0.5f, 4f));
-            cKickPlan plan = new cKickPlan();
-            plan.kick = new p3d(from, vel);
-            plan.kicker = this;
-            plan.action = CONST.NONE;
-            plan.ignore = new List<cPlayer> { this };
-            plan.canScore = true;
-            plan.noOffside = true;
-            return resolveKick(plan);
+            return resolveLooseKick(from, vel);
         }
 
         /// <summary>
@@ -2387,14 +2392,7 @@ namespace cyberio
             v3d vel = new v3d(d.vx * speed, d.vy * speed, behind ? soccerEngine.rand.minMax(3f, 6f) : soccerEngine.rand.minMax(1f, 5f));
             v3d from = new v3d(ballPos.vx, ballPos.vy, Mathf.Max(0f, ballPos.vz));
             match.AddPlayerAnimation(this, ballPos.vz > 2.2f ? PlayerAnimation.OVER_BAR : PlayerAnimation.STANDING_SAVE, match.time);
-            cKickPlan plan = new cKickPlan();
-            plan.kick = new p3d(from, vel);
-            plan.kicker = this;
-            plan.action = CONST.NONE;
-            plan.ignore = new List<cPlayer> { this };
-            plan.canScore = true;
-            plan.noOffside = true;
-            return resolveKick(plan);
+            return resolveLooseKick(from, vel);
         }
 
         /// <summary>
