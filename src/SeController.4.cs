@@ -223,6 +223,11 @@ namespace cyberio
 
 			MatchViewType view = ShownView();
 			MatchViewTimes[view == MatchViewType.View_2D ? 0 : 1] += Time.deltaTime;
+			if (time == 0f)
+			{
+				// Hidden once the overlay's Start has labelled it; it shows at full time.
+				matchOverlay.transform.Find("EndContinueButton").gameObject.SetActive(false);
+			}
 
 			float step;
 			if (quickMatch)
@@ -709,7 +714,6 @@ namespace cyberio
 			overviewScreen.transform.Find("Goalscorers/HomeScorers").GetComponent<Text>().text = string.Empty;
 			overviewScreen.transform.Find("Goalscorers/AwayScorers").GetComponent<Text>().text = string.Empty;
 
-			matchOverlay.transform.Find("EndContinueButton").gameObject.SetActive(false);
 			tacticsControls.SetActive(false);
 			currentSkip = SkipReason.NONE;
 			HideSkipButton();

@@ -2,14 +2,15 @@ using cyberio;
 using UnityEngine;
 using Xunit;
 
-// A new career's first match day, as a player plays it: the name, New Game, the first slot, a club,
-// Continue until the match preview, Play Match, the match scene to full time, back to the menu.
+// A new career's first match day, as a player plays it: the name, a look at the data packs that the
+// settings offer, New Game, the first slot, a club, Continue until the match preview, Play Match, the
+// match scene to full time, back to the menu.
 [Collection("started game")]
 public class MatchDayTests
 {
 	const string Modal = "OverlayCanvas/ModalPanel(Clone)/";
 	static bool played;
-	static string managerScreen, fullTimeScreen, reportScreen;
+	static string dataPackScreen, managerScreen, fullTimeScreen, reportScreen;
 	static Fixture fixture;
 	static cMatchStats stats;
 
@@ -32,6 +33,11 @@ public class MatchDayTests
 		played = true;
 		TestScreen.Type(Modal + "UsernameModal(Clone)/BottomPanel/InfoPanel/NameInputField", "Alex Morgan");
 		Tap(Modal + "UsernameModal(Clone)/BottomPanel/InfoPanel/Confirm");
+		Tap("GameCanvas/startScreen/SettingsBtn");
+		Tap(Modal + "SettingsModal/BottomPanel/SettingsContents/DataPack/Button");
+		dataPackScreen = TestScreen.Dump(Modal + "DataPackModal");
+		Tap(Modal + "DataPackModal/TopPanel/CloseBtn");
+		Tap(Modal + "SettingsModal/TopPanel/CloseBtn");
 		Tap("GameCanvas/startScreen/NewGameBtn");
 		Tap(Modal + "SaveLoadModal(Clone)/BottomPanel/ScrollView/Content/Slot0");
 		Tap(Modal + "SaveLoadModal(Clone)/BottomPanel/ScrollView/Content/Club3");
@@ -53,6 +59,17 @@ public class MatchDayTests
 		reportScreen = TestScreen.Dump("GameCanvas");
 		RunUntil("Button OverlayCanvas/SideBar/Squad", 20);
 		Tap("GameCanvas/matchReportScreen/TopPanel/ContinueBtn");
+	}
+
+	[Fact]
+	public void TheSettingsOpenTheDataPackChooserWithThePacksOnOffer()
+	{
+		PlayFirstMatchDay();
+
+		Assert.Contains("DataPackModal/TopPanel = Choose Data Pack", dataPackScreen);
+		Assert.Contains("ScrollView/Content/16/Text = Ultra World Pack", dataPackScreen);
+		Assert.Contains("NoDataPack/Text = No Data Pack", dataPackScreen);
+		Assert.Contains("RandomPack/Text = Default", dataPackScreen);
 	}
 
 	[Fact]
@@ -112,6 +129,27 @@ public class MatchDayTests
 		Assert.Contains("= " + Club.GetName(club), table);
 		foreach (var other in Game.instance.g_LeagueData[Club.GetLeagueDataId(club)].ClubIDs)
 			Assert.Contains("= " + Club.GetName(other), table);
+	}
+	[Fact]
+	public void AReserveTakesThePlaceOfTheFirstTeamPlayerPickedInTheSquadPopUp()
+	{
+		PlayFirstMatchDay();
+		var club = Game.GetCurrentUserClubID();
+		var players = ClubPlayer.GetPlayers(club);
+		int reserve = players[0], picked = players[1];
+		Player.SetReserveTeam(reserve, false);
+
+		Tap("OverlayCanvas/SideBar/Squad");
+		Tap("GameCanvas/squadScreen/SquadContainer/ScrollView/SquadPanel/Player" + reserve + "/PlayerContent/Button");
+		const string rows = Modal + "SquadModal(Clone)/BottomPanel/SquadContainer/ScrollView/SquadPanel/";
+		var popUp = TestScreen.Dump(Modal + "SquadModal(Clone)");
+		foreach (var player in players)
+			Assert.Equal(player != reserve, popUp.Contains(rows + "Player" + player + "/PlayerContent/PlayerName = " + Player.GetName(player, false)));
+
+		Tap(rows + "Player" + picked + "/PlayerContent/Button");
+		Assert.True(Player.GetFirstTeam(reserve));
+		Assert.False(Player.GetFirstTeam(picked));
+		Player.MoveToFirstTeamNewPlayer(picked);
 	}
 }
 

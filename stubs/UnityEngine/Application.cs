@@ -192,13 +192,32 @@ namespace UnityEngine
 			if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
 				asset = file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
 			else if (type == typeof(GameObject) || type == typeof(Object))
-				asset = GameObject.Asset(Path.GetFileName(path));
+				asset = Prefab(path);
 			else if (typeof(Component).IsAssignableFrom(type))
-				asset = GameObject.Asset(Path.GetFileName(path)).GetComponent(type);
+				asset = Prefab(path).GetComponent(type);
 			else
 				asset = (Object)Activator.CreateInstance(type, true);
 			if (asset != null) asset.name = Path.GetFileName(path);
 			return assets[key] = asset;
+		}
+		// A prefab's blank placeholder. A layout beside it ("Name.layout.txt") names, a line each, a part
+		// that the prefab holds ("Part/Path"), or a part and all its children ("Part/Path: Child, Child (1)";
+		// an empty path is the prefab itself), so a Find below that part answers exactly.
+		static GameObject Prefab(string path)
+		{
+			var prefab = GameObject.Asset(Path.GetFileName(path));
+			var layout = FindFile(path + ".layout.txt");
+			if (layout == null) return prefab;
+			var exact = new List<GameObject>();
+			foreach (var line in File.ReadAllLines(layout).Select(l => l.Split(':')).Where(l => l[0].Trim().Length > 0 || l.Length > 1))
+			{
+				var part = prefab.transform.Find(line[0].Trim());
+				if (line.Length < 2) continue;
+				foreach (var child in line[1].Split(',').Select(c => c.Trim()).Where(c => c.Length > 0)) part.Find(child);
+				exact.Add(part.gameObject);
+			}
+			foreach (var part in exact) part.exact = true;
+			return prefab;
 		}
 		public static T[] LoadAll<T>(string path) where T : Object { var one = Load<T>(path); return one == null ? new T[0] : new[] { one }; }
 		public static void UnloadUnusedAssets() { }

@@ -1,6 +1,7 @@
-// Stand-in for the engine's GameObject and its scene graph. A scene is not loaded from a file: a Find of a
-// path that is not there makes a blank placeholder at that path, and GetComponent on a placeholder adds
-// the component asked for, so the scene fills in as the scripts ask for it.
+// Stand-in for the engine's GameObject and its scene graph. A scene is not loaded from a file: it holds
+// what the host's set-up makes. Below it, a Transform.Find of a child that is not there makes a blank
+// placeholder, and GetComponent on a placeholder adds the component asked for, so the scene's unwritten
+// parts fill in as the scripts ask for them; GameObject.Find finds only what is there.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +18,8 @@ namespace UnityEngine
 		internal bool keepOnLoad;
 		// Made by the stand-in for a path or a prefab that no file holds.
 		internal bool placeholder;
+		// A part whose children a prefab's layout lists: a Find below it makes nothing.
+		internal bool exact;
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 		public bool isStatic { get; set; }
@@ -91,19 +94,19 @@ namespace UnityEngine
 				foreach (var g in c.gameObject.Tree()) yield return g;
 		}
 
-		// A name finds the first active object so named; a path with '/' runs from a root. An object
-		// missing on the path is made as a blank placeholder.
+		// The first active object so named, or at the end of a path of names (from a root where the path
+		// starts with '/'); null when there is none, as the engine answers. Nothing is made on the way.
 		public static GameObject Find(string name)
 		{
-			var absolute = name.StartsWith("/");
 			var parts = name.Trim('/').Split('/');
-			if (parts.Length == 1 && !absolute)
-			{
-				var found = All().Where(g => g.name == name).ToList();
-				return found.FirstOrDefault(g => g.activeInHierarchy) ?? found.FirstOrDefault() ?? Placeholder(name, null);
-			}
-			var root = roots.FirstOrDefault(g => g.name == parts[0] && g.activeSelf) ?? roots.FirstOrDefault(g => g.name == parts[0]) ?? Placeholder(parts[0], null);
-			return parts.Length == 1 ? root : root.transform.Find(string.Join("/", parts.Skip(1))).gameObject;
+			return All().FirstOrDefault(g => g.activeInHierarchy && g.IsAt(parts, parts.Length - 1, name.StartsWith("/")));
+		}
+		bool IsAt(string[] parts, int i, bool fromRoot)
+		{
+			if (this.name != parts[i]) return false;
+			var p = transform.parentValue;
+			if (i == 0) return !fromRoot || p == null;
+			return p != null && p.gameObject.IsAt(parts, i - 1, fromRoot);
 		}
 		public static GameObject FindWithTag(string tag) { return All().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
 		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }

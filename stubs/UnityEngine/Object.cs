@@ -108,7 +108,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var dst = new GameObject(src.name, true) { activeSelfValue = src.activeSelf, tag = src.tag, layer = src.layer, placeholder = src.placeholder };
+			var dst = new GameObject(src.name, true) { activeSelfValue = src.activeSelf, tag = src.tag, layer = src.layer, placeholder = src.placeholder, exact = src.exact };
 			map[src] = dst;
 			foreach (var c in src.components)
 			{

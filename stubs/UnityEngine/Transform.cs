@@ -1,5 +1,5 @@
 // Stand-in for the engine's Transform and RectTransform: the hierarchy, Find by relative path (a missing
-// object on the path is made as a blank placeholder), and positions, rotations and sizes kept as plain
+// object on the path is made as a blank placeholder, unless a prefab's layout lists its parent's children), and positions, rotations and sizes kept as plain
 // values. Every object's transform is a RectTransform, as on a UI canvas.
 using System;
 using System.Collections;
@@ -30,7 +30,7 @@ namespace UnityEngine
 		// A placeholder has what is asked of it: its missing children are made blank.
 		public Transform GetChild(int index)
 		{
-			while (gameObject.placeholder && index >= children.Count) GameObject.Placeholder("Child" + children.Count, this);
+			while (gameObject.placeholder && !gameObject.exact && index >= children.Count) GameObject.Placeholder("Child" + children.Count, this);
 			return children[index];
 		}
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
@@ -61,7 +61,8 @@ namespace UnityEngine
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
 
-		// A path relative to this object, inactive children included; what is missing is made as a placeholder.
+		// A path relative to this object, inactive children included; what is missing is made as a placeholder,
+		// but below a part that a layout lists the children of, a missing child is null.
 		public Transform Find(string path)
 		{
 			var t = this;
@@ -69,6 +70,7 @@ namespace UnityEngine
 			{
 				if (part.Length == 0) continue;
 				var next = t.children.FirstOrDefault(c => c.name == part);
+				if (next == null && t.gameObject.exact) return null;
 				t = next ?? GameObject.Placeholder(part, t).transform;
 			}
 			return t;
