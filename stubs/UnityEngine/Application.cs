@@ -178,7 +178,8 @@ namespace UnityEngine
 			var dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
 			if (!Directory.Exists(dir)) return null;
 			var name = Path.GetFileName(path);
-			return Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileName(f) == name || Path.GetFileNameWithoutExtension(f) == name);
+			// The engine matches a path in any case.
+			return Directory.GetFiles(dir).FirstOrDefault(f => string.Equals(Path.GetFileName(f), name, StringComparison.OrdinalIgnoreCase) || string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase));
 		}
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
@@ -197,17 +198,19 @@ namespace UnityEngine
 				asset = Prefab(path).GetComponent(type);
 			else
 				asset = (Object)Activator.CreateInstance(type, true);
-			if (asset != null) asset.name = Path.GetFileName(path);
+			if (asset != null && asset.name == null) asset.name = Path.GetFileName(path);
 			return assets[key] = asset;
 		}
-		// A prefab's blank placeholder. A layout beside it ("Name.layout.txt") names, a line each, a part
-		// that the prefab holds ("Part/Path"), or a part and all its children ("Part/Path: Child, Child (1)";
-		// an empty path is the prefab itself), so a Find below that part answers exactly.
+		// A prefab's blank placeholder. A layout beside it ("Name.layout.txt", which gives the prefab its name
+		// as written there) names, a line each, a part that the prefab holds ("Part/Path"), or a part and all
+		// its children ("Part/Path: Child, Child (1)"; an empty path is the prefab itself), so a Find below
+		// that part answers exactly.
 		static GameObject Prefab(string path)
 		{
 			var prefab = GameObject.Asset(Path.GetFileName(path));
 			var layout = FindFile(path + ".layout.txt");
 			if (layout == null) return prefab;
+			prefab.name = Path.GetFileName(layout).Substring(0, Path.GetFileName(layout).Length - ".layout.txt".Length);
 			var exact = new List<GameObject>();
 			foreach (var line in File.ReadAllLines(layout).Select(l => l.Split(':')).Where(l => l[0].Trim().Length > 0 || l.Length > 1))
 			{
