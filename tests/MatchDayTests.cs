@@ -2,15 +2,15 @@ using cyberio;
 using UnityEngine;
 using Xunit;
 
-// A new career's first match day, as a player plays it: the name, a look at the data packs that the
-// settings offer, New Game, the first slot, a club, Continue until the match preview, Play Match, the
-// match scene to full time, back to the menu.
+// A new career's first match day, as a player plays it: the name, the data packs that the settings offer
+// (the "Default" pack tried, then the first one taken again), New Game, the first slot, a club, Continue
+// until the match preview, Play Match, the match scene to full time, back to the menu.
 [Collection("started game")]
 public class MatchDayTests
 {
 	const string Modal = "OverlayCanvas/ModalPanel(Clone)/";
 	static bool played;
-	static string dataPackScreen, managerScreen, fullTimeScreen, reportScreen;
+	static string dataPackScreen, defaultPackNames, managerScreen, fullTimeScreen, reportScreen;
 	static Fixture fixture;
 	static cMatchStats stats;
 
@@ -36,8 +36,11 @@ public class MatchDayTests
 		Tap("GameCanvas/startScreen/SettingsBtn");
 		Tap(Modal + "SettingsModal/BottomPanel/SettingsContents/DataPack/Button");
 		dataPackScreen = TestScreen.Dump(Modal + "DataPackModal");
-		Tap(Modal + "DataPackModal/TopPanel/CloseBtn");
-		Tap(Modal + "SettingsModal/TopPanel/CloseBtn");
+		Tap(Modal + "DataPackModal/BottomPanel/RandomPack");
+		defaultPackNames = Club.GetName(1) + ", " + Player.GetName(Club.GetPlayers(1)[0], false);
+		Tap("GameCanvas/startScreen/SettingsBtn");
+		Tap(Modal + "SettingsModal/BottomPanel/SettingsContents/DataPack/Button");
+		Tap(Modal + "DataPackModal/BottomPanel/ScrollView/Content/16");
 		Tap("GameCanvas/startScreen/NewGameBtn");
 		Tap(Modal + "SaveLoadModal(Clone)/BottomPanel/ScrollView/Content/Slot0");
 		Tap(Modal + "SaveLoadModal(Clone)/BottomPanel/ScrollView/Content/Club3");
@@ -70,6 +73,15 @@ public class MatchDayTests
 		Assert.Contains("ScrollView/Content/16/Text = Ultra World Pack", dataPackScreen);
 		Assert.Contains("NoDataPack/Text = No Data Pack", dataPackScreen);
 		Assert.Contains("RandomPack/Text = Default", dataPackScreen);
+	}
+
+	[Fact]
+	public void AChosenDataPackIsDownloadedAndRenamesTheClubsAndPlayers()
+	{
+		PlayFirstMatchDay();
+
+		Assert.Equal("Northport Athletic, Gary Baker", defaultPackNames);
+		Assert.Equal("Northport City", Club.GetName(1));
 	}
 
 	[Fact]

@@ -23,3 +23,33 @@ public class ShopTests
 		Assert.True(Buy(true) > 0);
 	}
 }
+
+[Collection("started game")]
+public class FreePackTests
+{
+	// Opens the first free pack as the bonus pop-up does; true when the toast tells that it was refused.
+	static bool Refused()
+	{
+		ModalController.Instance().openPack(1);
+		PlayerLoop.Run(5);
+		return TestScreen.Dump("OverlayCanvas/Toast").Contains(Translation.GetText("error-server"));
+	}
+
+	[Fact]
+	public void AFreePackIsGivenOnceThenRefusedUntilItsCooldownHasPassed()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		var customer = Host.Program.server.Find(c => c.CustomerID.ToString() == PlayerPrefs.GetString("prefservercid"));
+
+		Assert.False(Refused());
+		var given = Game.instance.freePackDate;
+		Assert.Equal(customer.FreePackDate, given);
+		Assert.True(Refused());
+		Assert.Equal(given, Game.instance.freePackDate);
+
+		customer.FreePackDate -= 4 * 3600;
+		PlayerLoop.Run(90);
+		Assert.False(Refused());
+		Assert.True(Game.instance.freePackDate >= given);
+	}
+}
