@@ -394,19 +394,20 @@ namespace cyberio
 		}
 
 		/// <summary>
-		/// The club's division (1 is the top), or 0 for a club in no league.
+		/// The club's division counted from 0 for the top (a league's Division less one), or 0 for a
+		/// club in no league.
 		/// </summary>
 		public static byte GetDivision(short clubID)
 		{
 			League league = GetSeasonLeague(clubID);
 			if (league != null)
 			{
-				return league.Division;
+				return (byte)Math.Max(0, league.Division - 1);
 			}
 			LeagueData leagueData;
 			if (Game.instance.g_LeagueData.TryGetValue(GetLeagueDataId(clubID), out leagueData))
 			{
-				return leagueData.Division;
+				return (byte)Math.Max(0, leagueData.Division - 1);
 			}
 			return 0;
 		}

@@ -445,6 +445,10 @@ namespace cyberio
 			if (winners.Count < 2)
 			{
 				comp.Status = ContinentalCompStatus.Complete;
+				if (winners.Count == 1)
+				{
+					Game.instance.RecordTrophy(comp.name, winners[0], int.Parse(seasonid.Substring(seasonid.Length - 4)));
+				}
 				return;
 			}
 			comp.ScheduleKnockoutRound();

@@ -274,6 +274,7 @@ namespace cyberio
 				if (cup.InCup.Count == 1 && !string.IsNullOrEmpty(cup.SeasonID))
 				{
 					Season.CreateOrGetSeasonLog(cup.AssocID, cup.SeasonID).CupWinners[cup.CompetitionID] = cup.InCup[0];
+					Game.instance.RecordTrophy(cup.Name, cup.InCup[0], Association.GetSeasonStartDate(cup.AssocID, cup.SeasonID).Year);
 				}
 				return;
 			}

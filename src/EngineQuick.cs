@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace cyberio
 {
@@ -149,6 +150,7 @@ namespace cyberio
 			{
 				PlayCards(sides[side]);
 				PlaySubs(sides[side]);
+				PlayInjury(sides[side], fixture);
 			}
 			for (int side = 0; side < 2; side++)
 			{
@@ -314,6 +316,36 @@ namespace cyberio
 					side.AddEvent(side.reds, slot, minute);
 				}
 			}
+		}
+
+		// The injuries the match engine knows, for their severities.
+		static readonly cInjuries injuries = new cInjuries(null);
+
+		/// <summary>
+		/// In about one match in five a player on the pitch is hurt: a knock most often, rarely a
+		/// long injury, out for the days its severity gives.
+		/// </summary>
+		static void PlayInjury(SideState side, Fixture fixture)
+		{
+			if (Rand() >= 0.2f)
+			{
+				return;
+			}
+			int minute = 1 + RandInt(MATCH_MINUTES);
+			int slot = side.PickOnPitch(minute, false, -1);
+			if (slot < 0)
+			{
+				return;
+			}
+			float roll = Rand();
+			int severity = roll < 0.45f ? 1 : roll < 0.75f ? 2 : roll < 0.9f ? 3 : roll < 0.97f ? 4 : 5;
+			List<int> types = injuries.data.Where(d => d.Value.severity == severity).Select(d => d.Key).ToList();
+			Injury injury = new Injury();
+			injury.time = minute;
+			injury.playerid = side.squad[slot];
+			injury.type = types[RandInt(types.Count)];
+			injury.length = cInjuries.minDays[severity] + RandInt(cInjuries.maxDays[severity] - cInjuries.minDays[severity] + 1);
+			fixture.injury.Add(injury);
 		}
 
 		static void PlayGoals(SideState side, int numGoals, List<Goal> goals, List<Assist> assists)

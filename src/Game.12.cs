@@ -24,6 +24,19 @@ namespace cyberio
 			SceneManager.sceneLoaded -= OnSceneLoaded;
 		}
 
+		/// <summary>
+		/// A competition's winner goes into the trophy cabinet, under the season's starting year.
+		/// </summary>
+		public void RecordTrophy(string name, short clubID, int year)
+		{
+			Trophy trophy;
+			if (name != null && g_trophies.TryGetValue(name, out trophy))
+			{
+				trophy.ClubIDs.Add(clubID);
+				trophy.Years.Add(year);
+			}
+		}
+
 		// Back in the menu scene (build index 1) after a match, the career resumes.
 		void OnSceneLoaded(Scene scene, LoadSceneMode mode)
 		{

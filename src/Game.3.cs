@@ -737,6 +737,7 @@ namespace cyberio
 
 		ManagedCountry = Club.GetAssociationID (managedClubDataId);
 		cyberio.ManagedClub.Init (this.ManagedClub[instance.g_currUser], managedClubDataId, null, null, true);
+		Transfers.SendTransferWindowInfoMessages (ManagedCountry);
 
 			instance.ManagedProfile.ResetConfidenceAndExpectations ();
 

@@ -213,6 +213,7 @@ namespace cyberio
                                 yield return Ninja.JumpToUnity;
                                 TeamOfTheMonth(false);
                                 TeamOfTheSeason(true);
+                                BestPlayerOfTheMonth();
                                 yield return Ninja.JumpBack;
                             }
 

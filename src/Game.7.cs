@@ -175,6 +175,10 @@ namespace cyberio
                     Messages.Add(1004, new object[] { g_TeamOfTheMonth[year] });
                 }
                 Season.Init(newseasonid, g_season, associd, Association.GetSeasonStartDate(associd, newseasonid), false);
+                if (associd == ManagedCountry)
+                {
+                    Transfers.SendTransferWindowInfoMessages(associd);
+                }
 
                 // The counters and analytics events fire once per call, however many associations
                 // roll over in the same month.

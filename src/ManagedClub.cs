@@ -172,11 +172,13 @@ namespace cyberio
 
 		static void RefreshPlayerStatus(ManagedClub mc)
 		{
-			mc.PlayerStatus = new Dictionary<int, PlayerStatusInfo>();
+			// Each player's status is read while the club still holds it.
+			Dictionary<int, PlayerStatusInfo> status = new Dictionary<int, PlayerStatusInfo>();
 			foreach (int playerId in ClubPlayer.GetPlayers(mc.ClubID))
 			{
-				mc.PlayerStatus[playerId] = Player.GetStatus(playerId);
+				status[playerId] = Player.GetStatus(playerId);
 			}
+			mc.PlayerStatus = status;
 		}
 	}
 }

@@ -119,13 +119,7 @@ namespace cyberio
 					return true;
 
 				case FLOWPOS_PREVIEW:
-					if (game.SkipMatch)
-					{
-						EngineQuick.PlayFixture(fixture);
-						FinishManagedFixture();
-						game.nextScreen = (int)UI.SCREEN.MATCH_REPORT;
-						return true;
-					}
+					// Quick Play too goes to the match scene, which plays it in its quick mode.
 					game.g_matchday_saveseed = game.Random.GetSeed();
 					Game.LoadFixtureToSE(fixture, game.g_fixtureTime, game.g_matchday_saveseed);
 					game.ReturningFromMatchday = true;
@@ -205,6 +199,12 @@ namespace cyberio
 			if (fixture.competitiontype == (int)Fixture.CompetitionTypes.LeagueFixture)
 			{
 				UpdateLeagueTable(fixture);
+			}
+			// A win earns the manager points, shown with the offer to double them.
+			int side = fixture.clubid[0] == Game.GetCurrentUserClubID() ? 0 : 1;
+			if (fixture.score[side] > fixture.score[1 - side])
+			{
+				game.AddManagerPoints(Constants.CONST_MANAGER_REWARD_WIN_MATCH, true);
 			}
 			game.g_matchday_flowpos = FLOWPOS_REPORT;
 		}

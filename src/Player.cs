@@ -28,7 +28,8 @@ namespace cyberio
 
 		public const byte DEFAULT_MORALE = 7;
 		public const byte MAX_MORALE = 10;
-		public const int FIRST_TEAM_SIZE = 25;
+		// The squad code keeps 20 fit players in the first team (Game.SquadHealthCheck).
+		public const int FIRST_TEAM_SIZE = 20;
 		public const int RETIREMENT_AGE = 34;
 
 		// Message types sent by the player rules (the Messages catalogue must know them).
@@ -666,7 +667,7 @@ namespace cyberio
 
 		/// <summary>
 		/// Sets up every player's state for a new career: full fitness, neutral morale, and the
-		/// 25 best-rated players of each club in its first team.
+		/// FIRST_TEAM_SIZE best-rated players of each club in its first team.
 		/// </summary>
 		public static void InitPlayerProfiles()
 		{

@@ -136,6 +136,9 @@ namespace cyberio
 			}
 
 			NameManager(Game.instance);
+			// A saved squad is checked against the clubs' lists and the retired players.
+			Game.CheckManagedClubPlayers();
+			Game.CheckManagedRetiredPlayers();
 			ui.HideGenericLoading();
 			ui.DrawInGameUI();
 		}

@@ -243,6 +243,7 @@ namespace cyberio
 					continue;
 				}
 				leagueData.Honours[startYear] = table[0];
+				game.RecordTrophy(leagueData.Name, table[0], startYear);
 
 				bool hasUpper = league.Division > 1;
 				bool hasLower = league.Division < log.Leagues.Count;

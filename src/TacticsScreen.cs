@@ -85,7 +85,8 @@ namespace cyberio
 			bool used = boost != null && boost.DidUsePreMatchBoost();
 
 			Button boostBtn = panel.Find("BoostBtn").GetComponent<Button>();
-			boostBtn.gameObject.SetActive(!used && !isMatch);
+			// Offered while the managed match is next, the fixture whose players it picks from.
+			boostBtn.gameObject.SetActive(!used && !isMatch && Game.instance.g_matchday_flowpos == Matchday.FLOWPOS_PREVIEW);
 			boostBtn.transform.Find("Text").GetComponent<Text>().text = Translation.GetText("boost-rating");
 			boostBtn.onClick.RemoveAllListeners();
 			boostBtn.onClick.AddListener(() =>

@@ -388,6 +388,8 @@ namespace cyberio
 		/// <summary>
 		/// Tells the managed club of the association's windows over the coming year: a message
 		/// now if one is open, and messages scheduled for each opening and deadline day ahead.
+		/// A window already told of, or whose message waits, is not told again, so this runs at
+		/// every new season too.
 		/// </summary>
 		public static void SendTransferWindowInfoMessages(int associationID)
 		{
@@ -408,20 +410,28 @@ namespace cyberio
 					{
 						continue;
 					}
-					if (open <= today)
+					bool told = Told(MESSAGE_TRANSFER_WINDOW_OPEN, associationID, close);
+					if (open <= today && !told)
 					{
 						Messages.Add(MESSAGE_TRANSFER_WINDOW_OPEN, new object[] { associationID, close });
 					}
-					else
+					else if (!told)
 					{
 						Game.instance.ScheduleMessage(new object[] { MESSAGE_TRANSFER_WINDOW_OPEN, associationID, close }, open);
 					}
-					if (close > today)
+					if (close > today && !Told(MESSAGE_TRANSFER_DEADLINE_DAY, associationID, close))
 					{
 						Game.instance.ScheduleMessage(new object[] { MESSAGE_TRANSFER_DEADLINE_DAY, associationID, close }, close);
 					}
 				}
 			}
+		}
+
+		static bool Told(short type, int associationID, DateTime close)
+		{
+			string told = type + "|" + associationID + "|" + close;
+			return Game.instance.g_scheduledMessages.Any(m => string.Join("|", m.typeAndParams) == told)
+				|| Game.GetCurrentUserClub(Game.instance.g_currUser).messages.Any(m => m.Type + "|" + string.Join("|", m.Params) == told);
 		}
 
 		/// <summary>

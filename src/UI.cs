@@ -475,6 +475,12 @@ namespace cyberio
 			continueBtn.onClick.RemoveAllListeners();
 			continueBtn.onClick.AddListener(() =>
 			{
+				// Before a managed match its preview's own buttons start it; Continue goes back there.
+				if (Game.instance.g_matchday_flowpos == Matchday.FLOWPOS_PREVIEW)
+				{
+					ChangeScreen((int)SCREEN.MATCH_PREVIEW, null);
+					return;
+				}
 				StartCoroutine(ContinueButtonClick(continueBtn));
 			});
 

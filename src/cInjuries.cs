@@ -55,8 +55,8 @@ namespace cyberio
 		public Dictionary<int, cInjuredPart> data = new Dictionary<int, cInjuredPart>();
 
 		// days out for each severity (index = severity)
-		private static readonly int[] minDays = { 0, 1, 4, 14, 35, 90 };
-		private static readonly int[] maxDays = { 0, 3, 13, 34, 89, 200 };
+		internal static readonly int[] minDays = { 0, 1, 4, 14, 35, 90 };
+		internal static readonly int[] maxDays = { 0, 3, 13, 34, 89, 200 };
 
 		private cSoccerEngine soccerEngine;
 

@@ -46,8 +46,7 @@ public class MatchDayTests
 		Tap(Modal + "SaveLoadModal(Clone)/BottomPanel/ScrollView/Content/Club3");
 		PlayerLoop.Run(60);
 		managerScreen = TestScreen.Dump();
-		for (int i = 0; i < 20 && !TestScreen.Dump().Contains("Button GameCanvas/matchPreviewScreen/TopPanel/PlayMatch"); i++)
-			Tap("OverlayCanvas/BottomBar/ContinueBtn");
+		ContinueToThePreview();
 
 		// The first tap shows the interstitial advert, the second plays the match.
 		Tap("GameCanvas/matchPreviewScreen/TopPanel/PlayMatch");
@@ -107,24 +106,42 @@ public class MatchDayTests
 	}
 
 	[Fact]
-	public void AQuickPlayedMatchDayEndsWithItsReport()
+	public void AQuickPlayedMatchDayGoesThroughTheMatchScenesQuickModeToItsReport()
 	{
 		PlayFirstMatchDay();
 		var first = Game.instance.g_matchday_nextfix;
-		for (int i = 0; i < 30 && !TestScreen.Dump().Contains("Button GameCanvas/matchPreviewScreen/MiddlePanel/SkipMatch"); i++)
-			Tap("OverlayCanvas/BottomBar/ContinueBtn");
+		var gamesPlayed = Game.NumGamePlayed;
+		ContinueToThePreview();
 
 		// The first tap shows the interstitial advert, the second plays the match.
 		Tap("GameCanvas/matchPreviewScreen/MiddlePanel/SkipMatch");
 		Tap("GameCanvas/matchPreviewScreen/MiddlePanel/SkipMatch");
+		RunUntil("Button OverlayCanvasMatch/QuickMatchScreen/EndContinueButton", 60);
+		var quickMatch = TestScreen.Dump("OverlayCanvasMatch/QuickMatchScreen");
+		Tap("OverlayCanvasMatch/QuickMatchScreen/EndContinueButton");
 		RunUntil("GameCanvas/matchReportScreen/TopPanel/ScorePanel", 20);
 
 		var played = Game.instance.g_matchday_nextfix;
 		Assert.NotSame(first, played);
+		Assert.Contains("Scores/HomeScore = " + played.score[0], quickMatch);
+		Assert.Equal(gamesPlayed + 1, Game.NumGamePlayed);
 		var report = TestScreen.Dump("GameCanvas/matchReportScreen");
 		Assert.Contains("hometeamscore = " + played.score[0], report);
 		Assert.Contains("awayteamscore = " + played.score[1], report);
 		Assert.Contains("teamname = " + Club.GetName(Game.GetCurrentUserClubID()), report);
+
+		// The next match day's preview shows its advert again before the match.
+		RunUntil("Button OverlayCanvas/SideBar/Squad", 20);
+		Tap("GameCanvas/matchReportScreen/TopPanel/ContinueBtn");
+		ContinueToThePreview();
+		Tap("GameCanvas/matchPreviewScreen/TopPanel/PlayMatch");
+		Assert.Contains("Button GameCanvas/matchPreviewScreen/TopPanel/PlayMatch", TestScreen.Dump());
+	}
+
+	static void ContinueToThePreview()
+	{
+		for (int i = 0; i < 30 && !TestScreen.Dump().Contains("Button GameCanvas/matchPreviewScreen/TopPanel/PlayMatch"); i++)
+			Tap("OverlayCanvas/BottomBar/ContinueBtn");
 	}
 
 	[Fact]
