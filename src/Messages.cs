@@ -129,6 +129,11 @@ namespace cyberio
 				case Transfers.MESSAGE_RETIREMENT_WARNING:
 					values.Add("Players", PlayerNames(Arg(args, 0)));
 					break;
+				case Transfers.MESSAGE_OFFER_ACCEPTED:
+				case Transfers.MESSAGE_OFFER_REJECTED:
+					values.Add("Player", PlayerName(Arg(args, 0)));
+					values.Add("Club", ClubName(Arg(args, 1)));
+					break;
 				case Transfers.MESSAGE_TRANSFER_WINDOW_OPEN:
 				case Transfers.MESSAGE_TRANSFER_DEADLINE_DAY:
 					values.Add("Country", Arg(args, 0) == null ? string.Empty : CountryData.GetName(Convert.ToInt32(Arg(args, 0))));

@@ -62,6 +62,14 @@ namespace cyberio
 			details.Find("Morale/Title").GetComponent<Text>().text = Translation.GetText("Squad-Morale");
 			details.Find("Morale/Value").GetComponent<Text>().text = Player.GetMoraleName(Player.GetMorale(playerID, currentDate));
 			details.Find("Morale/Image").GetComponent<Image>().sprite = UI.GetInstance().GetMoralSprite(Player.GetMorale(playerID, currentDate));
+
+			// Another club's player can be made an offer for.
+			GameObject offer = transform.Find("BottomPanel/ContractOffer").gameObject;
+			offer.SetActive(clubID != 0 && clubID != Game.GetCurrentUserClubID());
+			if (offer.activeSelf)
+			{
+				offer.GetComponent<PlayerProfileContractScreen>().DrawOffer();
+			}
 		}
 
 		/// <summary>

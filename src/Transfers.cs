@@ -20,11 +20,17 @@ namespace cyberio
 		public const short MESSAGE_TRANSFER_WINDOW_OPEN = 1014;
 		public const short MESSAGE_TRANSFER_DEADLINE_DAY = 1015;
 		public const short MESSAGE_RETIREMENT_WARNING = 1016;
+		public const short MESSAGE_OFFER_ACCEPTED = 1017;
+		public const short MESSAGE_OFFER_REJECTED = 1018;
 
 		public const int BIG_PLAYERS = 100;
 		public const int TRANSFER_BAN_DAYS = 90;
-		public const int MIN_SQUAD = 20;
-		public const int MAX_SQUAD = 32;
+		// Squads hold 20 to 23 players: a club above 20 lists one, a club below 22 buys one.
+		public const int MIN_SQUAD = 22;
+		public const int MAX_SQUAD = 20;
+		public const int LOAN_AGE = 23;
+		// A listed player is sold for this share of his value.
+		const double LISTED_PRICE = 0.8;
 
 		private static List<int> bigPlayers;
 		private static List<int> loanList = new List<int>();
@@ -466,17 +472,20 @@ namespace cyberio
 
 		/// <summary>
 		/// One round of the market: loans that have run their course end, the best-players list
-		/// is rebuilt, and while its association's window is open each club other than the managed
-		/// one makes at most one move: with more than 32 players it lists its lowest-rated one;
-		/// with fewer than 20 it buys the best transfer-listed player of another club (not the
-		/// managed club, not banned) rated no more than 3 above its average, at his value.
-		/// True when the managed club must be told of something (nothing yet).
+		/// is rebuilt, the managed club's offers of earlier days are answered, and while its
+		/// association's window is open each club other than the managed one makes at most one
+		/// move: with more than MAX_SQUAD players it lists its lowest-rated one, and its youngest
+		/// player under LOAN_AGE for loan; with fewer than MIN_SQUAD it buys the best
+		/// transfer-listed player of another club (not the managed club, not banned) rated above
+		/// its lowest-rated player and no more than 3 above its average, at his value.
+		/// True when the managed club must be told of something: an answer to an offer.
 		/// </summary>
 		public static bool Process()
 		{
 			DateTime today = Game.instance.CurrentDate;
 			EndLoans(today);
 			BuildBigPlayersList();
+			bool answered = AnswerOffers(today);
 
 			short managedClubID = Game.GetCurrentUserClubID();
 			foreach (short clubID in Game.instance.g_ClubData.Keys.ToList())
@@ -493,10 +502,16 @@ namespace cyberio
 				List<int> squad = Club.GetPlayers(clubID);
 				if (squad.Count > MAX_SQUAD)
 				{
+					// One listed for each player above MAX_SQUAD, and one for loan.
 					int surplus = squad.Where(pid => !IsPlayerOnTransferList(pid, false)).OrderBy(pid => (int)Player.GetRating(pid)).FirstOrDefault();
-					if (surplus != 0)
+					if (surplus != 0 && squad.Count(pid => IsPlayerOnTransferList(pid, false)) < squad.Count - MAX_SQUAD)
 					{
 						AddToTransferList(surplus, clubID);
+					}
+					int young = squad.Where(pid => !IsPlayerOnTransferList(pid, false) && !loans.ContainsKey(pid) && Player.GetAge(pid) < LOAN_AGE).OrderBy(pid => Player.GetAge(pid)).FirstOrDefault();
+					if (young != 0 && !squad.Any(pid => loanList.Contains(pid)))
+					{
+						loanList.Add(young);
 					}
 				}
 				else if (squad.Count < MIN_SQUAD)
@@ -504,12 +519,61 @@ namespace cyberio
 					BuyListedPlayer(clubID, managedClubID, today);
 				}
 			}
-			return false;
+			return answered;
+		}
+
+		/// <summary>
+		/// The managed club's offer for another club's player: a fee to his club, a weekly wage
+		/// and a signing-on fee to him. His club answers on a later day.
+		/// </summary>
+		public static void MakeOffer(int playerID, double fee, int wage, double signingFee)
+		{
+			short managedClubID = Game.GetCurrentUserClubID();
+			removeUnprocessedTransferBids(playerID, managedClubID);
+			bids.Add(new TransferBid { playerID = playerID, clubID = managedClubID, fee = fee, wage = wage, signingFee = signingFee, date = Game.instance.CurrentDate.Date });
+		}
+
+		public static TransferBid GetOffer(int playerID)
+		{
+			return bids.FirstOrDefault(bid => !bid.processed && bid.playerID == playerID && bid.clubID == Game.GetCurrentUserClubID());
+		}
+
+		/// <summary>
+		/// The managed club's offers made before today: his club takes a fee of his value (of
+		/// LISTED_PRICE of it once listed), and he a wage that with a year's share of the signing
+		/// fee meets his demand; then he joins, the fee and signing fee leave the budgets, and
+		/// his wage is the one offered. Either way the managed club is told.
+		/// </summary>
+		static bool AnswerOffers(DateTime today)
+		{
+			ManagedClub managedClub = Game.GetCurrentUserClub(Game.instance.g_currUser);
+			List<TransferBid> due = bids.Where(bid => !bid.processed && managedClub != null && bid.clubID == managedClub.ClubID && bid.date < today.Date).ToList();
+			foreach (TransferBid bid in due)
+			{
+				bids.Remove(bid);
+				short seller = Player.GetClubID(bid.playerID);
+				double asking = Player.GetValue(bid.playerID, false, today) * (IsPlayerOnTransferList(bid.playerID, false) ? LISTED_PRICE : 1);
+				bool accepted = seller != 0 && seller != bid.clubID && !playerIsTransferBanned(bid.playerID)
+					&& bid.fee >= asking && bid.wage + bid.signingFee / 52 >= Player.CalcWages(bid.playerID, bid.clubID, today);
+				if (accepted)
+				{
+					Player.MovePlayer(bid.playerID, seller, bid.clubID, bid.fee);
+					Player.GiveContract(bid.playerID, bid.clubID);
+					PlayerStatusInfo status = Player.GetStatus(bid.playerID);
+					status.wage = bid.wage;
+					status.firstTeam = true;
+					managedClub.TransferBudget -= bid.fee + bid.signingFee;
+					managedClub.Balance -= bid.fee + bid.signingFee;
+				}
+				Messages.Add(accepted ? MESSAGE_OFFER_ACCEPTED : MESSAGE_OFFER_REJECTED, new object[] { bid.playerID, seller });
+			}
+			return due.Count > 0;
 		}
 
 		private static void BuyListedPlayer(short clubID, short managedClubID, DateTime today)
 		{
 			int ceiling = Club.GetAverageRating(clubID) + 3;
+			int floor = Club.GetPlayers(clubID).Select(pid => (int)Player.GetRating(pid)).DefaultIfEmpty(0).Min();
 			int best = 0;
 			short seller = 0;
 			foreach (KeyValuePair<int, ListInt> kvp in Game.instance.g_clubdata_transferlist)
@@ -520,7 +584,7 @@ namespace cyberio
 				}
 				foreach (int pid in kvp.Value.List)
 				{
-					if (Player.GetRating(pid) > ceiling || playerIsTransferBanned(pid))
+					if (Player.GetRating(pid) > ceiling || Player.GetRating(pid) <= floor || playerIsTransferBanned(pid))
 					{
 						continue;
 					}

@@ -146,6 +146,8 @@ namespace cyberio
 		{
 			this.seController = seController;
 			this.rand = new cRand(seed);
+			// The team code draws from the game's random source too, so it starts from the seed as well.
+			Game.instance.Random.SetSeed(seed);
 
 			SeFixtureInfo.SeFixtureInfoData fixture = seController.seFixInfo.fixtureInfo;
 

@@ -207,11 +207,9 @@ public class SaveTests
 [Collection("started game")]
 public class MatchSeedTests
 {
-	// The first match day's fixture played by a new engine with the seed (the game's random source,
-	// which the team code also draws from, starts from it too); the score and who scored when.
+	// The first match day's fixture played by a new engine with the seed; the score and who scored when.
 	static string Play(int seed)
 	{
-		Game.instance.Random.SetSeed(seed);
 		var pitch = new GameObject("PitchHolder");
 		pitch.SetActive(false);
 		var controller = pitch.AddComponent<SeController>();
