@@ -166,6 +166,47 @@ namespace cyberio
 		}
 
 		/// <summary>
+		/// Why the facility cannot be upgraded now, as a translation key, or null when it can: its
+		/// tier waits for the tiers below it in its branch, it is at its top level, or the club has
+		/// too few club points for its cost.
+		/// </summary>
+		public static string GetUpgradeRefusal(int facilityId)
+		{
+			FacilityUnlockable unlockable = GetFacilityUnlockable(facilityId);
+			if (unlockable == null || unlockable.Tier > GetHighestFullyUnlockedFacilityTier(GetFacilityTree(facilityId), unlockable.Branch) + 1)
+			{
+				return "locked";
+			}
+			if (GetFacilityLevel(facilityId) >= unlockable.NumLevels)
+			{
+				return "facility-max-level";
+			}
+			if (Game.instance.ClubPoints < unlockable.Cost)
+			{
+				return "not-enough-club-points";
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// Spends the facility's cost in club points and raises its level by one, when it can be
+		/// upgraded (GetUpgradeRefusal).
+		/// </summary>
+		public static bool UpgradeFacility(int facilityId)
+		{
+			if (GetUpgradeRefusal(facilityId) != null)
+			{
+				return false;
+			}
+
+			Game.instance.SpendClubPoints(GetFacilityUnlockable(facilityId).Cost);
+			Game.instance.FacilityLevels[facilityId] = GetFacilityLevel(facilityId) + 1;
+
+			return true;
+		}
+
+		/// <summary>
 		/// One line per benefit, from its template with {Beneficiary} and {Increase} filled in.
 		/// The increase is that of the current level (at least level 1), or of the next level when
 		/// nextLevel is set.

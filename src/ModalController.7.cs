@@ -367,6 +367,7 @@ namespace cyberio
 				modal.transform.Find("BottomPanel/UpgradeBtn/Text").GetComponent<Text>().text = Translation.TemplateReplace(Translation.GetText("number-of-club-points"), new Dictionary<string, string>() { { "Number", facilityInfo.Cost.ToString() } });
 			}
 
+			modal.transform.Find("BottomPanel/UpgradeBtn").GetComponent<Button>().onClick.AddListener(() => UpgradeFacility(facilityInfo.ID, modal));
 			modal.transform.Find("BottomPanel/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(facilityInfo.imagePath);
 		}
 

@@ -43,6 +43,11 @@ namespace cyberio
 			new int[] { Attributes.STAMINA, Attributes.CONCENTRATION }
 		};
 
+		public static int NumDrills
+		{
+			get { return DrillNames.Length; }
+		}
+
 		public static string getDrillName(int drillId)
 		{
 			if (drillId < 0 || drillId >= DrillNames.Length)

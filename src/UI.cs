@@ -28,6 +28,8 @@ namespace cyberio
 			SEARCH = 6,
 			CUP_DRAW = 7,
 			SHOP = 8,
+			TRAINING = 9,
+			FACILITIES = 10,
 			MATCH_PREVIEW = 34,
 			MATCH_REPORT = 35
 		}
@@ -53,6 +55,8 @@ namespace cyberio
 			{ (int)SCREEN.SEARCH, "searchScreen" },
 			{ (int)SCREEN.CUP_DRAW, "cupDrawScreen" },
 			{ (int)SCREEN.SHOP, "shopScreen" },
+			{ (int)SCREEN.TRAINING, "trainingScreen" },
+			{ (int)SCREEN.FACILITIES, "facilitiesScreen" },
 			{ (int)SCREEN.MATCH_PREVIEW, "matchPreviewScreen" },
 			{ (int)SCREEN.MATCH_REPORT, "matchReportScreen" }
 		};
@@ -66,6 +70,8 @@ namespace cyberio
 			{ (int)SCREEN.SEARCH, typeof(ClubSearchScreen) },
 			{ (int)SCREEN.CUP_DRAW, typeof(CupDrawScreen) },
 			{ (int)SCREEN.SHOP, typeof(ShopScreen) },
+			{ (int)SCREEN.TRAINING, typeof(TrainingScreen) },
+			{ (int)SCREEN.FACILITIES, typeof(FacilitiesScreen) },
 			{ (int)SCREEN.MATCH_PREVIEW, typeof(MatchPreviewScreen) },
 			{ (int)SCREEN.MATCH_REPORT, typeof(MatchReportScreen) }
 		};
@@ -327,6 +333,12 @@ namespace cyberio
 				case (int)SCREEN.LEAGUE_TABLES:
 					leagueTablesScreen.drawLeagueTablesScreen(Club.GetLeagueDataId(Game.GetCurrentUserClubID()));
 					break;
+				case (int)SCREEN.TRAINING:
+					screenObject.GetComponent<TrainingScreen>().DrawTrainingScreen();
+					break;
+				case (int)SCREEN.FACILITIES:
+					screenObject.GetComponent<FacilitiesScreen>().DrawFacilitiesScreen();
+					break;
 			}
 		}
 
@@ -469,6 +481,8 @@ namespace cyberio
 			SetNavButton(sideBar.transform, "Search", (int)SCREEN.SEARCH);
 			SetNavButton(sideBar.transform, "Tables", (int)SCREEN.LEAGUE_TABLES);
 			SetNavButton(sideBar.transform, "Shop", (int)SCREEN.SHOP);
+			SetNavButton(sideBar.transform, "Training", (int)SCREEN.TRAINING);
+			SetNavButton(sideBar.transform, "Facilities", (int)SCREEN.FACILITIES);
 
 			GameObject bottomBar = GetOverlayElement("BottomBar");
 			Button continueBtn = GetChild(bottomBar.transform, "ContinueBtn").GetComponent<Button>();
