@@ -14,14 +14,14 @@ public class MatchDayTests
 	static Fixture fixture;
 	static cMatchStats stats;
 
-	static void Tap(string path)
+	internal static void Tap(string path)
 	{
 		TestScreen.Tap(path);
 		PlayerLoop.Run(30);
 	}
 
 	// Runs frames, looking at the screen every second, until it shows what is awaited.
-	static void RunUntil(string shown, int seconds)
+	internal static void RunUntil(string shown, int seconds)
 	{
 		for (int i = 0; i < seconds && !TestScreen.Dump().Contains(shown); i++)
 			PlayerLoop.Run(30);
@@ -111,12 +111,7 @@ public class MatchDayTests
 		PlayFirstMatchDay();
 		var first = Game.instance.g_matchday_nextfix;
 		var gamesPlayed = Game.NumGamePlayed;
-		ContinueToThePreview();
-
-		// The first tap shows the interstitial advert, the second plays the match.
-		Tap("GameCanvas/matchPreviewScreen/MiddlePanel/SkipMatch");
-		Tap("GameCanvas/matchPreviewScreen/MiddlePanel/SkipMatch");
-		RunUntil("Button OverlayCanvasMatch/QuickMatchScreen/EndContinueButton", 60);
+		QuickPlayToFullTime();
 		var quickMatch = TestScreen.Dump("OverlayCanvasMatch/QuickMatchScreen");
 		Tap("OverlayCanvasMatch/QuickMatchScreen/EndContinueButton");
 		RunUntil("GameCanvas/matchReportScreen/TopPanel/ScorePanel", 20);
@@ -136,6 +131,16 @@ public class MatchDayTests
 		ContinueToThePreview();
 		Tap("GameCanvas/matchPreviewScreen/TopPanel/PlayMatch");
 		Assert.Contains("Button GameCanvas/matchPreviewScreen/TopPanel/PlayMatch", TestScreen.Dump());
+	}
+
+	// Quick Play from the next match day's preview (its first tap may show the advert) to the
+	// quick match's full time.
+	internal static void QuickPlayToFullTime()
+	{
+		ContinueToThePreview();
+		for (int i = 0; i < 2 && TestScreen.Dump().Contains("Button GameCanvas/matchPreviewScreen/MiddlePanel/SkipMatch"); i++)
+			Tap("GameCanvas/matchPreviewScreen/MiddlePanel/SkipMatch");
+		RunUntil("Button OverlayCanvasMatch/QuickMatchScreen/EndContinueButton", 60);
 	}
 
 	static void ContinueToThePreview()

@@ -1,0 +1,57 @@
+using System.Linq;
+using cyberio;
+using UnityEngine;
+using Xunit;
+
+// A career after its first match day: the squad's state, the divisions and the manager's rewards.
+[Collection("started game")]
+public class CareerTests
+{
+	[Fact]
+	public void TheSquadKeepsItsContractsAndWagesAfterAManagedMatch()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		var game = Game.instance;
+
+		Assert.All(Club.GetPlayers(Game.GetCurrentUserClubID()), p =>
+		{
+			Assert.True(Player.GetStatus(p).wage > 0);
+			Assert.True(Player.GetStatus(p).contractExpiry > game.CurrentDate);
+		});
+	}
+
+	[Fact]
+	public void TheTopDivisionCountsFromZeroSoItsClubsAreListedByValue()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		var club = Game.GetCurrentUserClubID();
+		var league = Club.GetLeagueDataId(club);
+
+		Assert.Equal(1, Game.instance.g_LeagueData[league].Division);
+		Assert.Equal(0, Club.GetDivision(club));
+		Assert.Equal(Game.instance.g_LeagueData[league].ClubIDs.OrderBy(c => c), League.GetClubsByValue(league).OrderBy(c => c));
+	}
+
+	[Fact]
+	public void AManagedWinGivesManagerPointsAndEnoughOfThemTheNextLevel()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		var game = Game.instance;
+		var level = game.ManagerLevel;
+		game.ManagerPoints = Constants.CONST_MANAGER_LEVEL_POINTS[level] - 10;
+
+		// A quick-played match day, its result (saved at full time) made a win for the managed club.
+		MatchDayTests.QuickPlayToFullTime();
+		var fixture = game.g_matchday_nextfix;
+		var side = fixture.clubid[0] == Game.GetCurrentUserClubID() ? 0 : 1;
+		fixture.score[side] = 2;
+		fixture.score[1 - side] = 0;
+		MatchDayTests.Tap("OverlayCanvasMatch/QuickMatchScreen/EndContinueButton");
+		MatchDayTests.RunUntil("XpRewardModal(Clone)/BottomPanel/RewardsPanel/ManagerPointsAmount = 25", 20);
+
+		Assert.Equal(level + 1, game.ManagerLevel);
+		Assert.Equal(15, game.ManagerPoints);
+		Assert.True(game.showLevelUpModalOnContinue);
+		Assert.Contains("XpRewardModal(Clone)/BottomPanel/RewardsPanel/ManagerPointsAmount = 25", TestScreen.Dump("OverlayCanvas"));
+	}
+}
