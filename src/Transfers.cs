@@ -25,9 +25,10 @@ namespace cyberio
 
 		public const int BIG_PLAYERS = 100;
 		public const int TRANSFER_BAN_DAYS = 90;
-		// Squads hold 20 to 23 players: a club above 20 lists one, a club below 22 buys one.
-		public const int MIN_SQUAD = 22;
-		public const int MAX_SQUAD = 20;
+		// Squads hold 20 to 23 players: a club lists one for each player above 19, and buys while it
+		// has fewer than 21.
+		public const int MIN_SQUAD = 21;
+		public const int MAX_SQUAD = 19;
 		public const int LOAN_AGE = 23;
 		// A listed player is sold for this share of his value.
 		const double LISTED_PRICE = 0.8;
@@ -473,11 +474,12 @@ namespace cyberio
 		/// <summary>
 		/// One round of the market: loans that have run their course end, the best-players list
 		/// is rebuilt, the managed club's offers of earlier days are answered, and while its
-		/// association's window is open each club other than the managed one makes at most one
-		/// move: with more than MAX_SQUAD players it lists its lowest-rated one, and its youngest
-		/// player under LOAN_AGE for loan; with fewer than MIN_SQUAD it buys the best
-		/// transfer-listed player of another club (not the managed club, not banned) rated above
-		/// its lowest-rated player and no more than 3 above its average, at his value.
+		/// association's window is open each club other than the managed one moves: with more
+		/// than MAX_SQUAD players it lists its lowest-rated one (one for each player above
+		/// MAX_SQUAD), and its youngest player under LOAN_AGE for loan; with fewer than MIN_SQUAD
+		/// it buys the best transfer-listed player of another club (not the managed club, not
+		/// banned) rated above its lowest-rated player and no more than 3 above its average, at
+		/// his value.
 		/// True when the managed club must be told of something: an answer to an offer.
 		/// </summary>
 		public static bool Process()
@@ -514,7 +516,7 @@ namespace cyberio
 						loanList.Add(young);
 					}
 				}
-				else if (squad.Count < MIN_SQUAD)
+				if (squad.Count < MIN_SQUAD)
 				{
 					BuyListedPlayer(clubID, managedClubID, today);
 				}

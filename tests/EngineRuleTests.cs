@@ -146,30 +146,33 @@ public class EngineRuleTests : IDisposable
 		RunTo(engine, m => m.engineState == queuedIn);
 		cTeam home = match.teams["home"];
 
-		// as the tactics screen confirms a change: player 13 from the bench into player 11's place
+		// as the tactics screen confirms a change: player 13 from the bench into the place of the last
+		// outfield player of the line-up still on the pitch (one may have been sent off or hurt)
 		cTactics tactics = match.getTeamTactics("home", true);
-		int off = tactics.lineUp[10];
-		tactics.lineUp[10] = tactics.lineUp[12];
-		tactics.lineUp[12] = off;
+		// (the line-up holds squad indices, a player's number is his index plus one)
+		int slot = Enumerable.Range(1, 10).Last(i => home.players.ContainsKey(tactics.lineUp[i] + 1));
+		int off = tactics.lineUp[slot] + 1, on = tactics.lineUp[12] + 1;
+		tactics.lineUp[12] = tactics.lineUp[slot];
+		tactics.lineUp[slot] = on - 1;
 		Assert.True(match.setTeamTactics(tactics, "home").pending);
 
 		List<cTeamStats.cSubInfo> subs = match.matchStats.teams["home"].sub;
 		for (int i = 0; i < 500 && subs.Count == 0; i++)
 		{
 			// not before the stoppage, and play does not restart before it is made
-			Assert.True(home.players.ContainsKey(11) && !home.players.ContainsKey(13), "no change before the stoppage");
+			Assert.True(home.players.ContainsKey(off) && !home.players.ContainsKey(on), "no change before the stoppage");
 			Assert.DoesNotContain(match.engineState, new[] { CONST.TEAM_TALK_6, CONST.THROW_IN_7, CONST.GOAL_KICK_8, CONST.CORNER_9, CONST.FREE_KICK_10 });
 			Next(engine);
 		}
 		cTeamStats.cSubInfo sub = Assert.Single(subs);
-		Assert.Equal(11, sub.playerOff);
-		Assert.Equal(13, sub.playerOn);
+		Assert.Equal(off, sub.playerOff);
+		Assert.Equal(on, sub.playerOn);
 		Assert.Equal(Mathf.Floor(match.simTimeToMatchTime(match.time)), sub.time);
 
 		RunTo(engine, m => InPlay(m.engineState));
-		Assert.True(home.players.ContainsKey(13), "the substitute is on");
-		Assert.False(home.players.ContainsKey(11), "the player replaced is off");
-		Assert.Same(home.playerCache[13], home.teamPos[11]);
+		Assert.True(home.players.ContainsKey(on), "the substitute is on");
+		Assert.False(home.players.ContainsKey(off), "the player replaced is off");
+		Assert.Same(home.playerCache[on], home.teamPos[slot + 1]);
 		Assert.Empty(engineErrors);
 	}
 

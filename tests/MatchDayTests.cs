@@ -98,7 +98,7 @@ public class MatchDayTests
 	{
 		PlayFirstMatchDay();
 
-		Assert.Contains("CommentryBox/Text = Full time", fullTimeScreen);
+		Assert.Contains("ScorePanel/FullTimeString = FT", fullTimeScreen);
 		Assert.Equal(stats.teams["home"].score, fixture.score[0]);
 		Assert.Equal(stats.teams["away"].score, fixture.score[1]);
 		Assert.Contains("hometeamscore = " + fixture.score[0], reportScreen);
