@@ -73,7 +73,7 @@ namespace cyberio
 			return surname.Length > 0 ? surname : forename;
 		}
 
-		private static bool GetNameParts(int playerID, out string forename, out string surname)
+		internal static bool GetNameParts(int playerID, out string forename, out string surname)
 		{
 			forename = string.Empty;
 			surname = string.Empty;

@@ -189,14 +189,19 @@ namespace cyberio
 			return player != null ? player.PlayerDataID : 0;
 		}
 
+		// A generated player without stored names has the names his generator gives.
 		public static string GetForename(int playerID)
 		{
-			return Get(playerID).Forename;
+			string forename, surname;
+			Player.GetNameParts(playerID, out forename, out surname);
+			return forename;
 		}
 
 		public static string GetSurname(int playerID)
 		{
-			return Get(playerID).Surname;
+			string forename, surname;
+			Player.GetNameParts(playerID, out forename, out surname);
+			return surname;
 		}
 
 		public static short GetCountryDataID(int playerID)

@@ -367,7 +367,10 @@ namespace cyberio
 			{
 				foreach (Fixture f in today.Fixtures)
 				{
-					if (f != fixture && f.competitiontype == fixture.competitiontype && f.competitionid == fixture.competitionid && f.clubid[0] != 0 && f.clubid[1] != 0)
+					// Domestic competitions of two countries share ids, so the country must match too;
+					// a continental game's country is its home club's.
+					bool sameCountry = f.countryid == fixture.countryid || fixture.competitiontype == (int)Fixture.CompetitionTypes.ContinentalFixture;
+					if (f != fixture && f.competitiontype == fixture.competitiontype && f.competitionid == fixture.competitionid && sameCountry && f.clubid[0] != 0 && f.clubid[1] != 0)
 					{
 						others.Add(f);
 					}

@@ -1513,7 +1513,8 @@ namespace cyberio
 					ps.rc = stats.rcIDs.Contains(n) ? 1 : 0;
 					float extra;
 					rating[ha].TryGetValue(n, out extra);
-					ps.perf = Mathf.Clamp(6f + result + extra, 1f, 10f);
+					// A whole number, as the match report shows it.
+					ps.perf = Mathf.Round(Mathf.Clamp(6f + result + extra, 1f, 10f));
 				}
 			}
 		}

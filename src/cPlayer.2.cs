@@ -20,6 +20,7 @@ namespace cyberio
         private const float REACTION = 0.2f;
         private const float KEEPER_REACTION = 0.25f;
         private const float PITCH_X = 52f;
+        private const float MIN_SHOT_QUALITY = 0.18f;
         private const float PITCH_Y = 39f;
 
         public cSoccerEngine soccerEngine;
@@ -1620,7 +1621,7 @@ namespace cyberio
                 float p = 0.2f + 0.3f * k.savingPenalties - 0.15f * attributes.penalties + (plan.shootout ? 0.03f : 0f);
                 return Mathf.Clamp(p, 0.05f, 0.6f);
             }
-            float pSave = 0.76f + 0.18f * k.shotStopping + 0.08f * k.handling + 0.05f * k.oneOnOnes
+            float pSave = 0.8f + 0.18f * k.shotStopping + 0.08f * k.handling + 0.05f * k.oneOnOnes
                 - 0.012f * (speed - 15f) - 0.18f * dive;
             return Mathf.Clamp(pSave, 0.08f, 0.95f);
         }
@@ -2007,10 +2008,18 @@ namespace cyberio
             float speed = Mathf.Max(4f, v3d.length(ball.getVelocity(0)) * 0.4f);
             float a = soccerEngine.rand.Float() * Mathf.PI * 2f;
             v3d d = new v3d(Mathf.Cos(a), Mathf.Sin(a), 0);
-            // away from the own goal, except close to it where it may go anywhere
+            // away from the own goal, except close to it where it may go anywhere, and often behind,
+            // wide of the posts
             if (from.vx * team.goalDirection > -(PITCH_X - 25f))
             {
                 d.vx += 0.5f * team.goalDirection;
+            }
+            else if (soccerEngine.rand.Float() < 0.25f)
+            {
+                float side = soccerEngine.rand.Toss();
+                float wide = soccerEngine.matchSetup.dimensions.goal.vy * 0.5f + soccerEngine.rand.minMax(1f, 10f);
+                d = new v3d(-PITCH_X * team.goalDirection - from.vx, side * wide - from.vy, 0);
+                speed = Mathf.Max(speed, soccerEngine.rand.minMax(10f, 18f));
             }
             v3d.normalize(d, false);
             v3d vel = new v3d(d.vx * speed, d.vy * speed, soccerEngine.rand.minMax(0.5f, 4f));
@@ -2100,7 +2109,9 @@ namespace cyberio
             float qSkill = 0.6f + 0.4f * skill;
             // hurried with a man on him
             float qPress = nearestDistance(opp, ballPos, 0f) < 2f ? 0.7f : 1f;
-            return Mathf.Clamp01(0.6f * qDist * qAngle * qBlock * qSkill * qPress);
+            float quality = Mathf.Clamp01(0.6f * qDist * qAngle * qBlock * qSkill * qPress);
+            // a poor chance is no chance: getShotScore would rank even that above any other option
+            return quality < MIN_SHOT_QUALITY ? 0f : quality;
         }
 
         /// <summary>
@@ -2373,19 +2384,19 @@ namespace cyberio
                 side = soccerEngine.rand.Toss();
             }
             float speed = Mathf.Clamp(shotSpeed * 0.4f, 4f, 14f);
-            bool behind = shot && soccerEngine.rand.Float() < 0.4f;
+            bool behind = shot && soccerEngine.rand.Float() < 0.6f;
+            if (behind)
+            {
+                speed = Mathf.Max(speed, 8f);
+            }
             float forward = behind ? -soccerEngine.rand.minMax(0.2f, 0.5f) : soccerEngine.rand.minMax(0.2f, 0.8f);
             float across = side * soccerEngine.rand.minMax(behind ? 1f : 0.6f, behind ? 1.5f : 1f);
             if (behind)
             {
-                // only round the post, never back into the goal
-                float toLine = PITCH_X - Mathf.Abs(ballPos.vx);
-                float yAtLine = ballPos.vy + toLine / -forward * across;
-                if (Mathf.Abs(yAtLine) < soccerEngine.matchSetup.dimensions.goal.vy * 0.5f + 1f)
-                {
-                    behind = false;
-                    forward = soccerEngine.rand.minMax(0.2f, 0.8f);
-                }
+                // only round the post, never back into the goal: wide enough to pass it
+                float toLine = Mathf.Max(0.5f, PITCH_X - Mathf.Abs(ballPos.vx));
+                float wide = soccerEngine.matchSetup.dimensions.goal.vy * 0.5f + 1.5f;
+                across = side * Mathf.Max(Mathf.Abs(across), (wide - side * ballPos.vy) * -forward / toLine);
             }
             v3d d = new v3d(dir * forward, across, 0);
             v3d.normalize(d, false);
@@ -2485,7 +2496,7 @@ namespace cyberio
             // more careful in his own box
             if (tackler.inOwnPenaltyArea(point))
             {
-                pFoul *= 0.12f;
+                pFoul *= 0.03f;
             }
             if (slide)
             {
@@ -2555,8 +2566,8 @@ namespace cyberio
 
             // the card
             SeFixtureInfo.SePlayerInfo d = tackler.attributes;
-            float pRed = 0.004f + 0.012f * d.aggression + (slide ? 0.01f : 0f);
-            float pYellow = 0.08f + 0.15f * d.aggression + (slide ? 0.1f : 0f) + (inBox ? 0.05f : 0f);
+            float pRed = 0.001f + 0.003f * d.aggression + (slide ? 0.003f : 0f);
+            float pYellow = 0.03f + 0.08f * d.aggression + (slide ? 0.05f : 0f) + (inBox ? 0.05f : 0f);
             float rc = soccerEngine.rand.Float();
             int cardState = 0;
             if (rc < pRed)
@@ -2595,7 +2606,9 @@ namespace cyberio
         private cPlayResult injuryAfterChallenge(cPlayer tackler, float s, v3d point, bool slide, int foulEs, Dictionary<string, object> foulEsi, float danger)
         {
             cInjuryProps props = new cInjuryProps();
-            props.danger = Mathf.Clamp(danger * (0.5f + tackler.attributes.aggression), 0f, 100f);
+            // On the scale of checkForInjury's roll, 1 - r^(1 - danger/100): the more dangerous the
+            // challenge, the further below 0.
+            props.danger = -Mathf.Clamp(danger * (0.2f + 0.4f * tackler.attributes.aggression), 0f, 100f);
             props.height = slide ? 0.3f : 0.6f;
             props.playerHeight = attributes.height;
             props.teamPos = teamPos;

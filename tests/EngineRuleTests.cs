@@ -201,7 +201,7 @@ public class EngineRuleTests : IDisposable
 
 	// the side as the game picks it and hands it to the engine; LoadTeamToSE asks which club is
 	// managed: club 1, whether or not a career is under way
-	static SeFixtureInfo.SeFixtureInfoTeamData LoadSide(short clubID, string homeAway)
+	internal static SeFixtureInfo.SeFixtureInfoTeamData LoadSide(short clubID, string homeAway)
 	{
 		Game game = Game.instance;
 		Team team = new Team();
