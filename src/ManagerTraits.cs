@@ -33,6 +33,7 @@ namespace cyberio {
 			// automatically prevents duplicate entries.
 			HashSet<int> indexHash = new HashSet<int>();
 
+			availableTraits.Clear();
 			var myRandomNumber = new System.Random();
 			for (int i = 0; i < numAvailableTraits; i++)
 			{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace cyberio
@@ -25,6 +26,9 @@ namespace cyberio
 		public const int FLOWPOS_FINISHED = 13;
 
 		const string MATCH_SCENE = "Match";
+		// Prefs set once the rating or the Facebook connection has been asked for.
+		const string RATE_ASKED = "RATE_ASKED_STATUS";
+		const string FACEBOOK_ASKED = "FACEBOOK_ASKED_STATUS";
 
 		/// <summary>
 		/// Plays the due fixtures of other clubs. Returns true when the managed club's fixture is
@@ -205,8 +209,27 @@ namespace cyberio
 			if (fixture.score[side] > fixture.score[1 - side])
 			{
 				game.AddManagerPoints(Constants.CONST_MANAGER_REWARD_WIN_MATCH, true);
+				AskForRatingOrFacebook(game);
 			}
 			game.g_matchday_flowpos = FLOWPOS_REPORT;
+		}
+
+		// After a managed win the next Continue asks once to rate the app, unless the user already
+		// rated; a later win asks once to connect Facebook, unless connected. One a Continue: a
+		// second pop-up cannot open while the first is opening.
+		static void AskForRatingOrFacebook(Game game)
+		{
+			bool connected = PlayerPrefs.HasKey("preffacebookid") && PlayerPrefs.GetString("preffacebookid").ToLower() != "0";
+			if (PlayerPrefs.GetInt("RATE_DONT_SHOW_STATUS") == 0 && PlayerPrefs.GetInt(RATE_ASKED) == 0)
+			{
+				PlayerPrefs.SetInt(RATE_ASKED, 1);
+				game.showRateAppModalOnContinue = true;
+			}
+			else if (!connected && !game.showRateAppModalOnContinue && PlayerPrefs.GetInt(FACEBOOK_ASKED) == 0)
+			{
+				PlayerPrefs.SetInt(FACEBOOK_ASKED, 1);
+				game.showFacebookModalOnContinue = true;
+			}
 		}
 
 		// The clock runs again; a pre-match boost was for this match only.

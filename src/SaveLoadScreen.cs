@@ -139,6 +139,8 @@ namespace cyberio
 			// A saved squad is checked against the clubs' lists and the retired players.
 			Game.CheckManagedClubPlayers();
 			Game.CheckManagedRetiredPlayers();
+			// Manager traits are not saved: a loaded career is offered its own.
+			ManagerTraits.fillLevelManagerTraits();
 			ui.HideGenericLoading();
 			ui.DrawInGameUI();
 		}
@@ -221,6 +223,7 @@ namespace cyberio
 			NameManager(game);
 			Task task;
 			yield return game.StartCoroutineAsync(game.Init(clubID), out task);
+			ManagerTraits.fillLevelManagerTraits();
 
 			UI ui = UI.GetInstance();
 			ui.HideGenericLoading();

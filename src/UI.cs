@@ -30,6 +30,7 @@ namespace cyberio
 			SHOP = 8,
 			TRAINING = 9,
 			FACILITIES = 10,
+			MANAGER_TRAITS = 11,
 			MATCH_PREVIEW = 34,
 			MATCH_REPORT = 35
 		}
@@ -57,6 +58,7 @@ namespace cyberio
 			{ (int)SCREEN.SHOP, "shopScreen" },
 			{ (int)SCREEN.TRAINING, "trainingScreen" },
 			{ (int)SCREEN.FACILITIES, "facilitiesScreen" },
+			{ (int)SCREEN.MANAGER_TRAITS, "managerTraitsScreen" },
 			{ (int)SCREEN.MATCH_PREVIEW, "matchPreviewScreen" },
 			{ (int)SCREEN.MATCH_REPORT, "matchReportScreen" }
 		};
@@ -66,12 +68,14 @@ namespace cyberio
 			{ (int)SCREEN.INBOX, typeof(InboxScreen) },
 			{ (int)SCREEN.SQUAD, typeof(SquadScreen) },
 			{ (int)SCREEN.TACTICS, typeof(TacticsScreen) },
+			{ (int)SCREEN.MANAGER, typeof(ManagerScreen) },
 			{ (int)SCREEN.LEAGUE_TABLES, typeof(LeagueTablesScreen) },
 			{ (int)SCREEN.SEARCH, typeof(ClubSearchScreen) },
 			{ (int)SCREEN.CUP_DRAW, typeof(CupDrawScreen) },
 			{ (int)SCREEN.SHOP, typeof(ShopScreen) },
 			{ (int)SCREEN.TRAINING, typeof(TrainingScreen) },
 			{ (int)SCREEN.FACILITIES, typeof(FacilitiesScreen) },
+			{ (int)SCREEN.MANAGER_TRAITS, typeof(ManagerTraitsScreen) },
 			{ (int)SCREEN.MATCH_PREVIEW, typeof(MatchPreviewScreen) },
 			{ (int)SCREEN.MATCH_REPORT, typeof(MatchReportScreen) }
 		};
@@ -338,6 +342,9 @@ namespace cyberio
 					break;
 				case (int)SCREEN.FACILITIES:
 					screenObject.GetComponent<FacilitiesScreen>().DrawFacilitiesScreen();
+					break;
+				case (int)SCREEN.MANAGER:
+					screenObject.GetComponent<ManagerScreen>().DrawManagerScreen();
 					break;
 			}
 		}
