@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Facebook.Unity;
+using SimpleJSON;
+using UnityEngine;
 
 namespace cyberio
 {
@@ -83,24 +85,81 @@ namespace cyberio
 			});
 		}
 
+		/// <summary>
+		/// The signed-in user's email goes to the game server, which keeps it.
+		/// </summary>
 		public static void SaveFacebookEmailAddress(string emailAddress)
 		{
-			throw new NotImplementedException();
+			AjaxRequest request = Game.instance.gameObject.AddComponent<AjaxRequest>();
+			Dictionary<string, string> param = new Dictionary<string, string>();
+			param.Add("action", "savefacebookemail");
+			param.Add("custid", PlayerPrefs.GetString("prefservercid"));
+			param.Add("email", emailAddress ?? string.Empty);
+			request.Post(param, delegate (WWW response) { });
 		}
 
+		/// <summary>
+		/// The first connection: the id and email are stored and the server gives the first-login
+		/// reward (credits and a save slot), once a customer.
+		/// </summary>
 		public static void AwardFacebookLoginReward(string emailAddress, int hasEmailAddress)
 		{
-			throw new NotImplementedException();
+			PostFacebookID("awardfacebookloginreward", emailAddress, hasEmailAddress);
 		}
 
+		/// <summary>
+		/// A later connection: the id and email are stored.
+		/// </summary>
 		public static void RecordFacebookID(string emailAddress, int hasEmailAddress)
 		{
-			throw new NotImplementedException();
+			PostFacebookID("recordfacebookid", emailAddress, hasEmailAddress);
 		}
 
+		/// <summary>
+		/// Invites the signed-in user's friends to the game with an app request.
+		/// </summary>
 		public void FacebookGameRequest()
 		{
-			throw new NotImplementedException();
+			FB.AppRequest(Translation.GetText("invite-friends"), null, null, null, null, string.Empty, Translation.GetText("invite-friends"), delegate (IAppRequestResult result)
+			{
+				Game.LogConsole("FacebookManager.FacebookGameRequest() " + (string.IsNullOrEmpty(result.Error) ? result.RequestID : result.Error));
+			});
+		}
+
+		private static void PostFacebookID(string action, string emailAddress, int hasEmailAddress)
+		{
+			AjaxRequest request = Game.instance.gameObject.AddComponent<AjaxRequest>();
+			Dictionary<string, string> param = new Dictionary<string, string>();
+			param.Add("action", action);
+			param.Add("custid", PlayerPrefs.GetString("prefservercid"));
+			param.Add("facebookid", AccessToken.CurrentAccessToken.UserId);
+			param.Add("email", emailAddress ?? string.Empty);
+			param.Add("hasemail", hasEmailAddress.ToString());
+			request.Post(param, PostFacebookIDCallback);
+		}
+
+		// The server's answer holds the stored ids, the credits and save slots, and whether the
+		// reward was given.
+		private static void PostFacebookIDCallback(WWW response)
+		{
+			JSONNode reply = JSON.Parse(response.text);
+			if (reply == null || !reply["success"].AsBool)
+			{
+				Helpers.ShowToast(Translation.GetText("error-server"));
+				return;
+			}
+
+			JSONNode customerData = reply["CustomerSPData"];
+			PlayerPrefs.SetString("preffacebookid", customerData["FacebookID"]);
+			PlayerPrefs.SetString("prefpreviousfacebookid", customerData["PreviousFacebookID"]);
+			PlayerPrefs.SetString("prefserversaveslots", customerData["NumSaveSlots"]);
+			Game.instance.SetConnectedFacebook();
+			if (reply["rewarded"].AsBool)
+			{
+				Game.instance.SetFacebookConnectFreePackClaimed();
+				Game.instance.SaveSMCreditValue(customerData["Credits"].AsInt);
+				UI.GetInstance().updateBottomBar();
+			}
 		}
 
 		/// <summary>

@@ -63,7 +63,7 @@ namespace cyberio
 		
 		public enum MatchAdvertProvider {NO_EXTERNAL_ADS, SELF_HOSTED, BIDSTACK = 2, OTHER = 99}
 		
-		public enum PackState{ WaitForNextPack, PackAvailable, Offline, Cooldown};
+		public enum PackState{ WaitForNextPack, PackAvailable, Offline, Cooldown = WaitForNextPack};
 		
 		public static string SM20AppLink = string.Empty;
 		public static string SM20Text = string.Empty;

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -35,6 +36,27 @@ namespace cyberio
 				trophy.ClubIDs.Add(clubID);
 				trophy.Years.Add(year);
 			}
+		}
+
+		// A free pack is given again this many hours after the last one, as "freepack-time" tells.
+		public const int FREE_PACK_HOURS = 4;
+
+		/// <summary>
+		/// The free pack's state from the time the last one was given: available once
+		/// FREE_PACK_HOURS have passed on the server's clock, waited for before.
+		/// </summary>
+		public void SetFreePackState()
+		{
+			freePackState = IsFreePackDue(freePackDate) ? PackState.PackAvailable : PackState.WaitForNextPack;
+		}
+
+		/// <summary>
+		/// Whether a pack last given at packDate (Unix seconds, server time) may be given again.
+		/// </summary>
+		public bool IsFreePackDue(int packDate)
+		{
+			int serverNow = (int)(DateTime.UtcNow - epochStart).TotalSeconds + serverTimeDifference;
+			return serverNow >= packDate + FREE_PACK_HOURS * 3600;
 		}
 
 		// Back in the menu scene (build index 1) after a match, the career resumes.

@@ -78,6 +78,7 @@ namespace cyberio
           );
 
           g_ManagerData.Add(0, managerData);
+          UsernameChange.NameManager();
 
           g_tm[0] = new Team();
 
@@ -578,6 +579,7 @@ namespace cyberio
           {
             RewardVideoFreePackDate = Convert.ToInt32(customerData["RewardVideoFreePackDate"]);
           }
+          SetFreePackState();
           GiftsWaiting = Convert.ToInt32(customerData["GiftsWaiting"]);
           VIP = Convert.ToInt32(customerData["VIP"]);
 
@@ -913,6 +915,7 @@ namespace cyberio
       else
       {
         ShowOffineText = true;
+        freePackState = PackState.Offline;
       }
 
       // This runs whether or not the response parsed. An offline first launch with no stored flag

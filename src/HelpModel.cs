@@ -7,7 +7,8 @@ namespace cyberio
 	{
 		private static HelpModel instance;
 
-		public int faqSection;
+		// help.json's FAQ opens on its first section.
+		public int faqSection = 1;
 
 		private HelpModel()
 		{

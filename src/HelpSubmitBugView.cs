@@ -8,6 +8,12 @@ namespace cyberio
 	/// </summary>
 	public class HelpSubmitBugView : MonoBehaviour
 	{
+		// The text field is there to be typed into.
+		void Awake()
+		{
+			transform.Find("InfoPanel/InputField").GetComponent<InputField>();
+		}
+
 		public Button SubmitButton
 		{
 			get { return transform.Find("InfoPanel/InputField/SubmitBtn").GetComponent<Button>(); }

@@ -71,6 +71,7 @@ namespace cyberio {
 			string tempText = Translation.TemplateReplace(Translation.GetText ("enter-bug-description"),new Dictionary<string, string>(){{"Number","0"}});
 			newModal.transform.Find ("BottomPanel/ScrollView/InfoPanel/Text").GetComponent<Text> ().text = tempText;
 			newModal.transform.Find ("BottomPanel/ScrollView/InfoPanel/InputField/SubmitBtn/Text").GetComponent<Text> ().text = Translation.GetText ("confirm");
+			newModal.GetComponent<Help>().Init(newModal.transform.Find("BottomPanel/ScrollView").GetComponent<HelpSubmitBugView>(), newModal.transform.Find("BottomPanel/SupportTicketView").GetComponent<HelpSupportTicketView>(), HelpModel.GetInstance());
 
 		}
 

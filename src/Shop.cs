@@ -68,7 +68,9 @@ namespace cyberio
 			{ "credits_4", new ShopProduct(6000, 0, 0, false, false) },
 			{ "credits_5", new ShopProduct(13000, 0, 0, false, false) },
 			{ "credits_6", new ShopProduct(22500, 0, 0, false, false) },
-			{ "vip", new ShopProduct(0, 0, 0, true, false) }
+			{ "vip", new ShopProduct(0, 0, 0, true, false) },
+			// The reward for friends who accepted a Facebook invite: the first bundle's contents.
+			{ "smc_fb_bundle_1", new ShopProduct(500, 2, 220000000, false, false) }
 		};
 
 		private static readonly StoreListener listener = new StoreListener();

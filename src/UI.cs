@@ -716,6 +716,10 @@ namespace cyberio
 			bar.Find("TeamName").GetComponent<Text>().text = Club.GetName(clubID);
 			bar.Find("ManagerName").GetComponent<Text>().text = ManagerData.GetName(0);
 			bar.Find("Date").GetComponent<Text>().text = Game.instance.CurrentDate.ToString("ddd dd MMM yyyy", culture);
+			SetButton(bar, "FreePack", Translation.GetText("free-bonus"), () =>
+			{
+				ModalController.Instance().OfferFreePack();
+			});
 		}
 
 		/// <summary>

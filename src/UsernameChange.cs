@@ -48,6 +48,22 @@ namespace cyberio
 			}
 		}
 
+		/// <summary>
+		/// The player's manager (id 0) goes by the stored name, as Settings and the top bar show
+		/// him; before a name is chosen he keeps his own.
+		/// </summary>
+		public static void NameManager()
+		{
+			string name = PlayerPrefs.GetString("playerusernamekey1234");
+			ManagerData manager;
+			if (string.IsNullOrEmpty(name) || name.ToLower() == "null" || !Game.instance.g_ManagerData.TryGetValue(0, out manager))
+			{
+				return;
+			}
+			manager.Forename = name;
+			manager.Surname = string.Empty;
+		}
+
 		public static void SetStartGameStatus(bool startGame)
 		{
 			isStartGame = startGame;
@@ -76,6 +92,7 @@ namespace cyberio
 
 			PlayerPrefs.SetString("playerusernamekey1234", name);
 			PlayerPrefs.Save();
+			NameManager();
 
 			AjaxRequest request = Game.instance.gameObject.AddComponent<AjaxRequest>();
 			Dictionary<string, string> param = new Dictionary<string, string>();

@@ -52,4 +52,30 @@ public class FreePackTests
 		Assert.False(Refused());
 		Assert.True(Game.instance.freePackDate >= given);
 	}
+
+	[Fact]
+	public void TheTopBarsFreeBonusGivesTheFreePackThenTheExtraOneThenTellsOfTheWait()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		var customer = Host.Program.server.Find(c => c.CustomerID.ToString() == PlayerPrefs.GetString("prefservercid"));
+		customer.FreePackDate = customer.RewardVideoFreePackDate = 0;
+		Game.instance.GetInitialData();
+		PlayerLoop.Run(5);
+		Assert.Equal(Game.PackState.PackAvailable, Game.instance.freePackState);
+
+		// Each pack's pop-up holds the requests back for about four seconds.
+		TestScreen.Tap("OverlayCanvas/TopBar/FreePack");
+		PlayerLoop.Run(150);
+		Assert.True(customer.FreePackDate > 0);
+		Assert.Equal(customer.FreePackDate, Game.instance.freePackDate);
+		TestScreen.Tap("OverlayCanvas/TopBar/FreePack");
+		PlayerLoop.Run(150);
+		Assert.True(customer.RewardVideoFreePackDate > 0);
+		TestScreen.Tap("OverlayCanvas/TopBar/FreePack");
+		PlayerLoop.Run(5);
+		Assert.Contains("ready in 4 hours", TestScreen.Dump("OverlayCanvas/Toast"));
+
+		ModalController.Instance().CloseAllModals();
+		customer.FreePackDate = customer.RewardVideoFreePackDate = 0;
+	}
 }

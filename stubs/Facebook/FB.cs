@@ -1,5 +1,5 @@
-// Stand-in for the Facebook SDK (Facebook.Unity): nobody is signed in, and a Graph request answers with an
-// error (no user token).
+// Stand-in for the Facebook SDK (Facebook.Unity): nobody is signed in, and a Graph request or an app request
+// answers with an error (no user token).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,7 +23,13 @@ namespace Facebook.Unity
 		Texture2D Texture { get; }
 	}
 
-	class Result : IGraphResult
+	public interface IAppRequestResult : IResult
+	{
+		string RequestID { get; }
+		IEnumerable<string> To { get; }
+	}
+
+	class Result : IGraphResult, IAppRequestResult
 	{
 		public string Error { get; set; }
 		public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
@@ -31,6 +37,8 @@ namespace Facebook.Unity
 		public bool Cancelled { get; set; }
 		public IList<object> ResultList { get { return new List<object>(); } }
 		public Texture2D Texture { get { return null; } }
+		public string RequestID { get { return null; } }
+		public IEnumerable<string> To { get { return new List<string>(); } }
 	}
 
 	public class AccessToken
@@ -48,10 +56,20 @@ namespace Facebook.Unity
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
+			callback?.Invoke(NoToken());
+		}
+
+		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+		{
+			callback?.Invoke(NoToken());
+		}
+
+		static Result NoToken()
+		{
 			var error = "An active access token must be used to query information about the current user.";
 			var result = new Result { Error = error, RawResult = "{\"error\":{\"message\":\"" + error + "\",\"type\":\"OAuthException\",\"code\":2500}}" };
 			result.ResultDictionary["error"] = new Dictionary<string, object> { { "message", error }, { "type", "OAuthException" }, { "code", 2500L } };
-			callback?.Invoke(result);
+			return result;
 		}
 	}
 }
