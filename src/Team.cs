@@ -75,9 +75,9 @@ namespace cyberio
 		/// among them when one is free.
 		/// attackChoice 0..2 sets the mentality (cautious, neutral, attacking) and tempoChoice 0..2
 		/// the tempo; strengthDiff (own average rating minus the opponent's) shifts the mentality
-		/// one step when it exceeds 10 either way. The managed club keeps its chosen formation;
-		/// other clubs play 4-5-1, 4-4-2 or 4-3-3 by mentality. helpOn is set when neither side is
-		/// the managed club; both are then picked the same way.
+		/// one step when it exceeds 10 either way. The managed club keeps its chosen formation
+		/// and line-up (see PickPlayers); other clubs play 4-5-1, 4-4-2 or 4-3-3 by mentality.
+		/// helpOn is set when neither side is the managed club; both are then picked the same way.
 		/// </summary>
 		public static void LoadTeam(Team tm, int side, short clubID, DateTime date, bool helpOn, int attackChoice, int tempoChoice, int competitionType, int competitionID, int strengthDiff)
 		{
@@ -101,7 +101,61 @@ namespace cyberio
 			tm.playoffside = false;
 
 			tm.formationid = ChooseFormation(clubID, tm.mentality);
+			PickPlayers(tm, date, competitionType, competitionID);
+		}
 
+		/// <summary>
+		/// Before the managed club's match (at its preview) its side in Game.g_tm is picked again
+		/// from its tactics, so the match plays a change made on the tactics screen.
+		/// </summary>
+		public static void ReloadManagedSide()
+		{
+			Game game = Game.instance;
+			Fixture fixture = game.g_matchday_nextfix;
+			if (game.g_matchday_flowpos != Matchday.FLOWPOS_PREVIEW || fixture == null)
+			{
+				return;
+			}
+			foreach (Team tm in game.g_tm)
+			{
+				if (tm != null && tm.clubid == Game.GetCurrentUserClubID())
+				{
+					tm.formationid = ChooseFormation(tm.clubid, tm.mentality);
+					PickPlayers(tm, game.g_fixtureTime, fixture.competitiontype, fixture.competitionid);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The managed club's line-up as its tactics screen shows it: the eleven and the bench
+		/// that its next match would play today, then the rest of the squad, first-team players
+		/// first, each group by rating.
+		/// </summary>
+		public static int[] GetManagedLineUp()
+		{
+			Game game = Game.instance;
+			Fixture fixture = game.g_matchday_nextfix;
+			Team tm = new Team();
+			tm.clubid = Game.GetCurrentUserClubID();
+			tm.formationid = ChooseFormation(tm.clubid, tm.mentality);
+			PickPlayers(tm, game.CurrentDate, fixture != null ? fixture.competitiontype : 0, fixture != null ? fixture.competitionid : 0);
+
+			List<int> lineUp = tm.lineup.ToList();
+			lineUp.AddRange(Transfers.GetSquadForMatches(tm.clubid)
+				.Where(pid => PlayerData.PlayerExists(pid) && !lineUp.Contains(pid))
+				.OrderByDescending(pid => Player.GetFirstTeam(pid))
+				.ThenByDescending(pid => (int)Player.GetRating(pid)));
+			return lineUp.ToArray();
+		}
+
+		/// <summary>
+		/// Fills the side's line-up for its formation. The managed club's saved line-up (its
+		/// tactics' lineUp, player ids by slot) keeps each first-team player who can play in his
+		/// slot; the slots left are picked as LoadTeam says.
+		/// </summary>
+		private static void PickPlayers(Team tm, DateTime date, int competitionType, int competitionID)
+		{
+			short clubID = tm.clubid;
 			int associationID = (int)Club.GetAssociationID(clubID);
 			List<int> available = new List<int>();
 			foreach (int pid in Transfers.GetSquadForMatches(clubID))
@@ -123,22 +177,37 @@ namespace cyberio
 			// First-team players first, each group by rating, best first.
 			available = available.OrderByDescending(pid => Player.GetFirstTeam(pid)).ThenByDescending(pid => (int)Player.GetRating(pid)).ToList();
 
+			ManagedClub managedClub = Game.GetCurrentUserClub(Game.instance.g_currUser);
+			int[] savedLineUp = managedClub != null && managedClub.ClubID == clubID && managedClub.currentTactics.lineUp != null ? managedClub.currentTactics.lineUp : new int[0];
+			int[] kept = new int[NUM_STARTERS + NUM_SUBS];
+			for (int slot = 0; slot < kept.Length && slot < savedLineUp.Length; slot++)
+			{
+				if (available.Contains(savedLineUp[slot]) && Player.GetFirstTeam(savedLineUp[slot]))
+				{
+					kept[slot] = savedLineUp[slot];
+				}
+			}
+			// Taken: the players picked and those kept for a later slot.
+			List<int> taken = kept.Where(pid => pid != 0).ToList();
+
 			List<int> picked = new List<int>();
 			FormationPosData[] slots = FormationData.g_formations[tm.formationid];
 			for (int slot = 0; slot < slots.Length && slot < NUM_STARTERS; slot++)
 			{
 				int slotMask = GetSlotPositionMask(slots[slot].pos);
-				int pid = PickForSlot(available, picked, slotMask);
+				int pid = kept[slot] != 0 ? kept[slot] : PickForSlot(available, taken, slotMask);
 				if (pid != 0)
 				{
 					picked.Add(pid);
+					taken.Add(pid);
 				}
 			}
 
-			// The bench: a goalkeeper first if one is free, then the best of the rest.
-			int benchKeeper = available.FirstOrDefault(pid => !picked.Contains(pid) && (Player.GetPosition(pid) & (int)Player.Positions.GK) != 0);
-			List<int> bench = new List<int>();
-			if (benchKeeper != 0)
+			// The bench: the kept substitutes, a goalkeeper if it has none and one is free, then
+			// the best of the rest.
+			List<int> bench = kept.Skip(NUM_STARTERS).Where(pid => pid != 0).ToList();
+			int benchKeeper = available.FirstOrDefault(pid => !taken.Contains(pid) && (Player.GetPosition(pid) & (int)Player.Positions.GK) != 0);
+			if (benchKeeper != 0 && bench.Count < NUM_SUBS && !bench.Any(pid => (Player.GetPosition(pid) & (int)Player.Positions.GK) != 0))
 			{
 				bench.Add(benchKeeper);
 			}
@@ -148,7 +217,7 @@ namespace cyberio
 				{
 					break;
 				}
-				if (!picked.Contains(pid) && !bench.Contains(pid))
+				if (!taken.Contains(pid) && !bench.Contains(pid))
 				{
 					bench.Add(pid);
 				}

@@ -5,6 +5,8 @@ namespace cyberio
 	/// </summary>
 	public enum UsedFor
 	{
-		Pitch
+		Pitch,
+		Bench,
+		Reserves
 	}
 }
