@@ -23,6 +23,14 @@ namespace Host
 			Add(Boot, () => SceneManager.LoadScene(1));
 			Add(Menu, SetUpMenu);
 			Add(Match, SetUpMatch);
+			SetUpPrefabs();
+		}
+
+		// What the prefabs hold beyond their children: the match report pop-up's report is drawn in
+		// its modal layout.
+		static void SetUpPrefabs()
+		{
+			Resources.Load<GameObject>("Modals/MatchReportModal").GetComponent<MatchReportScreen>().isModal = true;
 		}
 
 		static void Add(string name, System.Action setUp)

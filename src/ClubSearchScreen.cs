@@ -554,7 +554,7 @@ namespace cyberio
         {
             // GetComponentsInChildren includes nested objects; any object whose name contains
             // "Search" must have a child called "Button", or Find returns null.
-            Transform[] leftCategories = searchScreen.transform.Find("Container/Panel/PanelLeft").GetComponentsInChildren<Transform>();
+            Transform[] leftCategories = searchScreen.transform.Find("Container/Panel/PanelLeft").GetComponentsInChildren<Transform>(true);
             foreach (Transform category in leftCategories)
             {
                 if (category.name.Contains("Search"))
@@ -563,7 +563,7 @@ namespace cyberio
                 }
             }
 
-            Transform[] rightCategories = searchScreen.transform.Find("Container/Panel/PanelRight").GetComponentsInChildren<Transform>();
+            Transform[] rightCategories = searchScreen.transform.Find("Container/Panel/PanelRight").GetComponentsInChildren<Transform>(true);
             foreach (Transform category in rightCategories)
             {
                 if (category.name.Contains("Search"))

@@ -1,11 +1,14 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace cyberio
 {
 	/// <summary>
-	/// The cup and continental draw screen (UI.SCREEN.CUP_DRAW). compid is the continental
-	/// competition whose draw is on show, -1 for none.
+	/// The cup and continental draw screen (UI.SCREEN.CUP_DRAW): a continental competition's
+	/// groups, or a cup's ties. compid is the continental competition whose draw is on show, -1
+	/// for none.
 	/// </summary>
 	public class CupDrawScreen : MonoBehaviour
 	{
@@ -14,6 +17,78 @@ namespace cyberio
 		private const string GROUPS_PATH = "Groups";
 		private const string GROUP_TEMPLATE = "Group";
 		private const string CLUB_TEMPLATE = "ClubRow";
+		private const string TIES_PATH = "Ties";
+		private const string TIE_TEMPLATE = "TieRow";
+
+		/// <summary>
+		/// The draw Game.Continue stopped for: the competition's groups, else the cup's ties (a
+		/// continental competition's qualifiers are its play-off). False when there is neither.
+		/// </summary>
+		public bool DrawCupDrawScreen(ContinentalComp competition, Cup cup)
+		{
+			transform.Find(GROUPS_PATH).gameObject.SetActive(competition != null);
+			transform.Find(TIES_PATH).gameObject.SetActive(competition == null && cup != null);
+			if (competition != null)
+			{
+				compid = competition.competitionid;
+				finishContinentalDraw();
+				return true;
+			}
+			if (cup == null)
+			{
+				return false;
+			}
+
+			ContinentalComp qualifying = Game.instance.g_continentalCompetitions.Values.FirstOrDefault(c => c.qualifiers == cup);
+			string title = qualifying != null ? qualifying.name : cup.Name;
+			transform.Find("Title").GetComponent<Text>().text = string.IsNullOrEmpty(title) ? Translation.GetText("cup") : title;
+
+			Transform ties = transform.Find(TIES_PATH);
+			GameObject tieTemplate = ties.Find(TIE_TEMPLATE).gameObject;
+			foreach (Transform child in ties)
+			{
+				if (child.gameObject != tieTemplate)
+				{
+					child.gameObject.SetActive(false);
+					Destroy(child.gameObject);
+				}
+			}
+
+			short managedClubID = Game.GetCurrentUserClubID();
+			List<Fixture> drawn = GetDrawnTies(qualifying, cup);
+			tieTemplate.SetActive(true);
+			for (int i = 0; i < drawn.Count; i++)
+			{
+				Fixture fixture = drawn[i];
+				GameObject row = Instantiate(tieTemplate, ties, false);
+				row.transform.localScale = tieTemplate.transform.localScale;
+				row.name = "Tie" + i;
+				row.transform.Find("HomeClub").GetComponent<Text>().text = Club.GetName(fixture.clubid[0]);
+				row.transform.Find("Versus").GetComponent<Text>().text = Translation.GetText("Versus");
+				row.transform.Find("AwayClub").GetComponent<Text>().text = Club.GetName(fixture.clubid[1]);
+				row.transform.Find("TeamHighlight").gameObject.SetActive(fixture.clubid[0] == managedClubID || fixture.clubid[1] == managedClubID);
+				row.SetActive(true);
+			}
+			tieTemplate.SetActive(false);
+			return true;
+		}
+
+		// The cup's unplayed games on the first date that has any: the round just drawn (of a
+		// two-legged play-off, its first legs).
+		private static List<Fixture> GetDrawnTies(ContinentalComp qualifying, Cup cup)
+		{
+			foreach (FixtureSet set in Game.instance.g_season.Schedule.schedule)
+			{
+				List<Fixture> drawn = set.Fixtures.Where(f => f.possession[0] == 0 && (qualifying != null
+					? f.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL && f.competitionid == qualifying.competitionid
+					: f.competitiontype == (int)Fixture.CompetitionTypes.CupFixture && f.competitionid == cup.CompetitionID && f.countryid == cup.AssocID)).ToList();
+				if (drawn.Count > 0)
+				{
+					return drawn;
+				}
+			}
+			return new List<Fixture>();
+		}
 
 		/// <summary>
 		/// Ends the continental draw on show at once (the player moves time on while it is still

@@ -152,8 +152,9 @@ namespace cyberio
 		}
 
 		/// <summary>
-		/// Single choice of the country whose clubs are searched. Only countries with a league are
-		/// listed, as picking one fills the league and club choices from its leagues.
+		/// The country filter of the player search: the continents that have countries to scout.
+		/// Picking one lists its countries in the world search (SelectContinent), where a country's
+		/// league is picked.
 		/// </summary>
 		public void ShowCountryModal()
 		{
@@ -164,17 +165,18 @@ namespace cyberio
 			modal.transform.Find("BottomPanel/OkButton").gameObject.SetActive(false);
 			GameObject btn = modal.transform.Find("BottomPanel/ScrollView/Content/Btn").gameObject;
 
-			List<int> countryIDs = Game.instance.g_LeagueData.Values.Select(league => (int)league.AssociationID).Distinct().OrderBy(id => CountryData.GetName(id)).ToList();
-			foreach (int countryID in countryIDs)
+			foreach (int continentID in Game.instance.GetAllContinents())
 			{
-				int associd = countryID;
-				string countryName = CountryData.GetName(associd);
-				GameObject countryBtn = AddDropdownGridButton(btn, countryName);
-				countryBtn.GetComponent<Button>().onClick.AddListener(() =>
+				int continent = continentID;
+				if (!Game.instance.g_CountryData.Values.Any(country => country.Continent == continent && country.Popular))
+					continue;
+
+				GameObject continentBtn = AddDropdownGridButton(btn, Translation.GetText("continent-" + continent));
+				continentBtn.name = "Continent" + continent;
+				continentBtn.GetComponent<Button>().onClick.AddListener(() =>
 				{
 					CloseModal();
-					ClubSearchScreen.SetCountryToSearch(associd, countryName);
-					ClubSearchScreen.PopulateLeagues(associd);
+					SelectContinent(continent, continent);
 				});
 			}
 		}

@@ -383,7 +383,7 @@ namespace cyberio
             {
                 CloseModal();
 #pragma warning disable CS0618
-                UI.GetInstance().ChangeScreen(Constants.Screen.SHOP, ShopScreen.ScreenTypes.Front);
+                if (Game.GetCurrentUserClub(0) != null) UI.GetInstance().ChangeScreen(Constants.Screen.SHOP, ShopScreen.ScreenTypes.Front);
 #pragma warning restore CS0618
 
             });

@@ -63,12 +63,46 @@ namespace cyberio
 			details.Find("Morale/Value").GetComponent<Text>().text = Player.GetMoraleName(Player.GetMorale(playerID, currentDate));
 			details.Find("Morale/Image").GetComponent<Image>().sprite = UI.GetInstance().GetMoralSprite(Player.GetMorale(playerID, currentDate));
 
-			// Another club's player can be made an offer for.
+			// Another club's player can be made an offer for, and compared with one of the squad.
 			GameObject offer = transform.Find("BottomPanel/ContractOffer").gameObject;
 			offer.SetActive(clubID != 0 && clubID != Game.GetCurrentUserClubID());
 			if (offer.activeSelf)
 			{
 				offer.GetComponent<PlayerProfileContractScreen>().DrawOffer();
+				Button compare = offer.transform.Find("CompareBtn").GetComponent<Button>();
+				compare.transform.Find("Text").GetComponent<Text>().text = Translation.GetText("compare");
+				compare.onClick.RemoveAllListeners();
+				compare.onClick.AddListener(PickPlayerToCompare);
+			}
+		}
+
+		/// <summary>
+		/// A list of the user's squad; the player picked is compared with the one shown, on the
+		/// player compare screen.
+		/// </summary>
+		private void PickPlayerToCompare()
+		{
+			GameObject modal = ModalController.Instance().ShowCustomDropdownGridModal(Translation.GetText("compare"));
+			if (modal == null)
+			{
+				return;
+			}
+
+			modal.transform.Find("BottomPanel/OkButton").gameObject.SetActive(false);
+			GameObject template = modal.transform.Find("BottomPanel/ScrollView/Content/Btn").gameObject;
+			int shown = playerID;
+			foreach (int squadPlayer in Club.GetPlayers(Game.GetCurrentUserClubID()))
+			{
+				int picked = squadPlayer;
+				GameObject row = Instantiate(template, template.transform.parent, false);
+				row.name = "Player" + picked;
+				row.transform.Find("Text").GetComponent<Text>().text = Player.GetName(picked, false);
+				row.GetComponent<Button>().onClick.AddListener(() =>
+				{
+					ModalController.Instance().CloseAllModals();
+					UI.GetInstance().ChangeScreen((int)UI.SCREEN.PLAYER_COMPARE, new int[] { shown, picked });
+				});
+				row.SetActive(true);
 			}
 		}
 

@@ -78,7 +78,8 @@ namespace cyberio
 		}
 
 		/// <summary>
-		/// The last results, newest first: W/D/L, the score from the club's side and the opponent.
+		/// The last results, newest first: W/D/L, the score from the club's side and the opponent;
+		/// each opens its match report.
 		/// </summary>
 		static void DrawForm(Transform form, short clubID)
 		{
@@ -103,6 +104,10 @@ namespace cyberio
 				row.transform.Find("Result").GetComponent<Text>().text = result;
 				row.transform.Find("Score").GetComponent<Text>().text = scored + "-" + conceded;
 				row.transform.Find("Opponent").GetComponent<Text>().text = Club.GetName(opponent) + " (" + venue + ")";
+				// A result opens the game's match report.
+				MatchReportScreenStackOpts report = new MatchReportScreenStackOpts();
+				report.fixture = game.Key;
+				row.GetComponent<Button>().onClick.AddListener(() => ModalController.Instance().ShowMatchReportModal(report));
 				row.SetActive(true);
 			}
 			template.SetActive(false);

@@ -30,6 +30,7 @@ namespace cyberio
 			SHOP = 8,
 			TRAINING = 9,
 			FACILITIES = 10,
+			PLAYER_COMPARE = 11,
 			MATCH_PREVIEW = 34,
 			MATCH_REPORT = 35
 		}
@@ -57,6 +58,7 @@ namespace cyberio
 			{ (int)SCREEN.SHOP, "shopScreen" },
 			{ (int)SCREEN.TRAINING, "trainingScreen" },
 			{ (int)SCREEN.FACILITIES, "facilitiesScreen" },
+			{ (int)SCREEN.PLAYER_COMPARE, "playerCompareScreen" },
 			{ (int)SCREEN.MATCH_PREVIEW, "matchPreviewScreen" },
 			{ (int)SCREEN.MATCH_REPORT, "matchReportScreen" }
 		};
@@ -72,6 +74,7 @@ namespace cyberio
 			{ (int)SCREEN.SHOP, typeof(ShopScreen) },
 			{ (int)SCREEN.TRAINING, typeof(TrainingScreen) },
 			{ (int)SCREEN.FACILITIES, typeof(FacilitiesScreen) },
+			{ (int)SCREEN.PLAYER_COMPARE, typeof(PlayerCompareScreen) },
 			{ (int)SCREEN.MATCH_PREVIEW, typeof(MatchPreviewScreen) },
 			{ (int)SCREEN.MATCH_REPORT, typeof(MatchReportScreen) }
 		};
@@ -307,6 +310,10 @@ namespace cyberio
 				case (int)SCREEN.SHOP:
 					ShopScreen.ScreenTypes shopTab = option is ShopScreen.ScreenTypes ? (ShopScreen.ScreenTypes)option : ShopScreen.ScreenTypes.Front;
 					shopScreen.DrawShopScreen(shopTab);
+					// The VIP product's card opens its offer pop-up.
+					Button vipOffer = screenObject.transform.Find("ShopContainer/OverviewContainer/Top/VIPOffer").GetComponent<Button>();
+					vipOffer.onClick.RemoveAllListeners();
+					vipOffer.onClick.AddListener(() => ModalController.Instance().ShowVIPModal());
 					break;
 				case (int)SCREEN.SEARCH:
 					screenObject.GetComponent<ClubSearchScreen>().drawClubSearchScreen();
@@ -323,6 +330,8 @@ namespace cyberio
 					InboxScreen inbox = screenObject.GetComponent<InboxScreen>();
 					inbox.DrawInbox(screenObject, lastMessage, false);
 					inbox.DisplayMessageContent(screenObject, lastMessage);
+					// An open message pop-up follows to the newest message too.
+					ModalController.Instance().RefreshInboxModal();
 					break;
 				case (int)SCREEN.SQUAD:
 					squadScreen.DrawSquad(Game.GetCurrentUserClubID());
@@ -338,6 +347,21 @@ namespace cyberio
 					break;
 				case (int)SCREEN.FACILITIES:
 					screenObject.GetComponent<FacilitiesScreen>().DrawFacilitiesScreen();
+					break;
+				case (int)SCREEN.PLAYER_COMPARE:
+					// The two players' ids; a redraw without them (after a Continue) keeps the comparison.
+					int[] compared = option as int[];
+					if (compared != null)
+					{
+						screenObject.GetComponent<PlayerCompareScreen>().DrawPlayerCompareScreen(compared[0], compared[1]);
+					}
+					break;
+				case (int)SCREEN.CUP_DRAW:
+					// A Continue that stopped for no draw goes back to the home screen.
+					if (!cupDrawScreen.DrawCupDrawScreen(Game.instance.competition, Game.instance.cup))
+					{
+						ChangeScreen((int)SCREEN.MANAGER, null);
+					}
 					break;
 			}
 		}
