@@ -563,6 +563,11 @@ namespace cyberio
 			}
 			slotOfPlayer = toPlayerOrder(scheduledLineUp);
 			inst.copy(scheduledInst);
+			// the side's fixture data, which the match report reads, shows the formation played last
+			if (teamInfo.inst != null)
+			{
+				teamInfo.inst.formationid = inst.formationid;
+			}
 			scheduledLineUp = null;
 			scheduledInst = null;
 			scheduledOff = null;

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text.RegularExpressions;
 using cyberio;
 using UnityEngine;
 using Xunit;
@@ -10,7 +12,8 @@ public class MatchDayTests
 {
 	const string Modal = "OverlayCanvas/ModalPanel(Clone)/";
 	static bool played;
-	static string dataPackScreen, defaultPackNames, managerScreen, fullTimeScreen, reportScreen;
+	static string dataPackScreen, defaultPackNames, managerScreen, substitutionScreen, fullTimeScreen, reportScreen;
+	static int substitute, replaced;
 	static Fixture fixture;
 	static cMatchStats stats;
 
@@ -51,6 +54,27 @@ public class MatchDayTests
 		// The first tap shows the interstitial advert, the second plays the match.
 		Tap("GameCanvas/matchPreviewScreen/TopPanel/PlayMatch");
 		Tap("GameCanvas/matchPreviewScreen/TopPanel/PlayMatch");
+
+		// A few minutes in, from the match's tactics: a substitute (not the keeper, the bench's
+		// first) for the last outfield player of the line-up, and the second formation offered.
+		PlayerLoop.Run(600);
+		Tap("OverlayCanvasMatch/MatchOverlay/tacticsBtn");
+		const string tactics = "OverlayCanvasMatch/TacticsScreen/";
+		var lineUp = TestScreen.Dump(tactics);
+		var bench = Regex.Matches(lineUp, @"SubBench/Player(\d+)/SwapBtn\n").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToList();
+		var pitch = Regex.Matches(lineUp, @"TacticPitch/Formation/Player(\d+)/SwapBtn\n").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToList();
+		substitute = bench[1];
+		replaced = pitch.Last();
+		Tap(tactics + "SubBench/Player" + substitute + "/SwapBtn");
+		Tap(tactics + "TacticPitch/Formation/Player" + replaced + "/SwapBtn");
+		Tap(tactics + "FormationName");
+		const string formations = Modal + "TacticsFormationsModal(Clone)/BottomPanel/FormationOptions/";
+		Tap(formations + "FormationContent/ScrollView/FormationPanel/Formation 1");
+		Tap(formations + "Title/CloseBtn");
+		Tap("OverlayCanvasMatch/MatchOverlay/MatchDayTopPanel/TacticsControls/ConfirmBtn");
+		RunUntil("CommentryBox/Text = Substitution", 120);
+		substitutionScreen = TestScreen.Dump("OverlayCanvasMatch");
+
 		RunUntil("ScorePanel/FullTimeString = FT", 900);
 		fullTimeScreen = TestScreen.Dump("OverlayCanvasMatch");
 		fixture = Game.instance.g_matchday_nextfix;
@@ -81,6 +105,18 @@ public class MatchDayTests
 
 		Assert.Equal("Northport Athletic, Gary Baker", defaultPackNames);
 		Assert.Equal("Northport City", Club.GetName(1));
+	}
+
+	[Fact]
+	public void ASubstitutionAndAFormationConfirmedInTheMatchAreMadeAndStandInTheReport()
+	{
+		PlayFirstMatchDay();
+
+		Assert.Contains("CommentryBox/Text = Substitution: " + Player.GetShortName(substitute) + " on for " + Player.GetShortName(replaced), substitutionScreen);
+		var sub = Assert.Single(fixture.sub, s => s.playeronid == substitute && s.playeroffid == replaced);
+		Assert.Matches("IncedentTime = " + sub.time + "\nText [^\n]*EventDetail/NAME = " + Player.GetName(substitute, false) + "\n", reportScreen);
+		var side = fixture.clubid[0] == Game.GetCurrentUserClubID() ? 0 : 1;
+		Assert.Equal("4-3-3 A", FormationData.GetName(fixture.formation[side].formationid));
 	}
 
 	[Fact]
