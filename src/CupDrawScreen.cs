@@ -45,14 +45,7 @@ namespace cyberio
 
 			Transform ties = transform.Find(TIES_PATH);
 			GameObject tieTemplate = ties.Find(TIE_TEMPLATE).gameObject;
-			foreach (Transform child in ties)
-			{
-				if (child.gameObject != tieTemplate)
-				{
-					child.gameObject.SetActive(false);
-					Destroy(child.gameObject);
-				}
-			}
+			Helpers.ClearRows(ties, tieTemplate);
 
 			short managedClubID = Game.GetCurrentUserClubID();
 			List<Fixture> drawn = GetDrawnTies(qualifying, cup);
@@ -111,14 +104,7 @@ namespace cyberio
 
 			Transform groupsPanel = transform.Find(GROUPS_PATH);
 			GameObject groupTemplate = groupsPanel.Find(GROUP_TEMPLATE).gameObject;
-			foreach (Transform child in groupsPanel)
-			{
-				if (child.gameObject != groupTemplate)
-				{
-					child.gameObject.SetActive(false);
-					Destroy(child.gameObject);
-				}
-			}
+			Helpers.ClearRows(groupsPanel, groupTemplate);
 
 			short managedClubID = Game.GetCurrentUserClubID();
 			string groupTitle = Translation.GetText("group");

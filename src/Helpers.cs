@@ -417,6 +417,26 @@ namespace cyberio
 
 		#endregion
 
+		#region Rows
+
+		/// <summary>
+		/// Drops the rows of a screen's last draw, all but the template row; Destroy waits for the
+		/// frame's end, so they are hidden at once.
+		/// </summary>
+		public static void ClearRows(Transform rows, GameObject template)
+		{
+			foreach (Transform child in rows)
+			{
+				if (child.gameObject != template)
+				{
+					child.gameObject.SetActive(false);
+					UnityEngine.Object.Destroy(child.gameObject);
+				}
+			}
+		}
+
+		#endregion
+
 		#region Images
 
 		public static string GetPlayerImageUrl(string filename)

@@ -44,16 +44,7 @@ namespace cyberio
 			Transform rows = transform.Find(ROWS_PATH);
 			GameObject template = rows.Find(TEMPLATE_NAME).gameObject;
 
-			// The rows of the last draw go; Destroy waits for the frame's end, so they are hidden
-			// at once.
-			foreach (Transform child in rows)
-			{
-				if (child.gameObject != template)
-				{
-					child.gameObject.SetActive(false);
-					Destroy(child.gameObject);
-				}
-			}
+			Helpers.ClearRows(rows, template);
 			StopAllCoroutines();
 
 			Transform headings = transform.Find("Headings");

@@ -58,16 +58,7 @@ namespace cyberio
 			Transform rows = transform.Find(ROWS_PATH);
 			GameObject template = rows.Find(TEMPLATE_NAME).gameObject;
 
-			// The rows of the last draw go; Destroy waits for the frame's end, so they are hidden
-			// at once.
-			foreach (Transform child in rows)
-			{
-				if (child.gameObject != template)
-				{
-					child.gameObject.SetActive(false);
-					Destroy(child.gameObject);
-				}
-			}
+			Helpers.ClearRows(rows, template);
 
 			// A trophy lists each season's winner; the managed club's seasons are shown.
 			short clubID = Game.GetCurrentUserClubID();

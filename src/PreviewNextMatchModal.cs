@@ -177,14 +177,7 @@ namespace cyberio
 
 		static void ClearRows(Transform parent, GameObject template)
 		{
-			foreach (Transform child in parent)
-			{
-				if (child.gameObject != template)
-				{
-					child.gameObject.SetActive(false);
-					Destroy(child.gameObject);
-				}
-			}
+			Helpers.ClearRows(parent, template);
 		}
 	}
 }

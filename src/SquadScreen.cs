@@ -25,16 +25,7 @@ namespace cyberio
 			GameObject generalRow = transform.Find(HEADERS_PATH).gameObject;
 			GameObject playerRow = panel.transform.Find(TEMPLATE_NAME).gameObject;
 
-			// The rows of the last draw go; Destroy waits for the frame's end, so they are hidden
-			// at once and no longer counted by the sort.
-			foreach (Transform child in panel.transform)
-			{
-				if (child.gameObject != playerRow)
-				{
-					child.gameObject.SetActive(false);
-					Destroy(child.gameObject);
-				}
-			}
+			Helpers.ClearRows(panel.transform, playerRow);
 
 			transform.Find("Title").GetComponent<Text>().text = clubID != 0 ? Club.GetName(clubID) : string.Empty;
 			DrawHeaders(generalRow, clubID, panel);

@@ -166,14 +166,7 @@ namespace cyberio
 			reserves.Find("Title").GetComponent<Text>().text = Translation.GetText("Squad-Reserves");
 			Transform content = reserves.Find("ScrollView/Content");
 			GameObject template = content.Find("PlayerRow").gameObject;
-			foreach (Transform child in content)
-			{
-				if (child.gameObject != template)
-				{
-					child.gameObject.SetActive(false);
-					Destroy(child.gameObject);
-				}
-			}
+			Helpers.ClearRows(content, template);
 			if (isMatch)
 			{
 				return;

@@ -228,14 +228,7 @@ namespace cyberio
 		private static GameObject ClearRows(Transform rows, string templateName)
 		{
 			GameObject template = rows.Find(templateName).gameObject;
-			foreach (Transform child in rows)
-			{
-				if (child.gameObject != template)
-				{
-					child.gameObject.SetActive(false);
-					Destroy(child.gameObject);
-				}
-			}
+			Helpers.ClearRows(rows, template);
 			return template;
 		}
 	}
