@@ -57,7 +57,7 @@ namespace Host
 		// The match scene: the pitch holding the match's controller, its overlay canvas, the cameras,
 		// the stadium with its hoardings (two materials: the board and its advert), the goals with their
 		// netting, the sun, night lights and weather, the billboards' scrolling curve and the player
-		// model generator.
+		// model generator with its model's animations.
 		static void SetUpMatch()
 		{
 			new GameObject("OverlayCanvasMatch").AddComponent<Canvas>();
@@ -88,7 +88,7 @@ namespace Host
 				Child(weather, effect).AddComponent<ParticleSystem>();
 			var billboards = new GameObject("Billboards").AddComponent<MatchBillboardController>();
 			billboards.scrollingAnimCurves = new List<AnimationCurve> { new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)) };
-			new GameObject("PlayerGenerator").AddComponent<PlayerModelGenerator>();
+			PlayerModel.SetUp(new GameObject("PlayerGenerator").AddComponent<PlayerModelGenerator>());
 			new GameObject("PitchHolder").AddComponent<SeController>();
 		}
 

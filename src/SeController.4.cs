@@ -265,6 +265,7 @@ namespace cyberio
 			if (!quickMatch)
 			{
 				UpdateVisuals();
+				PlayPlayerAnimations();
 				if (weatherController != null)
 				{
 					weatherController.SetWeatherEffectSpeed(TimeScale);
@@ -1485,6 +1486,77 @@ namespace cyberio
 			homeGoalNetting.enabled = Mathf.Abs(ballPos.x) > 45f;
 			awayGoalNetting.enabled = Mathf.Abs(ballPos.x) > 45f;
 		}
+
+		/// <summary>
+		/// Starts each animation the engine queued on its player's figure once its clip must begin for
+		/// the contact frame to fall on the engine's time (at once if that is past), with the foot's
+		/// ball interaction for a control or a short pass. Played animations leave the queue.
+		/// </summary>
+		void PlayPlayerAnimations()
+		{
+			List<cPlayerAnimation> queue = match.playerAnimations;
+			for (int i = 0; i < queue.Count; i++)
+			{
+				cPlayerAnimation pa = queue[i];
+				if (time < pa.time - GetAnimationDelay(pa.anim, pa.power))
+				{
+					continue;
+				}
+				queue.RemoveAt(i--);
+				PlayerVisuals visual = pa.player.currentVisual;
+				if (visual == null)
+				{
+					continue;
+				}
+				visual.playerAnimator.Play(AnimationStateName(pa.anim, pa.power));
+				if (pa.anim == PlayerAnimation.CONTROL)
+				{
+					visual.playerIK.TriggerInteraction(BallInteractions.InteractionType.CONTROL_BALL);
+				}
+				else if (pa.anim == PlayerAnimation.PASS && pa.power == 0f)
+				{
+					visual.playerIK.TriggerInteraction(BallInteractions.InteractionType.PASS_SHORT);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The animator's state for an animation: the clip GetAnimationDelay reads (a pass by its
+		/// power), or for one without a ball contact its own name.
+		/// </summary>
+		static string AnimationStateName(PlayerAnimation anim, float power)
+		{
+			if (anim == PlayerAnimation.PASS && power != 0f)
+			{
+				return "PassLong";
+			}
+			return ANIMATION_STATES[anim];
+		}
+
+		static readonly Dictionary<PlayerAnimation, string> ANIMATION_STATES = new Dictionary<PlayerAnimation, string>
+		{
+			{ PlayerAnimation.SHOOT, "Shoot" },
+			{ PlayerAnimation.STANDING_HEADER, "StandingHead" },
+			{ PlayerAnimation.HEADER, "Header1" },
+			{ PlayerAnimation.SLIDE_TACKLE, "SlideTackle" },
+			{ PlayerAnimation.PASS, "PassShort" },
+			{ PlayerAnimation.CONTROL, "ControlBall" },
+			{ PlayerAnimation.CHEST, "ChestBall" },
+			{ PlayerAnimation.TACKLE, "StandingTackle1" },
+			{ PlayerAnimation.THROW_IN, "ThrowIn" },
+			{ PlayerAnimation.DIVE_HIGH, "HighSaveDive" },
+			{ PlayerAnimation.DIVE_MID, "MidSaveDive" },
+			{ PlayerAnimation.DIVE_LOW, "LowSaveDive" },
+			{ PlayerAnimation.STANDING_SAVE, "StandingSave" },
+			{ PlayerAnimation.CATCH_HIGH, "CatchHigh" },
+			{ PlayerAnimation.CATCH_MID, "StandingCatch" },
+			{ PlayerAnimation.CATCH_LOW, "CatchLow" },
+			{ PlayerAnimation.KEEPER_KICK, "KeeperKick" },
+			{ PlayerAnimation.OVER_BAR, "OverBar" },
+			{ PlayerAnimation.GET_UP, "GetUp" },
+			{ PlayerAnimation.GET_UP_INJURED, "GetUpInjured" },
+			{ PlayerAnimation.SENT_OFF, "SentOff" }
+		};
 
 		Vector3 PitchToWorld(float x, float y, float z)
 		{

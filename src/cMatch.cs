@@ -690,6 +690,15 @@ namespace cyberio
 			}
 			afterGoalmouthDeadball = 0;
 			afterDirectFreekick = false;
+			// until the kick-off the scoring side applauds and the other side is upset
+			foreach (cPlayer p in scoringTeam.players.Values)
+			{
+				p.isClapping = true;
+			}
+			foreach (cPlayer p in teams[conceding].players.Values)
+			{
+				p.isUpset = true;
+			}
 			float celebTime = 5f;
 			try
 			{
@@ -706,6 +715,14 @@ namespace cyberio
 
 		private void runKickOffReset()
 		{
+			foreach (cTeam team in teams.Values)
+			{
+				foreach (cPlayer p in team.players.Values)
+				{
+					p.isClapping = false;
+					p.isUpset = false;
+				}
+			}
 			ball.player = null;
 			ball.move(new v3d(0f, 0f, 0f));
 			afterGoalmouthDeadball = 0;

@@ -81,7 +81,11 @@ namespace cyberio
         public bool isClapping;
         public bool isFacingAway;
         public bool isFacingTowards;
-        public bool isCloseToBall;
+        // the ball moves with him: at his feet, or in a keeper's hands
+        public bool isCloseToBall
+        {
+            get { return soccerEngine.match.ball.player == this; }
+        }
 
         public cPlayer(cTeam team, SeFixtureInfo.SeFixtureInfoTeamData teamInfo, int playerNum, cSoccerEngine soccerEngine)
         {

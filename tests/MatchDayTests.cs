@@ -57,7 +57,7 @@ public class MatchDayTests
 
 		// A few minutes in, from the match's tactics: a substitute (not the keeper, the bench's
 		// first) for the last outfield player of the line-up, and the second formation offered.
-		PlayerLoop.Run(600);
+		PlayerAnimationTests.Watch(600);
 		Tap("OverlayCanvasMatch/MatchOverlay/tacticsBtn");
 		const string tactics = "OverlayCanvasMatch/TacticsScreen/";
 		var lineUp = TestScreen.Dump(tactics);

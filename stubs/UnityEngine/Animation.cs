@@ -1,6 +1,7 @@
-// Stand-in for the engine's animation types: Animator (keeps its parameters and layer weights), RuntimeAnimatorController,
-// AnimationClip and AnimationEvent (blank art: a controller with no clips), and AnimationCurve with the
-// engine's evaluation between keys.
+// Stand-in for the engine's animation types: Animator (keeps its parameters, layer weights and the state
+// last played on each layer), AnimatorStateInfo, RuntimeAnimatorController, AnimationClip and
+// AnimationEvent (blank art: a controller with no clips), and AnimationCurve with the engine's
+// evaluation between keys.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +12,7 @@ namespace UnityEngine
 	{
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		Dictionary<int, float> layerWeights = new Dictionary<int, float>();
+		Dictionary<int, string> states = new Dictionary<int, string>();
 		// The controller a loaded model carries; its clips are blank art.
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
 
@@ -19,13 +21,31 @@ namespace UnityEngine
 		// No state machine runs, so a trigger stays set.
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void SetLayerWeight(int layer, float weight) { layerWeights[layer] = weight; }
+		// The controller's layers are not modelled: a state played on layer -1 (the first layer that has
+		// it) is kept as the base layer's.
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { states[Math.Max(layer, 0)] = stateName; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			string name;
+			states.TryGetValue(layerIndex, out name);
+			return new AnimatorStateInfo(name);
+		}
 
 		// A copy keeps what was set, in its own tables.
 		internal override void OnCloned()
 		{
 			parameters = new Dictionary<string, object>(parameters);
 			layerWeights = new Dictionary<int, float>(layerWeights);
+			states = new Dictionary<int, string>(states);
 		}
+	}
+
+	public struct AnimatorStateInfo
+	{
+		readonly string name;
+		internal AnimatorStateInfo(string name) { this.name = name; }
+		// A state's name, or its layer's name, a dot and its name.
+		public bool IsName(string name) { return this.name != null && (name == this.name || name.EndsWith("." + this.name)); }
 	}
 
 	public class RuntimeAnimatorController : Object
