@@ -248,9 +248,13 @@ public class SaveTests
 [Collection("started game")]
 public class MatchSeedTests
 {
-	// The first match day's fixture played by a new engine with the seed; the score and who scored when.
-	static string Play(int seed)
+	// The first match day's fixture played by a new engine with the seed from the sides' given formations,
+	// which a match leaves at the ones played last; the score and who scored when.
+	static string Play(int seed, byte[] formations)
 	{
+		var fixture = Game.instance.g_fixInfo.fixtureInfo;
+		fixture.home.inst.formationid = formations[0];
+		fixture.away.inst.formationid = formations[1];
 		var pitch = new GameObject("PitchHolder");
 		pitch.SetActive(false);
 		var controller = pitch.AddComponent<SeController>();
@@ -277,6 +281,8 @@ public class MatchSeedTests
 	{
 		MatchDayTests.PlayFirstMatchDay();
 
-		Assert.Equal(Play(7), Play(7));
+		var fixture = Game.instance.g_fixInfo.fixtureInfo;
+		var formations = new[] { fixture.home.inst.formationid, fixture.away.inst.formationid };
+		Assert.Equal(Play(7, formations), Play(7, formations));
 	}
 }

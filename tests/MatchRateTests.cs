@@ -3,15 +3,23 @@ using cyberio;
 using UnityEngine;
 using Xunit;
 
-// The match engine's rates over a fixed set of seeded matches between the data file's clubs. Per
-// match, both sides together: goals 1.5 to 4 (top leagues average about 2.7), shots 8 to 35 (about
-// 25), corners 1.5 to 14 (about 10), injuries, knocks included, 0.1 to 2.5 (about one a match), red
-// cards at most 0.5 (about one match in six). The bounds are wide because eight matches are few;
-// the faults they catch gave 4 to 5.5 goals, over 40 shots, under one corner, one injury in 60
-// matches and a red card nearly every match.
+// The match engine's rates over a fixed set of seeded matches between the data file's clubs as the
+// game starts with them, whatever the tests before have played. Per match, both sides together:
+// goals 1.5 to 4 (top leagues average about 2.7), shots 8 to 35 (about 25), corners 1.5 to 14 (about
+// 10), injuries, knocks included, 0.1 to 2.5 (about one a match), red cards at most 0.5 (about one
+// match in six). The bounds are wide because eight matches are few; the faults they catch gave 4 to
+// 5.5 goals, over 40 shots, under one corner, one injury in 60 matches and a red card nearly every
+// match.
 [Collection("started game")]
 public class MatchRateTests
 {
+	readonly StartedGame game;
+
+	public MatchRateTests(StartedGame game)
+	{
+		this.game = game;
+	}
+
 	[Fact]
 	public void SeededMatchesHaveTheGoalsShotsCornersInjuriesAndCardsOfFootball()
 	{
@@ -24,8 +32,8 @@ public class MatchRateTests
 			var controller = pitch.AddComponent<SeController>();
 			var info = new SeFixtureInfo();
 			info.fixtureInfo.seed = seed;
-			info.fixtureInfo.home = EngineRuleTests.LoadSide((short)seed, "home");
-			info.fixtureInfo.away = EngineRuleTests.LoadSide((short)(9 - seed), "away");
+			info.fixtureInfo.home = game.homeSides[seed];
+			info.fixtureInfo.away = game.awaySides[9 - seed];
 			controller.seFixInfo = info;
 			controller.g_matchday_nextfix = new Fixture { competitiontype = (int)Fixture.CompetitionTypes.LeagueFixture, clubid = new short[] { (short)seed, (short)(9 - seed) } };
 			SeController.instance = controller;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using cyberio;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +11,9 @@ public class StartedGame
 	// The stored session and the screen as the start left them (later tests change both).
 	public readonly string session;
 	public readonly string screen;
+	// The data file's first eight clubs as the engine gets them at the start, at home and away, by club id.
+	public readonly SeFixtureInfo.SeFixtureInfoTeamData[] homeSides = new SeFixtureInfo.SeFixtureInfoTeamData[9];
+	public readonly SeFixtureInfo.SeFixtureInfoTeamData[] awaySides = new SeFixtureInfo.SeFixtureInfoTeamData[9];
 
 	public StartedGame()
 	{
@@ -19,6 +23,14 @@ public class StartedGame
 		PlayerLoop.Run(90);
 		session = PlayerPrefs.GetString("prefssessionid");
 		screen = TestScreen.Dump();
+		int seed = Game.instance.Random.GetSeed();
+		Game.instance.Random.SetSeed(1);
+		for (short club = 1; club <= 8; club++)
+		{
+			homeSides[club] = EngineRuleTests.LoadSide(club, "home");
+			awaySides[club] = EngineRuleTests.LoadSide(club, "away");
+		}
+		Game.instance.Random.SetSeed(seed);
 	}
 }
 
