@@ -10,12 +10,6 @@ public class TacticsTests
 	const string Modal = "OverlayCanvas/ModalPanel(Clone)/";
 	const string Screen = "GameCanvas/tacticsScreen/";
 
-	static void Tap(string path)
-	{
-		TestScreen.Tap(path);
-		PlayerLoop.Run(30);
-	}
-
 	[Fact]
 	public void AFormationFromThePopUpAndASubstituteSwappedIntoTheLineUpAreWhatTheNextMatchLoads()
 	{
@@ -25,14 +19,14 @@ public class TacticsTests
 		byte before = tactics.inst.formationid;
 		byte formation = (byte)(before == 1 ? 2 : 1);
 
-		Tap("OverlayCanvas/SideBar/Tactics");
+		MatchDayTests.Tap("OverlayCanvas/SideBar/Tactics");
 		int starter = tactics.lineUp[10];
 		int sub = tactics.lineUp.Skip(Team.NUM_STARTERS).First(p => (Player.GetPosition(p) & (int)Player.Positions.GK) == 0);
-		Tap(Screen + "FormationName");
-		Tap(Modal + "TacticsFormationsModal(Clone)/BottomPanel/FormationOptions/FormationContent/ScrollView/FormationPanel/Formation " + formation);
-		Tap(Modal + "TacticsFormationsModal(Clone)/BottomPanel/FormationOptions/Title/CloseBtn");
-		Tap(Screen + "SubBench/Player" + sub + "/SwapBtn");
-		Tap(Screen + "TacticPitch/Formation/Player" + starter + "/SwapBtn");
+		MatchDayTests.Tap(Screen + "FormationName");
+		MatchDayTests.Tap(Modal + "TacticsFormationsModal(Clone)/BottomPanel/FormationOptions/FormationContent/ScrollView/FormationPanel/Formation " + formation);
+		MatchDayTests.Tap(Modal + "TacticsFormationsModal(Clone)/BottomPanel/FormationOptions/Title/CloseBtn");
+		MatchDayTests.Tap(Screen + "SubBench/Player" + sub + "/SwapBtn");
+		MatchDayTests.Tap(Screen + "TacticPitch/Formation/Player" + starter + "/SwapBtn");
 
 		Assert.Contains(Screen + "FormationName/Text = " + FormationData.GetName(formation), TestScreen.Dump());
 		Assert.Contains(Screen + "TacticPitch/Formation/Player" + sub + "/Name", TestScreen.Dump());

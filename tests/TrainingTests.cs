@@ -9,12 +9,6 @@ public class TrainingTests
 {
 	const string Modal = "OverlayCanvas/ModalPanel(Clone)/";
 
-	static void Tap(string path)
-	{
-		TestScreen.Tap(path);
-		PlayerLoop.Run(30);
-	}
-
 	static int Finishing(int player)
 	{
 		return Attributes.GetAttributesForMatchEngine(player).attrs[Attributes.FINISHING];
@@ -31,10 +25,10 @@ public class TrainingTests
 		const string screen = "GameCanvas/trainingScreen/";
 		string row = screen + "Players/ScrollView/Content/Player" + player;
 
-		Tap("OverlayCanvas/SideBar/Training");
-		Tap(screen + "Slots/Slot1");
-		Tap(screen + "Drills/ScrollView/Content/Drill0/ChooseBtn");
-		Tap(row + "/AssignBtn");
+		MatchDayTests.Tap("OverlayCanvas/SideBar/Training");
+		MatchDayTests.Tap(screen + "Slots/Slot1");
+		MatchDayTests.Tap(screen + "Drills/ScrollView/Content/Drill0/ChooseBtn");
+		MatchDayTests.Tap(row + "/AssignBtn");
 		Assert.Contains(screen + "Slots/Slot1/Drill = " + TrainingDrills.getDrillName(0), TestScreen.Dump());
 		Assert.Contains(row + "/Drill = " + TrainingDrills.getDrillName(0), TestScreen.Dump());
 
@@ -44,7 +38,7 @@ public class TrainingTests
 
 		Assert.Equal(before + 1, Finishing(player));
 		Assert.Contains(player, game.g_LastTrainingReport.ImprovedPlayers);
-		Tap(row + "/AssignBtn");
+		MatchDayTests.Tap(row + "/AssignBtn");
 		Assert.False(game.g_TrainingPlayer.ContainsKey(player));
 	}
 
@@ -57,14 +51,14 @@ public class TrainingTests
 		int level = Facilities.GetFacilityLevel(67);
 		const string row = "GameCanvas/facilitiesScreen/Facilities/ScrollView/Content/Facility67";
 
-		Tap("OverlayCanvas/SideBar/Facilities");
-		Tap(row);
-		Tap(Modal + "FacilityUpgradeModal(Clone)/BottomPanel/UpgradeBtn");
+		MatchDayTests.Tap("OverlayCanvas/SideBar/Facilities");
+		MatchDayTests.Tap(row);
+		MatchDayTests.Tap(Modal + "FacilityUpgradeModal(Clone)/BottomPanel/UpgradeBtn");
 
 		Assert.Equal(5, game.ClubPoints);
 		Assert.Equal(level + 1, Facilities.GetFacilityLevel(67));
 		Assert.Contains(row + "/Level = " + (level + 1) + "/3", TestScreen.Dump());
 		Assert.Contains("FacilityUpgradeModal(Clone)/BottomPanel/Panel (3)/Text = Level " + (level + 1), TestScreen.Dump());
-		Tap(Modal + "FacilityUpgradeModal(Clone)/TopPanel/CloseBtn");
+		MatchDayTests.Tap(Modal + "FacilityUpgradeModal(Clone)/TopPanel/CloseBtn");
 	}
 }
