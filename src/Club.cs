@@ -459,8 +459,8 @@ namespace cyberio
 		}
 
 		/// <summary>
-		/// Calls action for each played fixture of the club dated from start to end, with the
-		/// club's side (0 home, 1 away).
+		/// Calls action for each played fixture of the club dated from start to end (the whole
+		/// day), with the club's side (0 home, 1 away).
 		/// </summary>
 		static void ForEachPlayedFixture(short clubID, DateTime start, DateTime end, Action<Fixture, int> action)
 		{
@@ -468,7 +468,7 @@ namespace cyberio
 			for (int i = 0, n = schedule.Count(); i < n; i++)
 			{
 				DateTime date = schedule[i].Date;
-				if (date < start || date > end)
+				if (date < start || date.Date > end.Date)
 				{
 					continue;
 				}

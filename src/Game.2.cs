@@ -779,9 +779,9 @@ namespace cyberio
               SM20AppLink = settings["SM20Link"];
             }
 
-            if (settings["SM20Link"] != null)
+            if (settings["SM20Text"] != null)
             {
-              SM20Text = settings["SM20Link"];
+              SM20Text = settings["SM20Text"];
             }
 
             if (settings["SM20GameName"] != null)

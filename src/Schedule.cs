@@ -109,14 +109,14 @@ namespace cyberio
 		}
 
 		/// <summary>
-		/// The fixture sets dated from start to end, both included.
+		/// The fixture sets dated from start to end, both included, the end's whole day.
 		/// </summary>
 		public List<FixtureSet> GetNumFixturesInDateRange(DateTime start, DateTime end)
 		{
 			List<FixtureSet> sets = new List<FixtureSet>();
 			foreach (FixtureSet set in schedule)
 			{
-				if (set.Date >= start && set.Date <= end)
+				if (set.Date >= start && set.Date.Date <= end.Date)
 				{
 					sets.Add(set);
 				}

@@ -621,8 +621,8 @@ namespace cyberio
 
 		/// <summary>
 		/// A new player for the club, aged 18 to 24, of the club's country where one can serve
-		/// as a model, generated to play the given position (bitmask) at the given rating.
-		/// Returns his id, 0 when no player plays that position.
+		/// as a model, generated to play the given position (bitmask) at the given rating. He joins
+		/// as a reserve. Returns his id, 0 when no player plays that position.
 		/// </summary>
 		public static int giveRespawnToClub(short clubID, int position, int rating)
 		{
@@ -652,6 +652,7 @@ namespace cyberio
 			}
 			Player.MovePlayer(playerID, 0, clubID, 0);
 			Player.GiveContract(playerID, clubID);
+			Player.SetReserveTeam(playerID, true);
 			return playerID;
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace cyberio
@@ -269,6 +270,7 @@ namespace cyberio
 		private int lastStatsMinute = -1;
 		private int quickStates;
 		private Dictionary<string, Dictionary<int, float>> rating = new Dictionary<string, Dictionary<int, float>>();
+		private Dictionary<string, Dictionary<int, int>> onBall = new Dictionary<string, Dictionary<int, int>>();
 
 		// shoot-out
 		private bool inShootout;
@@ -316,6 +318,7 @@ namespace cyberio
 			int length = team == null || team.players == null ? 1 : team.players.Length;
 			cPlayerStats[] stats = new cPlayerStats[length];
 			rating[ha] = new Dictionary<int, float>();
+			onBall[ha] = new Dictionary<int, int>();
 			for (int i = 1; i < length; i++)
 			{
 				stats[i] = new cPlayerStats();
@@ -1376,7 +1379,9 @@ namespace cyberio
 				{
 					touches.RemoveAt(0);
 				}
-				addRating(teamInPlay, playerOnBall, 0.02f);
+				int states;
+				onBall[teamInPlay].TryGetValue(playerOnBall, out states);
+				onBall[teamInPlay][playerOnBall] = states + 1;
 				if (es == kEngineState.SAVE_COMP)
 				{
 					addRating(teamInPlay, playerOnBall, 0.15f);
@@ -1507,7 +1512,9 @@ namespace cyberio
 			return team.teamPos.ContainsKey(1) ? team.teamPos[1].playerNum : 0;
 		}
 
-		// performance ratings and cards of everyone who has played
+		// performance ratings and cards of everyone who has played: from 6, one up for a win and
+		// one down for a defeat, as the quick result engine rates, the match's events, and up to
+		// one either way for an outfielder's time on the ball against his side's average
 		private void updatePlayerStats()
 		{
 			foreach (string ha in new string[] { "home", "away" })
@@ -1518,7 +1525,10 @@ namespace cyberio
 				}
 				cTeamStats stats = matchStats.teams[ha];
 				cTeamStats other = matchStats.teams[soccerEngine.otherTeam(ha)];
-				float result = Mathf.Clamp((stats.score - other.score) * 0.25f, -0.75f, 0.75f);
+				float result = Math.Sign(stats.score - other.score);
+				int keeper = keeperNum(ha);
+				List<int> outfield = onBall[ha].Where(kv => kv.Key != keeper).Select(kv => kv.Value).ToList();
+				float average = outfield.Count > 0 ? (float)outfield.Average() : 0f;
 				for (int n = 1; n < stats.playerStats.Length; n++)
 				{
 					cPlayerStats ps = stats.playerStats[n];
@@ -1530,6 +1540,11 @@ namespace cyberio
 					ps.rc = stats.rcIDs.Contains(n) ? 1 : 0;
 					float extra;
 					rating[ha].TryGetValue(n, out extra);
+					int states;
+					if (n != keeper && average > 0f && onBall[ha].TryGetValue(n, out states))
+					{
+						extra += Mathf.Clamp(states / average - 1f, -1f, 1f);
+					}
 					// A whole number, as the match report shows it.
 					ps.perf = Mathf.Round(Mathf.Clamp(6f + result + extra, 1f, 10f));
 				}

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using cyberio;
 using UnityEngine;
@@ -30,6 +31,37 @@ public class CareerTests
 		Assert.Equal(1, Game.instance.g_LeagueData[league].Division);
 		Assert.Equal(0, Club.GetDivision(club));
 		Assert.Equal(Game.instance.g_LeagueData[league].ClubIDs.OrderBy(c => c), League.GetClubsByValue(league).OrderBy(c => c));
+	}
+
+	// The career is played on to the first of the next month (each match day quick-played), then
+	// loaded back as it was saved. A month's matches count up to those of its last day.
+	[Fact]
+	public void TheFirstOfAMonthNamesThePlayersOfTheMonthGoneBy()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		var game = Game.instance;
+		Save.SaveData(Save.currentSlot, false);
+		var first = new DateTime(game.CurrentDate.Year, game.CurrentDate.Month, 1).AddMonths(1);
+		for (int i = 0; i < 100 && game.CurrentDate < first; i++)
+		{
+			if (!TestScreen.Dump().Contains("Button GameCanvas/matchPreviewScreen/MiddlePanel/SkipMatch"))
+			{
+				MatchDayTests.Tap("OverlayCanvas/BottomBar/ContinueBtn");
+				continue;
+			}
+			MatchDayTests.QuickPlayToFullTime();
+			MatchDayTests.Tap("OverlayCanvasMatch/QuickMatchScreen/EndContinueButton");
+			MatchDayTests.RunUntil("Button OverlayCanvas/SideBar/Squad", 20);
+			ModalController.Instance().CloseAllModals();
+			MatchDayTests.Tap("GameCanvas/matchReportScreen/TopPanel/ContinueBtn");
+		}
+		var messages = Game.GetCurrentUserClub(0).messages.Where(m => m.Type == 905 && m.Date.Date == first).ToList();
+		var awards = game.g_playersOfTheMonth[first.AddDays(-1).Month];
+		Assert.True(Save.LoadData(Save.currentSlot));
+
+		var message = Assert.Single(messages);
+		Assert.Equal("The Players of the Month have been chosen.", message.Text);
+		Assert.NotEmpty(awards.List);
 	}
 
 	[Fact]

@@ -200,26 +200,28 @@ public class MatchDayTests
 		foreach (var other in Game.instance.g_LeagueData[Club.GetLeagueDataId(club)].ClubIDs)
 			Assert.Contains("= " + Club.GetName(other), table);
 	}
+
+	// The reserve is one whom the squad's top-up to 22 brought in.
 	[Fact]
 	public void AReserveTakesThePlaceOfTheFirstTeamPlayerPickedInTheSquadPopUp()
 	{
 		PlayFirstMatchDay();
 		var club = Game.GetCurrentUserClubID();
 		var players = ClubPlayer.GetPlayers(club);
-		int reserve = players[0], picked = players[1];
-		Player.SetReserveTeam(reserve, false);
+		int reserve = players.First(p => !Player.GetFirstTeam(p)), picked = players.First(p => Player.GetFirstTeam(p));
 
 		Tap("OverlayCanvas/SideBar/Squad");
-		Tap("GameCanvas/squadScreen/SquadContainer/ScrollView/SquadPanel/Player" + reserve + "/PlayerContent/Button");
+		const string row = "GameCanvas/squadScreen/SquadContainer/ScrollView/SquadPanel/Player";
+		Assert.Contains(row + reserve + "/PlayerContent/Button/Text = Move to First Team", TestScreen.Dump("GameCanvas"));
+		Tap(row + reserve + "/PlayerContent/Button");
 		const string rows = Modal + "SquadModal(Clone)/BottomPanel/SquadContainer/ScrollView/SquadPanel/";
 		var popUp = TestScreen.Dump(Modal + "SquadModal(Clone)");
 		foreach (var player in players)
-			Assert.Equal(player != reserve, popUp.Contains(rows + "Player" + player + "/PlayerContent/PlayerName = " + Player.GetName(player, false)));
+			Assert.Equal(Player.GetFirstTeam(player), popUp.Contains(rows + "Player" + player + "/PlayerContent/PlayerName = " + Player.GetName(player, false)));
 
 		Tap(rows + "Player" + picked + "/PlayerContent/Button");
 		Assert.True(Player.GetFirstTeam(reserve));
 		Assert.False(Player.GetFirstTeam(picked));
-		Player.MoveToFirstTeamNewPlayer(picked);
 	}
 }
 

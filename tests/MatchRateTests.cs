@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using cyberio;
 using UnityEngine;
@@ -13,6 +15,8 @@ using Xunit;
 [Collection("started game")]
 public class MatchRateTests
 {
+	const int matches = 8;
+	static List<cMatchStats> played;
 	readonly StartedGame game;
 
 	public MatchRateTests(StartedGame game)
@@ -20,11 +24,11 @@ public class MatchRateTests
 		this.game = game;
 	}
 
-	[Fact]
-	public void SeededMatchesHaveTheGoalsShotsCornersInjuriesAndCardsOfFootball()
+	// The seeded matches, played once for the tests of this class: club n at home to club 9 - n.
+	List<cMatchStats> Played()
 	{
-		double goals = 0, shots = 0, corners = 0, injuries = 0, reds = 0;
-		const int matches = 8;
+		if (played != null) return played;
+		played = new List<cMatchStats>();
 		for (int seed = 1; seed <= matches; seed++)
 		{
 			var pitch = new GameObject("PitchHolder");
@@ -35,19 +39,32 @@ public class MatchRateTests
 			info.fixtureInfo.home = game.homeSides[seed];
 			info.fixtureInfo.away = game.awaySides[9 - seed];
 			controller.seFixInfo = info;
-			controller.g_matchday_nextfix = new Fixture { competitiontype = (int)Fixture.CompetitionTypes.LeagueFixture, clubid = new short[] { (short)seed, (short)(9 - seed) } };
+			controller.g_matchday_nextfix = LeagueFixture(seed);
 			SeController.instance = controller;
 			var engine = new cSoccerEngine(seed, controller);
 			for (int i = 0; i < 1000 && !engine.step(60f); i++) { }
-			foreach (var side in engine.match.matchStats.teams.Values)
-			{
-				goals += side.score;
-				shots += side.shot;
-				corners += side.corner;
-				injuries += side.injIDs.Count;
-				reds += side.rcIDs.Count;
-			}
-			Object.DestroyImmediate(pitch);
+			played.Add(engine.match.matchStats);
+			UnityEngine.Object.DestroyImmediate(pitch);
+		}
+		return played;
+	}
+
+	static Fixture LeagueFixture(int seed)
+	{
+		return new Fixture { competitiontype = (int)Fixture.CompetitionTypes.LeagueFixture, clubid = new short[] { (short)seed, (short)(9 - seed) } };
+	}
+
+	[Fact]
+	public void SeededMatchesHaveTheGoalsShotsCornersInjuriesAndCardsOfFootball()
+	{
+		double goals = 0, shots = 0, corners = 0, injuries = 0, reds = 0;
+		foreach (var side in Played().SelectMany(m => m.teams.Values))
+		{
+			goals += side.score;
+			shots += side.shot;
+			corners += side.corner;
+			injuries += side.injIDs.Count;
+			reds += side.rcIDs.Count;
 		}
 
 		Assert.InRange(goals / matches, 1.5, 4);
@@ -55,5 +72,38 @@ public class MatchRateTests
 		Assert.InRange(corners / matches, 1.5, 14);
 		Assert.InRange(injuries / matches, 0.1, 2.5);
 		Assert.InRange(reds / matches, 0, 0.5);
+	}
+
+	// The starters' ratings spread around 6 to 7 with a 10 rare, a match's winners above its losers,
+	// and the quick result engine rates the same fixtures on the same scale. The fault this catches
+	// rated nearly half of a match's starters 10, losers among them.
+	[Fact]
+	public void SeededMatchesRateTheirPlayersAsTheQuickResultEngineDoes()
+	{
+		var ratings = new List<float>();
+		foreach (var match in Played())
+		{
+			var home = match.teams["home"];
+			var away = match.teams["away"];
+			Func<cTeamStats, float[]> starters = side => side.playerStats.Skip(1).Take(11).Select(p => p.perf).ToArray();
+			if (home.score != away.score)
+			{
+				var winners = home.score > away.score ? home : away;
+				var losers = home.score > away.score ? away : home;
+				Assert.True(starters(winners).Average() > starters(losers).Average());
+			}
+			ratings.AddRange(starters(home).Concat(starters(away)));
+		}
+		var quick = new List<float>();
+		for (int seed = 1; seed <= matches; seed++)
+		{
+			var fixture = LeagueFixture(seed);
+			EngineQuick.PlayFixture(fixture);
+			quick.AddRange(fixture.tm1_performance.Take(11).Concat(fixture.tm2_performance.Take(11)).Select(p => (float)p));
+		}
+
+		Assert.InRange(ratings.Average(), 5.5, 7);
+		Assert.InRange(ratings.Count(r => r == 10) / (double)ratings.Count, 0, 0.05);
+		Assert.InRange(ratings.Average() - quick.Average(), -0.75, 0.75);
 	}
 }

@@ -1,9 +1,13 @@
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using cyberio;
 using UnityEngine;
+using UnityEngine.Networking;
 using Xunit;
 
-// Screens a career leads to: the draw a Continue stops for, a message's button, the search's world list.
+// Screens a career leads to: the draw a Continue stops for, a message's button, the search's world list,
+// the promo pop-up of a sync reply.
 [Collection("started game")]
 public class ScreenTests
 {
@@ -50,6 +54,43 @@ public class ScreenTests
 		ModalController.Instance().CloseAllModals();
 
 		Assert.Contains("BottomPanel/Club/Name = " + Club.GetName(opponent), report);
+	}
+
+	// A server stand-in over the running one's store, with the second game's promo set in it.
+	[Fact]
+	public void ThePromoPopUpShowsTheSecondGamesNameAndTextAndGetOpensItsLink()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		var store = JsonNode.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "server-store.json")));
+		store["SM20Promo"] = 1;
+		store["SM20GameName"] = "Club Boss 20";
+		store["SM20Text"] = "coming-soon";
+		store["SM20Link"] = "https://store.example/clubboss20";
+		var path = Path.Combine(Application.persistentDataPath, "promo-store.json");
+		File.WriteAllText(path, store.ToJsonString());
+		const string promo = Modal + "SM20PromoModal(Clone)/";
+		string shown;
+		var gameServer = Http.serverUrl;
+		using (var server = new GameServer.Server(path, null).Start())
+		{
+			Http.serverUrl = server.Url;
+			try
+			{
+				Game.instance.StartBackendSync();
+				MatchDayTests.RunUntil(promo, 10);
+				shown = TestScreen.Dump(promo);
+				MatchDayTests.Tap(promo + "BottomPanel/Container/PromoContainer/Panel/GoogleBuyButton");
+			}
+			finally
+			{
+				Http.serverUrl = gameServer;
+			}
+		}
+		ModalController.Instance().CloseAllModals();
+
+		Assert.Contains(promo + "TopPanel = Club Boss 20\n", shown);
+		Assert.Contains(promo + "BottomPanel/Container/PromoContainer/Panel/Text = Club Boss 20 Coming Soon", shown);
+		Assert.Equal("https://store.example/clubboss20", Application.openedUrls.Last());
 	}
 
 	[Fact]
