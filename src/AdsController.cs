@@ -61,7 +61,7 @@ namespace cyberio {
       // value.
       if (IronSource.Agent.isRewardedVideoAvailable()) {
         Debug.Log("Advert loaded - attempting to show");
-        // Music is muted for the video and restored in Update when the reward is granted.
+        // Music is muted for the video and restored when the video closes or fails to show.
         AudioController.Instance.changeVolume(false);
         IronSource.Agent.showRewardedVideo();
         rewardVideoType = rewardType;
@@ -303,6 +303,7 @@ namespace cyberio {
     //Invoked when the RewardedVideo ad view is about to be closed.
     //Your activity will now regain its focus.
     void RewardedVideoAdClosedEvent() {
+      AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1 ? true : false);
       AppsFlyerPluginWrapper.TrackRichEvent("rewardvideo-adclosed", new Dictionary<string, string>(){});
       Analytics.CustomEvent("rewardvideo-adclosed", new Dictionary<string, object>{});
       FacebookManager.CustomEvent("rewardvideo-adclosed", new Dictionary<string, object>{});
@@ -359,6 +360,7 @@ namespace cyberio {
     //@param description - string - reason why show failed
     void RewardedVideoAdShowFailedEvent(IronSourceError error) {
       Debug.Log ("Video error: " + error.getErrorCode () + " Description: " + error.getDescription ());
+      AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1 ? true : false);
 
       // The AppsFlyer wrapper takes string values only, so the code is converted here; the other
       // two services take the int as is.
