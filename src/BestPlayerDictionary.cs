@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace cyberio
 {
 	/// <summary>
-	/// The players of the month, one per league, keyed by the league's division plus its
-	/// association id.
+	/// The players of the month, one per league, keyed by the league's index in the season's
+	/// league list.
 	/// </summary>
 	public class BestPlayerDictionary
 	{

@@ -559,11 +559,11 @@ namespace cyberio {
 									bp.clubID = id;
 									bp.averagePoints = olderPointAverage;
 									bp.leagueName = leagueName;
-									// Keyed by the sum of division and association ID: division 2
-									// in association 5 gives 7.
-									if (!awards.ContainsKey(league.Division + league.AssocID))
-										awards.Add(league.Division + league.AssocID, new BestPlayer());
-									awards[league.Division + league.AssocID] = bp;
+									// Keyed by the league's index in the season's league list, so
+									// each league keeps its own award.
+									if (!awards.ContainsKey(i))
+										awards.Add(i, new BestPlayer());
+									awards[i] = bp;
 									older = olderPointAverage;
 								}
 							}
