@@ -548,13 +548,13 @@ namespace cyberio
         }
 
         public void ChangeNamePack(int packID, string packName) {
-            // This already records the chosen pack in PlayerPrefs, so the hasdatapackchanged check
-            // below reads it as 1.
-            SendDatapackChangedFlagToDB(packID);
-
             // The forced load applies to DE customers or one application ID, and only while no
             // pack change has been recorded.
             bool forceNamePackLoad = (CustomerCountryCode == "DE" || Application.identifier.Contains("com.jallevik.sm2018")) && (!PlayerPrefs.HasKey("hasdatapackchanged") || PlayerPrefs.GetInt("hasdatapackchanged") == 0);
+
+            // This records the chosen pack in PlayerPrefs, after the hasdatapackchanged check
+            // above has been read.
+            SendDatapackChangedFlagToDB(packID);
 
             // Picking the pack that is already loaded does nothing unless a load is forced.
             if (packID != CurrentNamePackID || forceNamePackLoad) {
@@ -639,6 +639,9 @@ namespace cyberio
 
         IEnumerator GetNamePackDataFromURL(WWW response, int packID, string packName) {
             yield return response;
+            if (!Helpers.WebRequestSuccessful(response)) {
+                yield break;
+            }
             string namePack = Encoding.UTF8.GetString(response.bytes);
             ProcessNamePackData(namePack);
             // The current pack ID and name are set only after the data has been applied, so they
