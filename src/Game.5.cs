@@ -381,10 +381,10 @@ namespace cyberio {
             for (int i = 0; i < arrClubCupData.Length; i++) {
                 string[] arrClubCupDataStaticParts = arrClubCupData[i].Split('\x0003');
                 // Field 2 is the country code and field 1 the stadium id. The stadium is added
-                // once to every cup slot of that country.
+                // once to every filled cup slot of that country.
                 if(g_CupData.ContainsKey(arrClubCupDataStaticParts[2])) { //2 == countrycode
                     foreach(CupData glcd in g_CupData[arrClubCupDataStaticParts[2]]) {
-                        if (!glcd.stadiumID.Contains(int.Parse(arrClubCupDataStaticParts[1])))
+                        if (glcd != null && !glcd.stadiumID.Contains(int.Parse(arrClubCupDataStaticParts[1])))
                             glcd.stadiumID.Add(int.Parse(arrClubCupDataStaticParts[1]));
                     }
                 }
