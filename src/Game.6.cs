@@ -534,10 +534,10 @@ namespace cyberio
                                 }
 
                                 // Each day from 1 to 28 handles only the players whose ID leaves
-                                // that remainder when divided by 28. For example, on day 5 these
+                                // that remainder (0 on day 28) when divided by 28. For example, on day 5 these
                                 // are IDs 5, 33, 61 and so on, which spreads morale work across
                                 // the month.
-                                List<int> playersToProcess = Club.GetPlayers(this.ManagedClub[0].ClubID).Where(x => x % 28 == Game.instance.CurrentDate.Day).ToList();
+                                List<int> playersToProcess = Club.GetPlayers(this.ManagedClub[0].ClubID).Where(x => x % 28 == Game.instance.CurrentDate.Day % 28).ToList();
                                 Club.ProcessClubMorale(this.ManagedClub[0].ClubID, playersToProcess);
                             }
                             break;
