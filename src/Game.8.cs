@@ -213,6 +213,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 
 		// Competition type 3 always allows extra time and penalties.
 		if (fixture.competitiontype == 3){
+			seData.isLeg2 = false;
 			seData.extraTime = true;
 			seData.penalties = true;
 		}else if (fixture.competitiontype == 4){
@@ -251,6 +252,7 @@ public partial class Game : UnityEngine.MonoBehaviour
             // time and penalties are enabled.
             bool isTwoLeggedFinal = twoLeggedFixtures.Count == 2;
             bool isASecondLeg = twoLeggedFixtures.Count == 1;
+            seData.isLeg2 = !isTwoLeggedFinal && isASecondLeg;
             if (!isTwoLeggedFinal && isASecondLeg)
             {
                 seData.leg1HomeScore = twoLeggedFixtures[0].score[0];
@@ -424,7 +426,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 			p.creativity = attArray.isKeeper ? 0 : (float) attArray.attrs[13] * playerMoraleFacilityDamping;
 			p.movement = attArray.isKeeper ? 0 : (float) attArray.attrs[14] * playerMoraleFacilityDamping;
 			p.finishing = attArray.isKeeper ? 0 : (float) attArray.attrs[15] * playerMoraleFacilityDamping;
-			p.dribbling = attArray.isKeeper ? 0 : (float) attArray.attrs[16] * playerMoraleFacilityDamping * playerMoraleFacilityDamping;
+			p.dribbling = attArray.isKeeper ? 0 : (float) attArray.attrs[16] * playerMoraleFacilityDamping;
 			p.longshots = attArray.isKeeper ? 0 : (float) attArray.attrs[17];
 			p.crossing = attArray.isKeeper ? 0 : (float) attArray.attrs[18] * playerMoraleFacilityDamping * fitnessFacilityModifier;
 			p.control = attArray.isKeeper ? 0 : (float) attArray.attrs[19] * playerMoraleFacilityDamping;
