@@ -130,7 +130,7 @@ namespace cyberio {
                 }
                 //only report the injury if it happened in the last few hours
                 if (clubIndex != -1 && !replay && playerclubpids.Contains(pid)) {
-                    if ((instance.CurrentDate - fixturetime).Minutes < 180) {
+                    if ((instance.CurrentDate - fixturetime).TotalMinutes < 180) {
                         Messages.Add(105, new object[] { pid, fixture.clubid[theOtherClubIndex], fixture.injury[i].length, dateinjured, injuryType });
                         // Injuries longer than 60 days send a second message.
                         if (fixture.injury[i].length > 60) {
@@ -143,7 +143,7 @@ namespace cyberio {
                             psi.fitness -= 10; //flat reduction
                             // Example: fitness 70, length 14 gives 70 - 10 - 15 = 45. Fitness 55,
                             // length 10 gives 34, which is reset to 40..49.
-                            psi.fitness -= (byte)(fixture.injury[i].length + 1); //based on length
+                            psi.fitness = (byte)Math.Max(0, psi.fitness - (fixture.injury[i].length + 1)); //based on length
                             if (psi.fitness < 40) {
                                 psi.fitness = (byte)(40 + instance.Random.GetRand() % 10);
                             }
@@ -194,7 +194,7 @@ namespace cyberio {
                     }
                     //only report the ban if it happened in the last few hours
                     if (clubIndex != -1 && !replay && playerclubpids.IndexOf(pid) != -1) {
-                        if ((instance.CurrentDate - fixturetime).Minutes < 180) {
+                        if ((instance.CurrentDate - fixturetime).TotalMinutes < 180) {
                             Messages.Add(106, new object[] { pid, fixture.clubid[theOtherClubIndex], numMatchBans, fixture.competitiontype });
                         }
                     }
@@ -202,7 +202,7 @@ namespace cyberio {
             }
 
             if (clubIndex != -1 && !replay) {
-                if ((instance.CurrentDate - fixturetime).Minutes < 180) {
+                if ((instance.CurrentDate - fixturetime).TotalMinutes < 180) {
                     //add revenue for a match that's just occurred
                     //only for player's team and only for matches posted while they're playing it (fixturetime)
 

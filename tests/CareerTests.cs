@@ -86,4 +86,24 @@ public class CareerTests
 		Assert.True(game.showLevelUpModalOnContinue);
 		Assert.Contains("XpRewardModal(Clone)/BottomPanel/RewardsPanel/ManagerPointsAmount = 25", TestScreen.Dump("OverlayCanvas"));
 	}
+
+	// An injury longer than the fitness a player has left takes him down to 40 to 49, not round
+	// past 0 to over 200.
+	[Fact]
+	public void ALongInjuryInAManagedMatchLeavesThePlayerAtLowFitness()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		MatchDayTests.QuickPlayToFullTime();
+		var fixture = Game.instance.g_matchday_nextfix;
+		var pid = fixture.clubid[0] == Game.GetCurrentUserClubID() ? fixture.tm1_playerid[0] : fixture.tm2_playerid[0];
+		fixture.injury.Add(new Injury { playerid = pid, length = 70, time = 60 });
+		Player.GetStatus(pid).fitness = 60;
+		MatchDayTests.Tap("OverlayCanvasMatch/QuickMatchScreen/EndContinueButton");
+		var fitness = Player.GetStatus(pid).fitness;
+		MatchDayTests.RunUntil("Button OverlayCanvas/SideBar/Squad", 20);
+		ModalController.Instance().CloseAllModals();
+		MatchDayTests.Tap("GameCanvas/matchReportScreen/TopPanel/ContinueBtn");
+
+		Assert.InRange(fitness, 40, 49);
+	}
 }
