@@ -421,8 +421,8 @@ namespace cyberio {
 						// Check if the coming Wednesday is the first (or fourth) Wednesday of the month
 						if (firstWednesdayOfMonth.Date == debugData.Date || (fourthWednesdayOfMonth.Date == debugData.Date && Game.instance.g_LeagueData[leagueIndex].Division != 1 && playoffRounds == 3))
 						{
-							// The second-to-last turn always stays on a weekend.
-							if (turn == fixtures - 2)
+							// The last two turns always stay on a weekend.
+							if (turn >= fixtures - 2)
 							{
 								// On the last week of turns, play a Saturday fixture.
 								d1Time = d1Time.AddDays(7);
