@@ -48,8 +48,9 @@ namespace cyberio
         int chanceToShowOurAd = 0;
 
         /// <summary>
-        /// Indexed by ad position and sized to totalAdsToRequest in RequestAdverts, so an index at
-        /// or past that count goes out of range.
+        /// Indexed by ad position and sized in RequestAdverts to totalAdsToRequest, or to the
+        /// game's own URL count when that is larger, so an index at or past that size goes out of
+        /// range.
         /// </summary>
         float[] advertTimes = new float[0];
         int[] advertViews = new int[0];
@@ -161,10 +162,11 @@ namespace cyberio
 
             // These sizes must be set before GetAdvertsToDisplay, because the ad coroutines index
             // into these arrays.
-            advertTimes = new float[totalAdsToRequest];
-            advertViews = new int[totalAdsToRequest];
+            int adSlots = currentAdvertType == 1 ? Mathf.Max(totalAdsToRequest, Game.instance.selfHostedAdvertURLs.Length) : totalAdsToRequest;
+            advertTimes = new float[adSlots];
+            advertViews = new int[adSlots];
 
-            gifHelpers = new GifTexture[totalAdsToRequest];
+            gifHelpers = new GifTexture[adSlots];
 
             GetAdvertsToDisplay();
         }
@@ -474,7 +476,14 @@ namespace cyberio
                         emptyAdvert.isGif = true;
                         advertQueue.Add(emptyAdvert);
                         break;
+                    case Gif2Textures.GifFrames.LoadingState.Failed:
+                        BillboardAdvert failedAdvert = new BillboardAdvert(fallbackImage, false);
+                        failedAdvert.isGif = true;
+                        advertQueue.Add(failedAdvert);
+                        ShowAdImage();
+                        break;
                     case Gif2Textures.GifFrames.LoadingState.In_Progress:
+                    case Gif2Textures.GifFrames.LoadingState.Completed:
 
                         // The gif is shown while it is still loading. The 4x4 texture is only a
                         // placeholder, because Update copies the helper's frames over it.
@@ -484,10 +493,6 @@ namespace cyberio
                         
                         advertQueue.Add(inProgressAdvert);
                         ShowAdImage();
-                        break;
-                    case Gif2Textures.GifFrames.LoadingState.Failed:
-                    case Gif2Textures.GifFrames.LoadingState.Completed:
-                        StartCoroutine(WaitForGifDownload());
                         break;
                 }
             }
