@@ -361,8 +361,8 @@ namespace cyberio {
 					GameObject infoRowObj = Instantiate(GetModalPrefab(infoRowText), infoPanel.transform, false);
 					infoRowObj.SetActive(true);
 
-					Image image = infoPanel.transform.Find("InfoTextPanel/InfoHeading/Image").GetComponent<Image>();
-					Image loaderImage = infoPanel.transform.Find("InfoTextPanel/InfoHeading/LoaderImage").GetComponent<Image>();
+					Image image = infoRowObj.transform.Find("InfoHeading/Image").GetComponent<Image>();
+					Image loaderImage = infoRowObj.transform.Find("InfoHeading/LoaderImage").GetComponent<Image>();
 
 					string link = Game.instance.NewsFeedData[val].LinkURL;
 
@@ -420,10 +420,10 @@ namespace cyberio {
 		public void showMessageAndNewsPanel(int panelType)
 		{
 			Game instance = Game.instance;
-			// This depends on the inbox modal being open under this exact hierarchy path. Find
-			// returns null if it is not there.
-			GameObject bottomPanel = GameObject.Find("OverlayCanvas/ModalPanel(Clone)/InboxMessageModal_19(Clone)/BottomPanel").gameObject;
-			GameObject topPanel = GameObject.Find("OverlayCanvas/ModalPanel(Clone)/InboxMessageModal_19(Clone)/TopPanel").gameObject;
+			// This depends on the inbox modal being open under this exact hierarchy path, with the
+			// fixed name that showInboxModal gives it. Find returns null if it is not there.
+			GameObject bottomPanel = GameObject.Find("OverlayCanvas/ModalPanel(Clone)/InboxMessageModal_19/BottomPanel").gameObject;
+			GameObject topPanel = GameObject.Find("OverlayCanvas/ModalPanel(Clone)/InboxMessageModal_19/TopPanel").gameObject;
 			GameObject tabButtons = bottomPanel.transform.Find("TabButtons").gameObject;
 			GameObject newsFeedContainer = bottomPanel.transform.Find("NewsFeedContainer").gameObject;
 			GameObject messageContainer = bottomPanel.transform.Find("MessageContainer").gameObject;

@@ -7,7 +7,7 @@ using UnityEngine.Networking;
 using Xunit;
 
 // Screens a career leads to: the draw a Continue stops for, a message's button, the search's world list,
-// the promo pop-up of a sync reply.
+// the promo pop-up of a sync reply, the News Feed.
 [Collection("started game")]
 public class ScreenTests
 {
@@ -110,5 +110,28 @@ public class ScreenTests
 		foreach (var id in Game.instance.g_CountryData.Keys.Where(id => CountryData.GetContinent(id) == 1 && Game.instance.g_CountryData[id].Popular))
 			Assert.Contains("/Country " + CountryData.GetCode(id) + "/RowContent/Name = " + CountryData.GetName(id), countries);
 		Assert.Contains("/RowContent/Name = Northland", countries);
+	}
+
+	// A text article (box type 4) loads its picture into its own row.
+	[Fact]
+	public void ANewsArticlesPictureLoadsIntoItsOwnRow()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		ModalController.Instance().CloseAllModals();
+		var news = Game.instance.NewsFeedData;
+		var kept = news.ToList();
+		news.Clear();
+		news.Add(new InfoData { BoxType = 4, InfoTitle = "Season preview", Category = "News", ImageURL = "https://www.game-server.example/preview.png" });
+		ModalController.Instance().showNewsFeedModal();
+		PlayerLoop.Run(60);
+		var row = GameObject.Find(Modal + "NewsFeedModal_19(Clone)/BottomPanel/NewsFeedContainer/ScrollView/InfoPanel/InfoTextPanel(Clone)/InfoHeading").transform;
+		var picture = row.Find("Image").GetComponent<UnityEngine.UI.Image>().sprite;
+		var loading = row.Find("LoaderImage").gameObject.activeSelf;
+		ModalController.Instance().CloseAllModals();
+		news.Clear();
+		news.AddRange(kept);
+
+		Assert.NotNull(picture);
+		Assert.False(loading);
 	}
 }
