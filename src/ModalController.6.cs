@@ -322,9 +322,12 @@ namespace cyberio
             if (Game.isInternational && Game.isDesktop && GameObject.Find("OverlayCanvasMatch/ModalPanel"))
             {
                 GameObject modalObj = GameObject.Find("OverlayCanvasMatch/ModalPanel/PlayerProfileModalCard_Int");
-                RectTransform rectT1 = modalObj.GetComponent<RectTransform>();
-                rectT1.offsetMax = new Vector2(600, -300);
-                rectT1.offsetMin = new Vector2(600, 300);
+                if (modalObj != null)
+                {
+                    RectTransform rectT1 = modalObj.GetComponent<RectTransform>();
+                    rectT1.offsetMax = new Vector2(600, -300);
+                    rectT1.offsetMin = new Vector2(600, 300);
+                }
             }
         }
 
