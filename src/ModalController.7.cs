@@ -384,7 +384,8 @@ namespace cyberio
 			var canvasOverlayMenu = GameObject.Find("OverlayCanvas");
 
 			//...then use this to find the modal, if there is one
-			modal = modal != null ? modal : canvasOverlayMenu.transform.Find("ModalPanel(Clone)/FacilityUpgradeModal" + device + "(Clone)").gameObject;
+			Transform foundModal = modal != null ? modal.transform : canvasOverlayMenu.transform.Find("ModalPanel(Clone)/FacilityUpgradeModal" + device + "(Clone)");
+			modal = foundModal != null ? foundModal.gameObject : null;
 
 			if (modal != null)
 			{
@@ -489,13 +490,14 @@ namespace cyberio
 			}
 			
 			GameObject modal = DisplayModal(dataPackModal, Translation.GetText("choose-data-pack"));
+
+			if (modal == null)
+				return;
+
 			// The rename is what lets the GameObject.Find("DataPackModal") check on entry see an
 			// open instance and refuse to show a second one. GameObject.Find only sees active
 			// objects, so a hidden instance would not block a new one.
 			modal.transform.name = "DataPackModal";
-
-			if (modal == null)
-				return;
 			
 			GameObject bottomPanel = modal.transform.Find("BottomPanel").gameObject;
 			// China builds use InfoPanel and all other builds use InfoPanelWest. Only the chosen
