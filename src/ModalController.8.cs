@@ -129,6 +129,7 @@ namespace cyberio
 			string locale = Helpers.GetLocale();
 			
 			GameObject modal;
+			bool modalReused = false;
 			
 			if (Game.isDesktop) {
 				// A month modal that is already open is reused, not stacked. In that case
@@ -138,6 +139,7 @@ namespace cyberio
 					modal = this.DisplayModal (modalPrefab, Translation.GetText ("string-msg-team-of-month-title") +" - "+ previousMonthDate.ToString("MMMM", CultureInfo.CreateSpecificCulture(locale)) + " "+ previousMonthDate.ToString("yyyy", CultureInfo.CreateSpecificCulture(locale)));
 				} else {
 					modal = GameObject.Find("OverlayCanvas/ModalPanel(Clone)/TeamoftheMonthModal_Desktop(Clone)");
+					modalReused = true;
 				}
 			} else {
 				if(GameObject.Find("OverlayCanvas/ModalPanel(Clone)/TeamoftheMonthModal(Clone)") == null){
@@ -146,6 +148,7 @@ namespace cyberio
 					modal = this.DisplayModal (modalPrefab, Translation.GetText ("string-msg-team-of-month-title") +" - "+ previousMonthDate.ToString("MMMM", CultureInfo.CreateSpecificCulture(locale)) + " "+ previousMonthDate.ToString("yyyy", CultureInfo.CreateSpecificCulture(locale)));
 				} else {
 					modal = GameObject.Find("OverlayCanvas/ModalPanel(Clone)/TeamoftheMonthModal(Clone)");
+					modalReused = true;
 				}
 			}
 			
@@ -212,16 +215,18 @@ namespace cyberio
 				nextBtn.interactable = false;
 			}
 			
-			closeBtn.GetComponent<Button>().onClick.AddListener(() => { 
-				if (statsView != null) {
-					statsView.SetActive(false);
-				}
-			});
-			parentModal.GetComponent<Button>().onClick.AddListener(() => { 
-				if (GameObject.Find("PlayerProfileModalCard(Clone)")){
-					CloseModal();
-				}
-			});
+			if (!modalReused) {
+				closeBtn.GetComponent<Button>().onClick.AddListener(() => { 
+					if (statsView != null) {
+						statsView.SetActive(false);
+					}
+				});
+				parentModal.GetComponent<Button>().onClick.AddListener(() => { 
+					if (GameObject.Find("PlayerProfileModalCard(Clone)")){
+						CloseModal();
+					}
+				});
+			}
 			
 			// Same slot layout as the season view: gk 0, def 1, mid 5, forward 9. Players in a
 			// group fill consecutive children.
