@@ -78,6 +78,11 @@ namespace cyberio
                 compareScreenContainer.transform.Find("ComparisonContent/Stat" + 6).gameObject.SetActive(false);
                 compareScreenContainer.transform.Find("ComparisonContent/Stat" + 7).gameObject.SetActive(false);
             }
+            else
+            {
+                compareScreenContainer.transform.Find("ComparisonContent/Stat" + 6).gameObject.SetActive(true);
+                compareScreenContainer.transform.Find("ComparisonContent/Stat" + 7).gameObject.SetActive(true);
+            }
 
             // Loops over player1's array and reads player2's array at the same index, and a StatN
             // child must exist for every index. A value of -1 on either side hides that row.
@@ -90,6 +95,7 @@ namespace cyberio
                 }
                 else if (compareScreenContainer.transform.Find("ComparisonContent/Stat" + i + "/StatBars") != null)
                 {
+                    compareScreenContainer.transform.Find("ComparisonContent/Stat" + i).gameObject.SetActive(i < 6 || !(attributesPlayer1.isKeeper || attributesPlayer2.isKeeper));
 
                     updateStatsBarWidth(compareScreenContainer.transform.Find("ComparisonContent/Stat" + i + "/StatBars").gameObject, attributesPlayer1.groupedAttrs[i], attributesPlayer2.groupedAttrs[i]);
                     compareScreenContainer.transform.Find("ComparisonContent/Stat" + i + "/P1StatVal").GetComponent<Text>().text = attributesPlayer1.groupedAttrs[i].ToString();
