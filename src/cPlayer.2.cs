@@ -587,7 +587,7 @@ namespace cyberio
         // a keeper's reach grows as he dives, the longer the ball takes
         private float keeperReach(float ballTime)
         {
-            return 1f + Mathf.Clamp((ballTime - 0.2f) * 4f, 0f, 1.8f);
+            return 1f + Mathf.Clamp((ballTime - 0.1f) * 5f, 0f, 1.8f);
         }
 
         /// <summary>
@@ -2180,24 +2180,7 @@ namespace cyberio
             }
             cShotAimRes aim = selectShotAim(dir, vToGoal, distToGoal, shotType, special, shootout);
 
-            // selectShotAim turns (aimPos - vToGoal) by its error: the same turn is put on the line
-            // from the ball to aimPos
-            v3d turned = v3d.sub(aim.aimPos, vToGoal, true);
-            v3d got = v3d.sub(aim.pos, from, true);
-            float errXY = wrapAngle(Mathf.Atan2(got.vy, got.vx) - Mathf.Atan2(turned.vy, turned.vx));
-            float errZ = elevation(got) - elevation(turned);
-            // the error is never above 20 degrees
-            errXY = Mathf.Clamp(errXY, -0.35f, 0.35f);
-            errZ = Mathf.Clamp(errZ, -0.35f, 0.35f);
-            v3d line = v3d.sub(aim.aimPos, from, true);
-            v3d.rotateXY(line, errXY, false);
-            v3d.rotateXZ(line, errZ, false);
-            if (line.vx * dir < 0.1f)
-            {
-                line.vx = 0.1f * dir;
-            }
-            v3d.scale(line, (goal.vx - from.vx) / line.vx, false);
-            v3d target = v3d.add(from, line, true);
+            v3d target = v3d.clone(aim.pos);
             if (target.vz < 0.1f)
             {
                 target.vz = 0.1f;
@@ -2257,24 +2240,6 @@ namespace cyberio
                 }
             }
             return resolveKick(plan);
-        }
-
-        private static float wrapAngle(float a)
-        {
-            while (a > Mathf.PI)
-            {
-                a -= 2f * Mathf.PI;
-            }
-            while (a < -Mathf.PI)
-            {
-                a += 2f * Mathf.PI;
-            }
-            return a;
-        }
-
-        private static float elevation(v3d v)
-        {
-            return Mathf.Atan2(v.vz, Mathf.Sqrt(v.vx * v.vx + v.vy * v.vy));
         }
 
         /// <summary>

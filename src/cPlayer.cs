@@ -686,6 +686,7 @@ namespace cyberio
             // Picks the shot type, base aim point and power first. Everything after only adds
             // stat-based error to that aim.
             cShotAimRes shotBaseRes = getShotAim(goalDirection, vToGoal, distToGoal, shotType);
+            maxPower = shotBaseRes.speed;
 
 
             v3d ballRelPos = v3d.pitchPos(goalDirection, ballPos, true);
@@ -815,9 +816,8 @@ namespace cyberio
             {
                 xMod = -xMod;
             }
-            // The base aim point is offset by vToGoal before it is rotated, so the rotation is
-            // applied to that difference, not to a vector taken from the ball.
-            v3d t = v3d.sub(shotBaseRes.aimPos, vToGoal, true);
+            // The vector from the ball to the base aim point is rotated by the error angles.
+            v3d t = v3d.sub(shotBaseRes.aimPos, ballPos, true);
             v3d aimPos = v3d.rotateXY(t, xMod, true);
             v3d.rotateXZ(aimPos, zMod);
             // After the error rotation the shot vector must still point toward the goal. Its x is
