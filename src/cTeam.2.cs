@@ -309,7 +309,7 @@ namespace cyberio
                     errorRadius = 0;
                 }
 
-                if (v3d.dist(kickerPos, new v3d(xSide* goalDirection,0,0)) < 25)
+                if (v3d.dist(kickerPos, new v3d(xSide,0,0)) < 25)
                 {
                     kickerScore *= 0.5f;
                 }
