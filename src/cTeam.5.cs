@@ -48,6 +48,7 @@ namespace cyberio
 					cRun.chopEnd(player.run, runTime);
 					player.run = cMovement.append(player, pos, this.mov.randSpeed("jog"));
 					player.runFromFormation = true;
+					time = player.run.stop;
 					if (time > latest)
 					{
 						latest = time;
@@ -472,7 +473,7 @@ namespace cyberio
 			int playerNum = 0;
 			cPlayer receiver = null;
 
-			v3d ppos = (v3d)ss.engineStateInfo ["pPos"];
+			v3d ppos = v3d.clone ((v3d)ss.engineStateInfo ["pPos"]);
 			// Sets the ball point 0.15 m further out past the touchline and on the ground.
 			ppos.vy += 0.15f * Mathf.Sign (ppos.vy);
 			ppos.vz = 0;
