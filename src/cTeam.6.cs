@@ -1284,6 +1284,18 @@ namespace cyberio
                                 speed = 5;
                             }
                         }
+                        else
+                        {
+                            dest.vx = normalX * boxEdge;
+
+                            if (dest.vx > dims.penaltyspot)
+                            {
+                                dest.vx = dims.penaltyspot;
+                            }
+
+                            dest.vx -= pitchLeft;
+                            dest.vy = normalY * dims.goal.vy;
+                        }
                     }
                     else
                     {
