@@ -201,9 +201,9 @@ public partial class Game : UnityEngine.MonoBehaviour
 			// Each side gets the difference in average rating from its own point of view, so the
 			// two values are always equal and opposite.
 			int youthCountDiffHome = averageRatingHome - averageRatingAway;
-			int yoouthCounfDiffAway = averageRatingAway - averageRatingHome;
+			int youthCountDiffAway = averageRatingAway - averageRatingHome;
 				Team.LoadTeam(instance.g_tm[0],0,fixture.clubid[0], fixturetime, HomeAwayInstructionChoice, awayInstructionChoice[0], homeInstructionChoice[0],fixture.competitiontype, fixture.competitionid, youthCountDiffHome);
-				Team.LoadTeam(instance.g_tm[1],1,fixture.clubid[1], fixturetime, HomeAwayInstructionChoice, awayInstructionChoice[1], homeInstructionChoice[1],fixture.competitiontype, fixture.competitionid, yoouthCounfDiffAway);
+				Team.LoadTeam(instance.g_tm[1],1,fixture.clubid[1], fixturetime, HomeAwayInstructionChoice, awayInstructionChoice[1], homeInstructionChoice[1],fixture.competitiontype, fixture.competitionid, youthCountDiffAway);
 			
 		}
 		seData.home = LoadTeamToSE(instance.g_tm[0],"home", fixture);

@@ -12,7 +12,7 @@ namespace cyberio
     {
         public void sendScheduledMessages()
         {
-            int num = 0;
+            int sentCount = 0;
             DateTime currentDate = CurrentDate;
             if (g_nextScheduledMessageDate <= currentDate)
             {
@@ -37,12 +37,12 @@ namespace cyberio
                             Messages.Add((short)g_scheduledMessages[j].typeAndParams[0],
                                 g_scheduledMessages[j].typeAndParams.Slice(1, g_scheduledMessages[j].typeAndParams.Count - 1).ToArray());
                         }
-                        num++;
+                        sentCount++;
                     }
                 }
-                // Removing the first num entries assumes the list is kept in date order, so that
+                // Removing the first sentCount entries assumes the list is kept in date order, so that
                 // every due message comes before every future one.
-                g_scheduledMessages.RemoveRange(0, num);
+                g_scheduledMessages.RemoveRange(0, sentCount);
                 if (g_scheduledMessages.Count == 0)
                 {
                     // MinValue is never later than any date, so the next call still enters the
@@ -62,40 +62,40 @@ namespace cyberio
 
         public void sendUserProgressMessage()
         {
-            short num = GetCurrentUserClubID();
-            short associationID = Club.GetAssociationID(num);
-            byte leaguePosition = Club.GetLeaguePosition(num);
-            byte division = Club.GetDivision(num);
-            int continent = CountryData.GetContinent(Club.GetAssociationID(num));
-            int leagueDataId = Club.GetLeagueDataId(num);
+            short clubID = GetCurrentUserClubID();
+            short associationID = Club.GetAssociationID(clubID);
+            byte leaguePosition = Club.GetLeaguePosition(clubID);
+            byte division = Club.GetDivision(clubID);
+            int continent = CountryData.GetContinent(Club.GetAssociationID(clubID));
+            int leagueDataId = Club.GetLeagueDataId(clubID);
             byte numTeams = g_LeagueData[leagueDataId].NumTeams;
-            string text = null;
+            string messageText = null;
             // Integer division decides the halves. With 20 teams, only positions below 10 get one
             // of the top-half messages.
             if (leaguePosition < numTeams / 2)
             {
                 if (division == 0 && continent == 1)
                 {
-                    text = Translation.GetText("string-msg-progress-top-half-top-table-europe");
+                    messageText = Translation.GetText("string-msg-progress-top-half-top-table-europe");
                 }
                 else if (leaguePosition <= 5)
                 {
-                    text = Translation.GetText("string-msg-progress-top-5-january-window");
+                    messageText = Translation.GetText("string-msg-progress-top-5-january-window");
                 }
                 else
                 {
-                    text = Translation.GetText("string-msg-progress-promotion-place-not-top-league");
+                    messageText = Translation.GetText("string-msg-progress-promotion-place-not-top-league");
                 }
             }
             else
             {
-                text = Translation.GetText("string-msg-progress-relegation-zone");
+                messageText = Translation.GetText("string-msg-progress-relegation-zone");
             }
-            if (text != null)
+            if (messageText != null)
             {
                 Messages.Add(21, new object[]
                 {
-                    text
+                    messageText
                 });
             }
         }
@@ -105,19 +105,19 @@ namespace cyberio
         public void BringSeasonsUpToDate()
         {
             Helpers.NotFullyPorted();
-            DateTime dateTime = CurrentDate;
-			int num = dateTime.Month;
-            LogConsole("Game::bringSeasonsUpToDate() - current date: " + dateTime + " current month: " + num);
+            DateTime currentDate = CurrentDate;
+			int currentMonth = currentDate.Month;
+            LogConsole("Game::bringSeasonsUpToDate() - current date: " + currentDate + " current month: " + currentMonth);
 
             // Season IDs are looked up at this shifted date, not at CurrentDate. The current month
             // used for matching was taken before the shift.
-            dateTime = dateTime.AddHours(-2.0);
-            LogConsole("Game::bringSeasonsUpToDate() - taken an hour off current date, now: " + dateTime);
-            List<int> list = new List<int>();
+            currentDate = currentDate.AddHours(-2.0);
+            LogConsole("Game::bringSeasonsUpToDate() - taken an hour off current date, now: " + currentDate);
+            List<int> assocsToProcess = new List<int>();
             for (int i = ChosenCountries.Count, j = 0; j < i; j++)
             {
-                int num2 = ChosenCountries[j];
-                LeagueData topDivision = Association.GetTopDivision(num2);
+                int associd = ChosenCountries[j];
+                LeagueData topDivision = Association.GetTopDivision(associd);
                 if (topDivision == null)
                 {
                     LogConsole("WARNING: GAME_bringSeasonsUpToDate() - Top division was null for associd: ' + associd + ' - not bringing seasons up to date");
@@ -131,20 +131,20 @@ namespace cyberio
 
                     // Only associations whose top division starts its season in the current month
                     // are rolled over.
-                    if (num == seasonOneStart)
+                    if (currentMonth == seasonOneStart)
                     {
-                        LogConsole("Game::bringSeasonsUpToDate() - found association " + num2 + " is due to start a new season this month. Addding to list of assocs to process");
-                        list.Add(num2);
+                        LogConsole("Game::bringSeasonsUpToDate() - found association " + associd + " is due to start a new season this month. Addding to list of assocs to process");
+                        assocsToProcess.Add(associd);
                     }
                 }
             }
-            int count = list.Count;
+            int count = assocsToProcess.Count;
             LogConsole("Game::bringSeasonsUpToDate() - found " + count + " associations that need to be brought up to date");
-            bool flag = true;
+            bool firstRollover = true;
             for (int k = 0; k < count; k++)
             {
-                int associd = list[k];
-                List<string> allSeasonIDsForDate = Association.GetAllSeasonIDsForDate(associd, dateTime);
+                int associd = assocsToProcess[k];
+                List<string> allSeasonIDsForDate = Association.GetAllSeasonIDsForDate(associd, currentDate);
 
                 string oldseasonid = string.Empty;
                 if (allSeasonIDsForDate.Count > 0)
@@ -182,7 +182,7 @@ namespace cyberio
 
                 // The counters and analytics events fire once per call, however many associations
                 // roll over in the same month.
-                if (flag)
+                if (firstRollover)
                 {
                     Game.NumSeasonsPlayed++;
                     this.NumSeasonsPlayedThisSave++;                    
@@ -221,14 +221,14 @@ namespace cyberio
                         Analytics.CustomEvent("TenthSeasonComplete", eventParams);
                         FacebookManager.CustomEvent("TenthSeasonComplete", eventParams);
                     }
-                    flag = false;
+                    firstRollover = false;
                 }
             }
             // These three steps run after every association has moved to its new season, so they
             // see the new season data.
             Helpers.calculateTableEntries();
-            ProcessMonthsRetirementsAndRespawns(num);
-            ReInitialiseContinentalCompetitions(dateTime, num);
+            ProcessMonthsRetirementsAndRespawns(currentMonth);
+            ReInitialiseContinentalCompetitions(currentDate, currentMonth);
             LogConsole("Game::bringSeasonsUpToDate() - done");
         }
 
@@ -237,20 +237,20 @@ namespace cyberio
         {
             // The respawn profile is filled before any player retires.
             instance.g_player_respawnprofile.FillRespawnProfile();
-            List<int> list = new List<int>();
-            List<int> list2 = new List<int>();
-			foreach (int num in g_LeagueData.Keys)
+            List<int> assocsToRetire = new List<int>();
+            List<int> playersToRespawn = new List<int>();
+			foreach (int leagueDataId in g_LeagueData.Keys)
             {
-				LeagueData leagueData = g_LeagueData [num];
+				LeagueData leagueData = g_LeagueData [leagueDataId];
                 int associationID = leagueData.AssociationID;
-                string array = instance.g_association[this.ManagedClub[g_currUser].AssociationID].CurrentSeason;
+                string currentSeasonID = instance.g_association[this.ManagedClub[g_currUser].AssociationID].CurrentSeason;
 
 
 				// Each association is taken up through its division 1 league, and that league's
 				// season start month decides whether it retires players this month.
 				if (leagueData.Division == 1)
                 {
-                    DateTime seasonStartDate = Association.GetSeasonStartDate(associationID, array);
+                    DateTime seasonStartDate = Association.GetSeasonStartDate(associationID, currentSeasonID);
 
                     LogConsole("Game::BringSeasonsUpToDate() - association: " + CountryData.GetName(associationID) + " (" + associationID + "); currentMonth: " + currentMonth + " seasonStartMonth: " + seasonStartDate.Month);
 
@@ -258,7 +258,7 @@ namespace cyberio
                     {
                         DebugTools.AddRespawnLogMessage("Game::ProcessMonthsRetirementsAndRespawns() Adding Country to assocsToRetire List: " + CountryData.GetName(associationID) + " (" + associationID + ")");
                         LogConsole("Game::BringSeasonsUpToDate() - Process Association!");
-                        list.Add(associationID);
+                        assocsToRetire.Add(associationID);
                     }
                 }
             }
@@ -268,26 +268,26 @@ namespace cyberio
             if (currentMonth == 8)
             {
                 DebugTools.AddRespawnLogMessage("Game::ProcessMonthsRetirementsAndRespawns() Adding Free Agents to assocsToRetire List: code " + 2);
-                list.Add(2);
+                assocsToRetire.Add(2);
             }
 
 
 
 
-            DebugTools.AddRespawnLogMessage("Game::ProcessMonthsRetirementsAndRespawns() assocsToRetire Array: " + Helpers.ObjectStringify(list));
-            // RetireAssoc appends the retired player ids to list2, which is then passed to
+            DebugTools.AddRespawnLogMessage("Game::ProcessMonthsRetirementsAndRespawns() assocsToRetire Array: " + Helpers.ObjectStringify(assocsToRetire));
+            // RetireAssoc appends the retired player ids to playersToRespawn, which is then passed to
             // respawn.
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < assocsToRetire.Count; i++)
             {
-                Player.RetireAssoc(list[i], list2);
+                Player.RetireAssoc(assocsToRetire[i], playersToRespawn);
             }
 
 
 
-            DebugTools.AddRespawnLogMessage("Game::ProcessMonthsRetirementsAndRespawns() playersToRespawn: (retired players) count = " + list2.Count() + " Array = " + Helpers.ObjectStringify(list2));
+            DebugTools.AddRespawnLogMessage("Game::ProcessMonthsRetirementsAndRespawns() playersToRespawn: (retired players) count = " + playersToRespawn.Count() + " Array = " + Helpers.ObjectStringify(playersToRespawn));
 
             // retired players are now in the playersToRespawn list, so now respawn them 
-            Player.Respawn(list2);
+            Player.Respawn(playersToRespawn);
 
 
             DebugTools.AddRespawnLogMessage("Game::ProcessMonthsRetirementsAndRespawns() finished.");
@@ -323,18 +323,18 @@ namespace cyberio
             // after the current date is returned.
             for (int i = fixtureList.Count(), fixtureIndex = 0; fixtureIndex < i; fixtureIndex++)
             {
-                DateTime dateTime = fixtureList[fixtureIndex].Date;
-                if (dateTime >= currentDate)
+                DateTime fixtureDate = fixtureList[fixtureIndex].Date;
+                if (fixtureDate >= currentDate)
                 {
-                    for (int j = fixtureList[fixtureIndex].Fixtures.Count, num4 = 0; num4 < j; num4++)
+                    for (int j = fixtureList[fixtureIndex].Fixtures.Count, matchIndex = 0; matchIndex < j; matchIndex++)
                     {
-                        if (fixtureList[fixtureIndex].Fixtures[num4].clubid[0] == clubid || fixtureList[fixtureIndex].Fixtures[num4].clubid[1] == clubid)
+                        if (fixtureList[fixtureIndex].Fixtures[matchIndex].clubid[0] == clubid || fixtureList[fixtureIndex].Fixtures[matchIndex].clubid[1] == clubid)
                         {
                             // With a competition type given, the club's fixtures of other types
                             // are skipped and the search goes on.
                             if (comptype != null)
                             {
-                                if (fixtureList[fixtureIndex].Fixtures[num4].competitiontype != (int) comptype)
+                                if (fixtureList[fixtureIndex].Fixtures[matchIndex].competitiontype != (int) comptype)
                                 {
                                     continue;
                                 }
@@ -344,8 +344,8 @@ namespace cyberio
                             NextFixtureInfo result = new NextFixtureInfo
                             {
                                 leaguedataid = null,
-                                date = dateTime,
-                                fixture = fixtureList[fixtureIndex].Fixtures[num4]
+                                date = fixtureDate,
+                                fixture = fixtureList[fixtureIndex].Fixtures[matchIndex]
                             };
                             return result;
                         }
@@ -446,9 +446,9 @@ namespace cyberio
             // only logged and the match still goes ahead.
             if (fixture.competitiontype == 2)
             {
-                short associationID = Club.GetAssociationID(fixture.clubid[0]);
-                short associationID2 = Club.GetAssociationID(fixture.clubid[1]);
-                if (associationID != associationID2)
+                short homeAssociationID = Club.GetAssociationID(fixture.clubid[0]);
+                short awayAssociationID = Club.GetAssociationID(fixture.clubid[1]);
+                if (homeAssociationID != awayAssociationID)
                 {
                     LogConsole(string.Concat(new object[]
                     {
@@ -490,19 +490,19 @@ namespace cyberio
             int seed = instance.Random.GetSeed();
             // Same fixture and kick-off time always give the same seed. Example: Seed 10, epoch
             // seconds 100, clubs 3 and 4 gives (117 * 1234) % 32768 = 144378 - 131072 = 13306.
-            int seed2 = (instance.Seed + fixturetime.GetEpochSeconds() + (int)fixture.clubid[0] + (int)fixture.clubid[1]) * 1234 % 32768;
-            instance.Random.SetSeed(seed2);
+            int fixtureSeed = (instance.Seed + fixturetime.GetEpochSeconds() + (int)fixture.clubid[0] + (int)fixture.clubid[1]) * 1234 % 32768;
+            instance.Random.SetSeed(fixtureSeed);
             // A replay reuses the teams already loaded. Ban counts and attendance below are still
             // processed on every call, replays included.
             if (!replay)
             {
                 bool helpOn = false;
-                int[] array = new int[2];
-                int[] array2 = new int[2];
-                array[0] = 1;
-                array2[0] = 1;
-                array[1] = 1;
-                array2[1] = 1;
+                int[] tempoChoices = new int[2];
+                int[] attackChoices = new int[2];
+                tempoChoices[0] = 1;
+                attackChoices[0] = 1;
+                tempoChoices[1] = 1;
+                attackChoices[1] = 1;
                 // Help is turned on only when the current user's club is not one of the two sides.
                 if (fixture.clubid[0] == instance.ManagedClub[instance.g_currUser].ClubID || fixture.clubid[1] == instance.ManagedClub[instance.g_currUser].ClubID)
                 {
@@ -515,51 +515,51 @@ namespace cyberio
                 if (fixture.competitiontype == 4)
                 {
                     //normal
-                    array[0] = 1;
-                    array2[0] = 0;
-                    array[1] = 1;
-                    array2[1] = 0;
+                    tempoChoices[0] = 1;
+                    attackChoices[0] = 0;
+                    tempoChoices[1] = 1;
+                    attackChoices[1] = 0;
                 }
                 else if (fixture.competitiontype == 5)
                 {
                     //defensive
-                    array[0] = 0;
-                    array2[0] = 2;
-                    array[1] = 0;
-                    array2[1] = 2;
+                    tempoChoices[0] = 0;
+                    attackChoices[0] = 2;
+                    tempoChoices[1] = 0;
+                    attackChoices[1] = 2;
                 }
                 else
                 {
                     // The strength gap has to exceed 60 before the default settings of 1 and 1
                     // change. The weaker side then gets 0 and 1, and the stronger side gets 1 and
                     // 2.
-                    int strength = Team.GetStrength(fixture.clubid[0]);
-                    int strength2 = Team.GetStrength(fixture.clubid[1]);
-                    if (strength + 60 < strength2)
+                    int homeStrength = Team.GetStrength(fixture.clubid[0]);
+                    int awayStrength = Team.GetStrength(fixture.clubid[1]);
+                    if (homeStrength + 60 < awayStrength)
                     {
-                        array[0] = 0;
-                        array2[0] = 1;
-                        array[1] = 1;
-                        array2[1] = 2;
+                        tempoChoices[0] = 0;
+                        attackChoices[0] = 1;
+                        tempoChoices[1] = 1;
+                        attackChoices[1] = 2;
                     }
-                    else if (strength > strength2 + 60)
+                    else if (homeStrength > awayStrength + 60)
                     {
-                        array[0] = 1;
-                        array2[0] = 2;
-                        array[1] = 0;
-                        array2[1] = 1;
+                        tempoChoices[0] = 1;
+                        attackChoices[0] = 2;
+                        tempoChoices[1] = 0;
+                        attackChoices[1] = 1;
                     }
                 }
-                byte averageRating = Club.GetAverageRating(fixture.clubid[0]);
-                byte averageRating2 = Club.GetAverageRating(fixture.clubid[1]);
+                byte homeAverageRating = Club.GetAverageRating(fixture.clubid[0]);
+                byte awayAverageRating = Club.GetAverageRating(fixture.clubid[1]);
                 // Byte ratings are subtracted as ints, so the two values are exact opposites and
                 // can be negative.
-                int reputationDifferenceConfidence = (int)(averageRating - averageRating2);
-                int reputationDifferenceConfidence2 = (int)(averageRating2 - averageRating);
+                int reputationDifferenceConfidence = (int)(homeAverageRating - awayAverageRating);
+                int reputationDifferenceConfidence2 = (int)(awayAverageRating - homeAverageRating);
 
                 // The second array goes in before the first, matching LoadTeam's argument order.
-                Team.LoadTeam(instance.g_tm[0], 0, fixture.clubid[0], fixturetime, helpOn, array2[0], array[0], fixture.competitiontype, fixture.competitionid, reputationDifferenceConfidence);
-                Team.LoadTeam(instance.g_tm[1], 1, fixture.clubid[1], fixturetime, helpOn, array2[1], array[1], fixture.competitiontype, fixture.competitionid, reputationDifferenceConfidence2);
+                Team.LoadTeam(instance.g_tm[0], 0, fixture.clubid[0], fixturetime, helpOn, attackChoices[0], tempoChoices[0], fixture.competitiontype, fixture.competitionid, reputationDifferenceConfidence);
+                Team.LoadTeam(instance.g_tm[1], 1, fixture.clubid[1], fixturetime, helpOn, attackChoices[1], tempoChoices[1], fixture.competitiontype, fixture.competitionid, reputationDifferenceConfidence2);
             }
             else
             {
@@ -569,10 +569,10 @@ namespace cyberio
             // Entries are removed at zero, so the dictionaries only hold bans still to serve.
             for (int i = 0; i < 2; i++)
             {
-                short key = fixture.clubid[i];
+                short clubID = fixture.clubid[i];
 				// This loop assumes GetPlayers returns at least NumPlys ids.
-				int[] array3 = ClubPlayer.GetPlayers(key).ToArray();
-				int numPlys = instance.g_ClubPlayer[key].NumPlys;
+				int[] clubPlayerIDs = ClubPlayer.GetPlayers(clubID).ToArray();
+				int numPlys = instance.g_ClubPlayer[clubID].NumPlys;
                 // Competition type 4 uses the continental competition's own ban list. Type 5
                 // serves no bans at all. Every other type uses the ban list of the fixture's
                 // country association.
@@ -580,16 +580,16 @@ namespace cyberio
                 {
                     for (int j = 0; j < numPlys; j++)
                     {
-                        int num3 = array3[j];
-                        if (instance.g_continentalCompetitions[fixture.competitionid].matchban.ContainsKey(num3))
+                        int playerID = clubPlayerIDs[j];
+                        if (instance.g_continentalCompetitions[fixture.competitionid].matchban.ContainsKey(playerID))
                         {
-                            if (instance.g_continentalCompetitions[fixture.competitionid].matchban[num3] > 0)
+                            if (instance.g_continentalCompetitions[fixture.competitionid].matchban[playerID] > 0)
                             {
-                                instance.g_continentalCompetitions[fixture.competitionid].matchban[num3]--;
+                                instance.g_continentalCompetitions[fixture.competitionid].matchban[playerID]--;
                             }
-                            if (instance.g_continentalCompetitions[fixture.competitionid].matchban[num3] == 0)
+                            if (instance.g_continentalCompetitions[fixture.competitionid].matchban[playerID] == 0)
                             {
-                                instance.g_continentalCompetitions[fixture.competitionid].matchban.Remove(num3);
+                                instance.g_continentalCompetitions[fixture.competitionid].matchban.Remove(playerID);
                             }
                         }
                     }
@@ -598,18 +598,18 @@ namespace cyberio
                 {
                     for (int j = 0; j < numPlys; j++)
                     {
-                        int num3 = array3[j];
+                        int playerID = clubPlayerIDs[j];
                         if (instance.g_association.ContainsKey(fixture.countryid))
                         {
-                            if (instance.g_association[fixture.countryid].MatchBan.ContainsKey(num3))
+                            if (instance.g_association[fixture.countryid].MatchBan.ContainsKey(playerID))
                             {
-                                if (instance.g_association[fixture.countryid].MatchBan[num3] > 0)
+                                if (instance.g_association[fixture.countryid].MatchBan[playerID] > 0)
                                 {
-									instance.g_association[fixture.countryid].MatchBan[num3]--;
+									instance.g_association[fixture.countryid].MatchBan[playerID]--;
                                 }
-								if (instance.g_association[fixture.countryid].MatchBan[num3] == 0)
+								if (instance.g_association[fixture.countryid].MatchBan[playerID] == 0)
                                 {
-									instance.g_association[fixture.countryid].MatchBan.Remove(num3);
+									instance.g_association[fixture.countryid].MatchBan.Remove(playerID);
                                 }
                             }
                         }
@@ -622,27 +622,27 @@ namespace cyberio
             }
             // This is the stadium capacity used for the cap below. It stays 0 for competition
             // types not handled here.
-            int num4 = 0;
+            int stadiumSize = 0;
             if (fixture.competitiontype == 2)
             {
                 fixture.attendance = Economy.CalcMatchAttendance(fixture.clubid[0], fixture.clubid[1], fixturetime);
                 fixture.stadiumid = Club.GetStadiumDataID(fixture.clubid[0]);
-				num4 = StadiumData.GetSize(fixture.stadiumid);
+				stadiumSize = StadiumData.GetSize(fixture.stadiumid);
                 byte leaguePosition = Club.GetLeaguePosition(fixture.clubid[0]);
             }
             else if (fixture.competitiontype == 3)
             {
                 if (fixture.stadiumid != Club.GetStadiumDataID(fixture.clubid[0]))
                 {
-					num4 = StadiumData.GetSize(fixture.stadiumid);
+					stadiumSize = StadiumData.GetSize(fixture.stadiumid);
                     // A home club playing away from its own stadium is treated as a neutral venue
                     // that fills 99 to 100% of capacity, with no attendance model.
-                    fixture.attendance = (int)((double)num4 * instance.Random.GetRand(0.99, 1.0));
+                    fixture.attendance = (int)((double)stadiumSize * instance.Random.GetRand(0.99, 1.0));
                 }
                 else
                 {
                     fixture.attendance = Economy.CalcMatchAttendance(fixture.clubid[0], fixture.clubid[1], fixturetime);
-					num4 = StadiumData.GetSize(fixture.stadiumid);
+					stadiumSize = StadiumData.GetSize(fixture.stadiumid);
                 }
             }
             else if (fixture.competitiontype == 4)
@@ -650,11 +650,11 @@ namespace cyberio
                 // The home crowd is raised by 40%. If the away club draws more than that, a
                 // quarter of its crowd is added on top.
                 fixture.attendance = (int)(Club.GetAttendance(fixture.clubid[0], fixturetime) * 1.4);
-                num4 = StadiumData.GetSize(fixture.stadiumid);
+                stadiumSize = StadiumData.GetSize(fixture.stadiumid);
                 if (Club.GetAttendance(fixture.clubid[1], fixturetime) > fixture.attendance)
                 {
-                    int num5 = Club.GetAttendance(fixture.clubid[1], fixturetime) / 4;
-                    fixture.attendance += num5;
+                    int awayCrowdShare = Club.GetAttendance(fixture.clubid[1], fixturetime) / 4;
+                    fixture.attendance += awayCrowdShare;
                 }
             }
             else if (fixture.competitiontype == 5)
@@ -663,7 +663,7 @@ namespace cyberio
                 // club's ground.
                 fixture.attendance = Economy.CalcMatchAttendance(fixture.clubid[0], fixture.clubid[1], fixturetime) / 4;
 				fixture.stadiumid = Club.GetStadiumDataID(fixture.clubid[0]);
-				num4 = StadiumData.GetSize(fixture.stadiumid);
+				stadiumSize = StadiumData.GetSize(fixture.stadiumid);
             }
 			// Adding 750 and then subtracting a roll of 0 to 1500 gives a jitter of -750 to +750,
 			// as long as the roll is non-negative.
@@ -673,16 +673,16 @@ namespace cyberio
             {
                 // Fan confidence above 100 counts as 100. Above 80 adds 10%, 50 to 80 adds 5%,
                 // above 20 up to 50 removes 5%, and 20 or less removes 10%.
-                float num6 = (float)((instance.ManagedProfile.fansConfidence <= 100) ? instance.ManagedProfile.fansConfidence : 100);
-                if (num6 > 80f)
+                float fansConfidence = (float)((instance.ManagedProfile.fansConfidence <= 100) ? instance.ManagedProfile.fansConfidence : 100);
+                if (fansConfidence > 80f)
                 {
                     fixture.attendance += fixture.attendance / 10;
                 }
-                else if (num6 >= 50f)
+                else if (fansConfidence >= 50f)
                 {
                     fixture.attendance += fixture.attendance / 20;
                 }
-                else if (num6 > 20f)
+                else if (fansConfidence > 20f)
                 {
                     fixture.attendance -= fixture.attendance / 20;
                 }
@@ -700,8 +700,8 @@ namespace cyberio
             }
 			// The crowd is capped at stadium size and then reduced by 0 to 50, so a full ground
 			// shows a slightly varying figure.
-			if (fixture.attendance >= num4){
-				fixture.attendance = num4;
+			if (fixture.attendance >= stadiumSize){
+				fixture.attendance = stadiumSize;
                 fixture.attendance = fixture.attendance - instance.Random.GetRand() % 51;
 			}
             // The floor is applied after the cap, so a ground smaller than 500, or an unlisted
@@ -717,210 +717,208 @@ namespace cyberio
         public static void SaveFixtureFromSE(ref Fixture fixture, cMatchStats matchStats, cMatchSetup matchSetup)
         {
             SeFixtureInfo seFixtureInfo = Game.instance.g_fixInfo;
-            cPlayerStats[][] array = new cPlayerStats[2][];
-            SeFixtureInfo.SeFixtureInfoTeamData[] array2 = new[]
+            cPlayerStats[][] teamPlayerStats = new cPlayerStats[2][];
+            SeFixtureInfo.SeFixtureInfoTeamData[] teamData = new[]
             {
                 seFixtureInfo.fixtureInfo.home,
                 seFixtureInfo.fixtureInfo.away
             };
             int clubDataID = seFixtureInfo.fixtureInfo.home.clubDataID;
-            int clubDataID2 = seFixtureInfo.fixtureInfo.away.clubDataID;
-            float num = 0f;
-            string[] array3 = {
+            float totalPossession = 0f;
+            string[] teamKeys = {
             "home", 
             "away"
             };
-            float[] array4 = new[]
+            float[] possessionPercent = new[]
             {
                 0f,
                 0f
             };
-            int num2 = 0;
-            int num3 = 0;
-            int num4 = 0;
-            int num5 = 0;
-            int num6 = 0;
-            int num7 = 0;
-            int num8 = 0;
-            int num9 = 0;
-            int num10 = 0;
-            int num11 = 0;
-            int num12 = 0;
+            int goalCount = 0;
+            int assistCount = 0;
+            int yellowCount = 0;
+            int redCount = 0;
+            int injuryCount = 0;
+            int subCount = 0;
+            int longestInjLen = 0;
+            int injuryLength = 0;
+            int injuryType = 0;
+            int formationCount = 0;
             // Zero home possession marks a fixture that has not been filled in yet. This guard
             // keeps a second call from appending goals, cards and subs again.
             if (fixture.possession[0] == 0)
             {
                 // calculate possession
-                for (int i = 0; i < array3.Length; i++)
+                for (int i = 0; i < teamKeys.Length; i++)
                 {
                     // Possession is read once per side, home first, to match index 0 and 1 of the
                     // fixture arrays.
-                    num += matchStats.teams[array3[i]].poss;
-                    array4[i] = matchStats.teams[array3[i]].poss;
+                    totalPossession += matchStats.teams[teamKeys[i]].poss;
+                    possessionPercent[i] = matchStats.teams[teamKeys[i]].poss;
                 }
-                if (num != 0f)
+                if (totalPossession != 0f)
                 {
                     // Home possession is rounded and away gets the remainder, so the two always
                     // add up to 100. Example: 312 and 488 give 39 and 61.
-                    array4[0] = (float)Math.Round((double)(array4[0] / num * 100f));
-                    array4[1] = 100f - array4[0];
+                    possessionPercent[0] = (float)Math.Round((double)(possessionPercent[0] / totalPossession * 100f));
+                    possessionPercent[1] = 100f - possessionPercent[0];
                 }
                 else
                 {
                     // If neither side recorded any possession, the split is 50/50 rather than a
                     // division by zero.
-                    array4[1] = (array4[0] = 50f);
+                    possessionPercent[1] = (possessionPercent[0] = 50f);
                 }
-				for (int j = 0; j < array3.Length; j++)
+				for (int j = 0; j < teamKeys.Length; j++)
                 {
-                    array[j] = matchStats.teams[array3[j]].playerStats;
-                    for (int k = 0; k < array[j].Length; k++)
+                    teamPlayerStats[j] = matchStats.teams[teamKeys[j]].playerStats;
+                    for (int k = 0; k < teamPlayerStats[j].Length; k++)
                     {
                         // Match fitness is written back only for players of the user's club, and
                         // only where the engine returned stats for that slot.
-                        if (array[j][k] != null && Player.GetClubID(array2[j].players[k].id) == instance.ManagedClub[instance.g_currUser].ClubID)
+                        if (teamPlayerStats[j][k] != null && Player.GetClubID(teamData[j].players[k].id) == instance.ManagedClub[instance.g_currUser].ClubID)
                         {
-                            Player.GetStatus(array2[j].players[k].id).fitness = (byte)array[j][k].fitness;
+                            Player.GetStatus(teamData[j].players[k].id).fitness = (byte)teamPlayerStats[j][k].fitness;
                         }
                     }
                 }
-				for (int l = 0; l < array3.Length; l++)
+				for (int l = 0; l < teamKeys.Length; l++)
                 {
-					cTeamStats cTeamStats = matchStats.teams[array3[l]];
+					cTeamStats cTeamStats = matchStats.teams[teamKeys[l]];
                     fixture.score[l] = cTeamStats.score;
                     for (int m = 0; m < cTeamStats.scorerIDs.Count; m++)
                     {
-                        int num13 = cTeamStats.scorerIDs[m];
-                        List<cScorerInfo> list = cTeamStats.scorerInfo[num13];
-                        for (int n = 0; n < list.Count; n++)
+                        int scorerSlot = cTeamStats.scorerIDs[m];
+                        List<cScorerInfo> scorerGoals = cTeamStats.scorerInfo[scorerSlot];
+                        for (int n = 0; n < scorerGoals.Count; n++)
                         {
-                            Goal newElement = new Goal();
+                            Goal goal = new Goal();
                             // Engine times are in seconds and are rounded up to minutes. 61 s
                             // becomes minute 2, and 0 s stays minute 0.
-                            int num14 = (int)Mathf.Ceil(list[n].time / 60f);
-                            newElement.time = num14;
-                            newElement.playerid = array2[l].players[num13].id;
-                            int goalType = list[n].goalType;
+                            int goalMinute = (int)Mathf.Ceil(scorerGoals[n].time / 60f);
+                            goal.time = goalMinute;
+                            goal.playerid = teamData[l].players[scorerSlot].id;
+                            int goalType = scorerGoals[n].goalType;
                             // Goal type 2 is stored as 1, type 300 as 4, and any other type as 0.
                             if (goalType != 2)
                             {
                                 if (goalType != 300)
                                 {
-                                    newElement.type = 0;
+                                    goal.type = 0;
                                 }
                                 else
                                 {
-                                    newElement.type = 4;
+                                    goal.type = 4;
                                 }
                             }
                             else
                             {
-                                newElement.type = 1;
+                                goal.type = 1;
                             }
-                            fixture.goal.Add(newElement);
-                            num2++;
-                            int num15 = list[n].assister;
+                            fixture.goal.Add(goal);
+                            goalCount++;
+                            int assisterSlot = scorerGoals[n].assister;
                             // Engine player slots start at 1, so an assister of 0 means the goal
                             // was unassisted.
-                            if (num15 != 0)
+                            if (assisterSlot != 0)
                             {
-                                Assist newElement2 = new Assist();
-                                newElement2.playerid = array2[l].players[num15].id;
-                                newElement2.time = num14;
-                                newElement2.type = 0;
-                                fixture.assist.Add(newElement2);
-                                num3++;
+                                Assist assist = new Assist();
+                                assist.playerid = teamData[l].players[assisterSlot].id;
+                                assist.time = goalMinute;
+                                assist.type = 0;
+                                fixture.assist.Add(assist);
+                                assistCount++;
                             }
                         }
                     }
-                    for (int num16 = 0; num16 < cTeamStats.ycIDs.Count; num16++)
+                    for (int ycIndex = 0; ycIndex < cTeamStats.ycIDs.Count; ycIndex++)
                     {
-                        int num17 = cTeamStats.ycIDs[num16];
-                        List<float> list2 = cTeamStats.ycInfo[num17];
-                        for (int num18 = 0; num18 < list2.Count; num18++)
+                        int yellowCardSlot = cTeamStats.ycIDs[ycIndex];
+                        List<float> yellowCardTimes = cTeamStats.ycInfo[yellowCardSlot];
+                        for (int cardIndex = 0; cardIndex < yellowCardTimes.Count; cardIndex++)
                         {
-                            int num19 = (int)Mathf.Ceil(list2[num18] / 60f);
-                            GameEvent newElement3 = new GameEvent();
-                            newElement3.time = num19;
-                            newElement3.playerid = array2[l].players[num17].id;
-                            fixture.yellow.Add(newElement3);
-                            num4++;
+                            int yellowCardMinute = (int)Mathf.Ceil(yellowCardTimes[cardIndex] / 60f);
+                            GameEvent yellowCard = new GameEvent();
+                            yellowCard.time = yellowCardMinute;
+                            yellowCard.playerid = teamData[l].players[yellowCardSlot].id;
+                            fixture.yellow.Add(yellowCard);
+                            yellowCount++;
                         }
                     }
-                    for (int num20 = 0; num20 < cTeamStats.rcIDs.Count; num20++)
+                    for (int rcIndex = 0; rcIndex < cTeamStats.rcIDs.Count; rcIndex++)
                     {
-                        int num21 = cTeamStats.rcIDs[num20];
-                        float num22 = cTeamStats.rcInfo[num21];
-                        int num23 = (int)Mathf.Ceil(num22 / 60f);
-                        GameEvent newElement4 = new GameEvent();
-                        newElement4.time = num23;
-                        newElement4.playerid = array2[l].players[num21].id;
-                        fixture.red.Add(newElement4);
-                        num5++;
+                        int redCardSlot = cTeamStats.rcIDs[rcIndex];
+                        float redCardTime = cTeamStats.rcInfo[redCardSlot];
+                        int redCardMinute = (int)Mathf.Ceil(redCardTime / 60f);
+                        GameEvent redCard = new GameEvent();
+                        redCard.time = redCardMinute;
+                        redCard.playerid = teamData[l].players[redCardSlot].id;
+                        fixture.red.Add(redCard);
+                        redCount++;
                     }
-                    for (int num24 = 0; num24 < cTeamStats.injIDs.Count; num24++)
+                    for (int injIndex = 0; injIndex < cTeamStats.injIDs.Count; injIndex++)
                     {
-                        int num25 = cTeamStats.injIDs[num24];
-                        List<cInjInfo> list3 = cTeamStats.injInfo[num25];
-                        int num26 = 0;
-                        num9 = -1;
-                        num10 = 0;
-                        num8 = 0;
+                        int injuredSlot = cTeamStats.injIDs[injIndex];
+                        List<cInjInfo> playerInjuries = cTeamStats.injInfo[injuredSlot];
+                        int injuryMinute = 0;
+                        injuryLength = -1;
+                        injuryType = 0;
+                        longestInjLen = 0;
                         // Only the longest of a player's injuries is kept. If none has a positive
                         // length, the length stays -1 and the time stays 0.
-                        for (int num27 = 0; num27 < list3.Count; num27++)
+                        for (int injInfoIndex = 0; injInfoIndex < playerInjuries.Count; injInfoIndex++)
                         {
-                            if (list3[num27].injLen > num8)
+                            if (playerInjuries[injInfoIndex].injLen > longestInjLen)
                             {
-                                num26 = (int)Mathf.Ceil(list3[num27].time / 60f);
-                                num9 = list3[num27].injLen;
-                                num10 = list3[num27].injType;
-                                num8 = num9;
+                                injuryMinute = (int)Mathf.Ceil(playerInjuries[injInfoIndex].time / 60f);
+                                injuryLength = playerInjuries[injInfoIndex].injLen;
+                                injuryType = playerInjuries[injInfoIndex].injType;
+                                longestInjLen = injuryLength;
                             }
                         }
-                        Injury newElement5 = new Injury();
-                        newElement5.playerid = array2[l].players[num25].id;
-                        newElement5.time = num26;
+                        Injury injury = new Injury();
+                        injury.playerid = teamData[l].players[injuredSlot].id;
+                        injury.time = injuryMinute;
                         // The level of facility 64 shortens injuries using integer division. A
                         // 30-day injury lasts 30, 27, 25 or 23 days for levels 0 to 3.
                         switch (Facilities.GetFacilityLevel(64))
                         {
                             case 0:
-                                newElement5.length = num9;
+                                injury.length = injuryLength;
                                 break;
                             case 1:
-                                newElement5.length = num9 - num9 / 10;
+                                injury.length = injuryLength - injuryLength / 10;
                                 break;
                             case 2:
-                                newElement5.length = num9 - num9 / 6;
+                                injury.length = injuryLength - injuryLength / 6;
                                 break;
                             case 3:
-                                newElement5.length = num9 - num9 / 4;
+                                injury.length = injuryLength - injuryLength / 4;
                                 break;
                         }
-                        newElement5.type = num10;
-                        fixture.injury.Add(newElement5);
-                        num6++;
+                        injury.type = injuryType;
+                        fixture.injury.Add(injury);
+                        injuryCount++;
                     }
-                    for (int num28 = 0; num28 < cTeamStats.sub.Count; num28++)
+                    for (int subIndex = 0; subIndex < cTeamStats.sub.Count; subIndex++)
                     {
-                        Sub newElement6 = new Sub();
-                        newElement6.playeronid = array2[l].players[cTeamStats.sub[num28].playerOn].id;
-                        newElement6.playeroffid = array2[l].players[cTeamStats.sub[num28].playerOff].id;
-                        newElement6.time = (int)Mathf.Ceil(cTeamStats.sub[num28].time / 60f);
-                        fixture.sub.Add(newElement6);
-                        num7++;
+                        Sub sub = new Sub();
+                        sub.playeronid = teamData[l].players[cTeamStats.sub[subIndex].playerOn].id;
+                        sub.playeroffid = teamData[l].players[cTeamStats.sub[subIndex].playerOff].id;
+                        sub.time = (int)Mathf.Ceil(cTeamStats.sub[subIndex].time / 60f);
+                        fixture.sub.Add(sub);
+                        subCount++;
                     }
-                    fixture.possession[l] = (byte)array4[l];
+                    fixture.possession[l] = (byte)possessionPercent[l];
                     fixture.shotsongoal[l] = cTeamStats.shot;
                     fixture.shotsontarget[l] = cTeamStats.shotot;
                     fixture.corners[l] = cTeamStats.corner;
-                    Formation newElement7 = new Formation();
-                    newElement7.formationid = array2[l].inst.formationid;
-                    newElement7.clubid = array2[l].clubDataID;
-                    newElement7.time = 0;
-                    fixture.formation[l] = newElement7;
-                    num11++;
+                    Formation formation = new Formation();
+                    formation.formationid = teamData[l].inst.formationid;
+                    formation.clubid = teamData[l].clubDataID;
+                    formation.time = 0;
+                    fixture.formation[l] = formation;
+                    formationCount++;
                 }
                 // Cup shootout scores are stored only after a draw.
                 if (fixture.competitiontype == 3 && matchStats.teams["home"].score == matchStats.teams["away"].score)
@@ -941,118 +939,118 @@ namespace cyberio
                 }
                 // Fixture rows are 0-based while engine slots are 1-based, so row n reads slot n +
                 // 1. The first starting rows are starters, and the rest are substitutes.
-                for (int num29 = 0; num29 < matchSetup.playerSetup.starting + matchSetup.playerSetup.subs; num29++)
+                for (int row = 0; row < matchSetup.playerSetup.starting + matchSetup.playerSetup.subs; row++)
                 {
-                    fixture.tm1_playerid[num29] = seFixtureInfo.fixtureInfo.home.players[num29 + 1].id;
-                    bool flag = false;
-                    bool flag2 = false;
+                    fixture.tm1_playerid[row] = seFixtureInfo.fixtureInfo.home.players[row + 1].id;
+                    bool played = false;
+                    bool takenOff = false;
                     RNG random = new RNG();
-                    if (num29 < matchSetup.playerSetup.starting)
+                    if (row < matchSetup.playerSetup.starting)
                     {
-                        fixture.tm1_timestarted[num29] = 0;
-                        flag = true;
+                        fixture.tm1_timestarted[row] = 0;
+                        played = true;
                     }
                     else
                     {
                         // A substitute counts as playing only if a sub brought him on. His start
                         // time is that sub's minute.
-                        for (int num30 = 0; num30 < matchStats.teams["home"].sub.Count; num30++)
+                        for (int subIndex = 0; subIndex < matchStats.teams["home"].sub.Count; subIndex++)
                         {
-                            if (matchStats.teams["home"].sub[num30].playerOn == num29 + 1)
+                            if (matchStats.teams["home"].sub[subIndex].playerOn == row + 1)
                             {
-                                fixture.tm1_timestarted[num29] = (short)Mathf.Ceil(matchStats.teams["home"].sub[num30].time / 60f);
-                                flag = true;
+                                fixture.tm1_timestarted[row] = (short)Mathf.Ceil(matchStats.teams["home"].sub[subIndex].time / 60f);
+                                played = true;
                                 break;
                             }
                         }
                     }
-                    if (flag)
+                    if (played)
                     {
-                        for (int num31 = 0; num31 < matchStats.teams["home"].sub.Count; num31++)
+                        for (int subIndex = 0; subIndex < matchStats.teams["home"].sub.Count; subIndex++)
                         {
-                            if (matchStats.teams["home"].sub[num31].playerOff == num29 + 1)
+                            if (matchStats.teams["home"].sub[subIndex].playerOff == row + 1)
                             {
-                                fixture.tm1_timefinished[num29] = (short)Mathf.Ceil(matchStats.teams["home"].sub[num31].time / 60f);
-                                flag2 = true;
+                                fixture.tm1_timefinished[row] = (short)Mathf.Ceil(matchStats.teams["home"].sub[subIndex].time / 60f);
+                                takenOff = true;
                                 break;
                             }
                         }
                         // A player never taken off is recorded as finishing at minute 90.
-                        if (!flag2)
+                        if (!takenOff)
                         {
-                            fixture.tm1_timefinished[num29] = 90;
+                            fixture.tm1_timefinished[row] = 90;
                         }
-                        float num32 = 0f;
-                        if (matchStats.teams["home"].playerStats[num29 + 1] != null)
+                        float homePerformance = 0f;
+                        if (matchStats.teams["home"].playerStats[row + 1] != null)
                         {
-                            num32 = matchStats.teams["home"].playerStats[num29 + 1].perf;
+                            homePerformance = matchStats.teams["home"].playerStats[row + 1].perf;
                         }
                         // A performance outside 0 to 10 becomes 5. The byte cast truncates, so 7.8
                         // is stored as 7.
-                        if (num32 < 0f || num32 > 10f)
+                        if (homePerformance < 0f || homePerformance > 10f)
                         {
-                            num32 = 5f;
+                            homePerformance = 5f;
                         }
-                        fixture.tm1_performance[num29] = (byte)num32;
+                        fixture.tm1_performance[row] = (byte)homePerformance;
                     }
                     else
                     {
                         // Players who never came on are marked with -1 times and 0 performance.
-                        fixture.tm1_timestarted[num29] = -1;
-                        fixture.tm1_timefinished[num29] = -1;
-                        fixture.tm1_performance[num29] = 0;
+                        fixture.tm1_timestarted[row] = -1;
+                        fixture.tm1_timefinished[row] = -1;
+                        fixture.tm1_performance[row] = 0;
                     }
-                    fixture.tm2_playerid[num29] = seFixtureInfo.fixtureInfo.away.players[num29 + 1].id;
-                    flag = false;
-                    flag2 = false;
-                    if (num29 < matchSetup.playerSetup.starting)
+                    fixture.tm2_playerid[row] = seFixtureInfo.fixtureInfo.away.players[row + 1].id;
+                    played = false;
+                    takenOff = false;
+                    if (row < matchSetup.playerSetup.starting)
                     {
-                        fixture.tm2_timestarted[num29] = 0;
-                        flag = true;
+                        fixture.tm2_timestarted[row] = 0;
+                        played = true;
                     }
                     else
                     {
-						for (int num33 = 0; num33 < matchStats.teams["away"].sub.Count; num33++)
+						for (int subIndex = 0; subIndex < matchStats.teams["away"].sub.Count; subIndex++)
                         {
-							if (matchStats.teams["away"].sub[num33].playerOn == num29 + 1)
+							if (matchStats.teams["away"].sub[subIndex].playerOn == row + 1)
                             {
-                                fixture.tm2_timestarted[num29] = (short)Mathf.Ceil(matchStats.teams["away"].sub[num33].time / 60f);
-                                flag = true;
+                                fixture.tm2_timestarted[row] = (short)Mathf.Ceil(matchStats.teams["away"].sub[subIndex].time / 60f);
+                                played = true;
                                 break;
                             }
                         }
                     }
-                    if (flag)
+                    if (played)
                     {
-                        for (int num34 = 0; num34 < matchStats.teams["away"].sub.Count; num34++)
+                        for (int subIndex = 0; subIndex < matchStats.teams["away"].sub.Count; subIndex++)
                         {
-                            if (matchStats.teams["away"].sub[num34].playerOff == num29 + 1)
+                            if (matchStats.teams["away"].sub[subIndex].playerOff == row + 1)
                             {
-                                fixture.tm2_timefinished[num29] = (short)Mathf.Ceil(matchStats.teams["away"].sub[num34].time / 60f);
-                                flag2 = true;
+                                fixture.tm2_timefinished[row] = (short)Mathf.Ceil(matchStats.teams["away"].sub[subIndex].time / 60f);
+                                takenOff = true;
                                 break;
                             }
                         }
-                        if (!flag2)
+                        if (!takenOff)
                         {
-                            fixture.tm2_timefinished[num29] = 90;
+                            fixture.tm2_timefinished[row] = 90;
                         }
-                        float num35 = 0f;
-                        if (matchStats.teams["away"].playerStats[num29 + 1] != null)
+                        float awayPerformance = 0f;
+                        if (matchStats.teams["away"].playerStats[row + 1] != null)
                         {
-                            num35 = matchStats.teams["away"].playerStats[num29 + 1].perf;
+                            awayPerformance = matchStats.teams["away"].playerStats[row + 1].perf;
                         }
-                        if (num35 < 0f || num35 > 10f)
+                        if (awayPerformance < 0f || awayPerformance > 10f)
                         {
-                            num35 = 5f;
+                            awayPerformance = 5f;
                         }
-                        fixture.tm2_performance[num29] = (byte)num35;
+                        fixture.tm2_performance[row] = (byte)awayPerformance;
                     }
                     else
                     {
-                        fixture.tm2_timestarted[num29] = -1;
-                        fixture.tm2_timefinished[num29] = -1;
-                        fixture.tm2_performance[num29] = 0;
+                        fixture.tm2_timestarted[row] = -1;
+                        fixture.tm2_timefinished[row] = -1;
+                        fixture.tm2_performance[row] = 0;
                     }
                 }
                 // Man of the match is chosen from the completed fixture, so it has to come after

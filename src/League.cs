@@ -411,15 +411,15 @@ namespace cyberio {
 					// turns.
 					if(turn > (fixtures / playoffRounds))
 					{
-						DateTime debugData = d1Time;
-						while(debugData.DayOfWeek != DayOfWeek.Wednesday)
+						DateTime comingWednesday = d1Time;
+						while(comingWednesday.DayOfWeek != DayOfWeek.Wednesday)
 						{
-							debugData = debugData.AddDays(1);
+							comingWednesday = comingWednesday.AddDays(1);
 						}
-						DateTime firstWednesdayOfMonth = Helpers.GetNthDayOfMonth(1, DayOfWeek.Wednesday, debugData.Month, debugData.Year);
-						DateTime fourthWednesdayOfMonth = Helpers.GetNthDayOfMonth(4, DayOfWeek.Wednesday, debugData.Month, debugData.Year);
+						DateTime firstWednesdayOfMonth = Helpers.GetNthDayOfMonth(1, DayOfWeek.Wednesday, comingWednesday.Month, comingWednesday.Year);
+						DateTime fourthWednesdayOfMonth = Helpers.GetNthDayOfMonth(4, DayOfWeek.Wednesday, comingWednesday.Month, comingWednesday.Year);
 						// Check if the coming Wednesday is the first (or fourth) Wednesday of the month
-						if (firstWednesdayOfMonth.Date == debugData.Date || (fourthWednesdayOfMonth.Date == debugData.Date && Game.instance.g_LeagueData[leagueIndex].Division != 1 && playoffRounds == 3))
+						if (firstWednesdayOfMonth.Date == comingWednesday.Date || (fourthWednesdayOfMonth.Date == comingWednesday.Date && Game.instance.g_LeagueData[leagueIndex].Division != 1 && playoffRounds == 3))
 						{
 							// The last two turns always stay on a weekend.
 							if (turn >= fixtures - 2)

@@ -118,21 +118,21 @@ namespace cyberio
 				Settings.ToggleShadows(gameObject2.transform.Find("Shadows").gameObject);
 			});
 			Button facebookBtn = gameObject2.transform.Find("FacebookConnect/Button").GetComponent<Button>();
-			string text2;
+			string facebookStatusText;
 			// Facebook counts as connected when the stored ID exists and is not "0". Upper and
 			// lower case are ignored.
 			if (PlayerPrefs.HasKey("preffacebookid") && PlayerPrefs.GetString("preffacebookid").ToLower() != "0")
 			{
-				text2 = Translation.GetText("settings-connected");
+				facebookStatusText = Translation.GetText("settings-connected");
 				facebookBtn.GetComponent<Image>().color = Helpers.HexToColour("00AC7BFF");
 			}
 			else
 			{
-				text2 = Translation.GetText("settings-disconnected");
+				facebookStatusText = Translation.GetText("settings-disconnected");
 				facebookBtn.GetComponent<Image>().color = Helpers.HexToColour("FF0000FF");
 			}
 			gameObject2.transform.Find("FacebookConnect/FacebookText").GetComponent<Text>().text = Translation.GetText("facebook");
-			facebookBtn.transform.Find("FacebookConnectText").GetComponent<Text>().text = text2;
+			facebookBtn.transform.Find("FacebookConnectText").GetComponent<Text>().text = facebookStatusText;
 			facebookBtn.onClick.AddListener(delegate ()
 			{
 				Settings.FacebookConnectToggle(facebookBtn);

@@ -839,13 +839,12 @@ namespace cyberio {
 				return new cInterception(null, -1, 0);
 			}
 
-			List<int> list = ignorePlayers;
 		    cPlayer interceptedBy = null;
-			float var = -100000;
+			float bestMiss = -100000;
 		    // This is the midpoint between the first and the "first"-indexed ball points. Players
 		    // within 15 m of it (225 is 15 squared) are tried first.
-		    v3d val = v3d.add(ballPoints[idxList[0]], ballPoints[idxList[first]], true);
-		    val = v3d.scale(val, 0.5f);
+		    v3d midPoint = v3d.add(ballPoints[idxList[0]], ballPoints[idxList[first]], true);
+		    midPoint = v3d.scale(midPoint, 0.5f);
 
 		    List<cPlayer> closePlayers = new List <cPlayer>();
 		    List<cPlayer> furtherPlayers = new List<cPlayer>();
@@ -853,12 +852,12 @@ namespace cyberio {
 			foreach(KeyValuePair<int, cPlayer> allPlayersPitch in teamPos) {
 				cPlayer player = allPlayersPitch.Value;
 
-				if (list != null && list.IndexOf(player.playerNum) != -1) {
+				if (ignorePlayers != null && ignorePlayers.IndexOf(player.playerNum) != -1) {
 					continue;
 				}
 
-				float num = v3d.lengthSquared(v3d.sub(player.getPosition(0), val));
-		        if(num < 225f) {
+				float distSq = v3d.lengthSquared(v3d.sub(player.getPosition(0), midPoint));
+		        if(distSq < 225f) {
 		            closePlayers.Add(player);
 		        } else {
 		            furtherPlayers.Add(player);
@@ -866,24 +865,24 @@ namespace cyberio {
 		    }
 
 			// run through close players
-			int num3 = closePlayers.Count - 1;
+			int lastIndex = closePlayers.Count - 1;
 		    // A speed of 0 means each player's own max speed is used. Otherwise the given speed
 		    // applies to everyone.
-		    float var2 = speed;
-			for (int i = num3; i >= 0; i--) {
+		    float runSpeed = speed;
+			for (int i = lastIndex; i >= 0; i--) {
 				cPlayer player = closePlayers[i];
 
 				 if(speed == 0) {
-				 	var2 = player.maxSpeed();
+				 	runSpeed = player.maxSpeed();
 				 }
 
-				 float time = player.interceptPointList(idxList, ballPoints, first, timeStep, tolerance, var2);
+				 float time = player.interceptPointList(idxList, ballPoints, first, timeStep, tolerance, runSpeed);
 				 // A negative time means the player could not reach the ball. The value closest to
 				 // zero among these is kept and returned when nobody intercepts.
 				 if(time < 0) {
-					if(time > var) {
+					if(time > bestMiss) {
 						//intercepting ball before it has arrived..
-						var = time;
+						bestMiss = time;
 					}
 				} else {
 					// When a player intercepts, "first" is narrowed to his point. Later players
@@ -893,19 +892,19 @@ namespace cyberio {
 				}
 			}
 
-			num3 = furtherPlayers.Count - 1;
-			for (int j = num3; j >= 0; j--) {
+			lastIndex = furtherPlayers.Count - 1;
+			for (int j = lastIndex; j >= 0; j--) {
 				cPlayer player2 = furtherPlayers[j];
 
 				if(speed == 0) {
-					var2 = player2.maxSpeed();
+					runSpeed = player2.maxSpeed();
 				}
 
-				float time2 = player2.interceptPointList(idxList, ballPoints, first, timeStep, tolerance, var2);
+				float time2 = player2.interceptPointList(idxList, ballPoints, first, timeStep, tolerance, runSpeed);
 				if(time2 < 0) {
-					if(time2 > var) {
+					if(time2 > bestMiss) {
 						// intercepting ball before it has arrived..
-						var = time2;
+						bestMiss = time2;
 					}
 				} else {
 					first = (int)time2;
@@ -917,7 +916,7 @@ namespace cyberio {
 				return new cInterception(interceptedBy, first, 0);
 			}
 
-			return new cInterception(null, -1, var);
+			return new cInterception(null, -1, bestMiss);
 		}
 
 		public cPlayResult sliderCheckInterception(v3d[] ballPoints, List<int> idxList, float timeStep, int first, float tolerance = 0.0f) {
@@ -949,49 +948,47 @@ namespace cyberio {
 		}
 
 		public float findDestOffsideLine(v2d[] formation, v3d ballPos) {
-			int _totalPlayers = this.totalPlayers;
-			float num2 = ballPos.vx;
+			float offsideLine = ballPos.vx;
 
 			cPlayer lowestPlayer = null;
 			cPlayer secondLowestPlayer = null;
-			float var = 0;
-			float num4 = 0;
+			float lowestX = 0;
+			float secondLowestX = 0;
 			foreach (KeyValuePair<int, cPlayer> allPlayersPitch in teamPos) {
 				cPlayer current = allPlayersPitch.Value;
 
-				float num6 = formation[current.teamPos - 1].x;
+				float slotX = formation[current.teamPos - 1].x;
 			    // This tracks the two lowest x values among the players, taken from formation
 			    // slots. The second-deepest value is then kept as the line. The offside line can
 			    // never lie beyond the ball: the smaller of the two is used, and the result is
 			    // negated so it reads from the other team's side.
-			    if(secondLowestPlayer == null || num6 < num4) {
-			        if(num4 < var) {
+			    if(secondLowestPlayer == null || slotX < secondLowestX) {
+			        if(secondLowestX < lowestX) {
 			            lowestPlayer = secondLowestPlayer;
-			            var = num4;
+			            lowestX = secondLowestX;
 			        }
 			        secondLowestPlayer = current;
-			        num4 = num6;
-			    } else if(lowestPlayer == null || num6 < var) {
+			        secondLowestX = slotX;
+			    } else if(lowestPlayer == null || slotX < lowestX) {
 			        lowestPlayer = current;
-			        var = num6;
+			        lowestX = slotX;
 			    }
 			}
 			 
-			var = Mathf.Max(var, num4);
-			num2 = Mathf.Min(num2, var);
-			return -num2;
+			lowestX = Mathf.Max(lowestX, secondLowestX);
+			offsideLine = Mathf.Min(offsideLine, lowestX);
+			return -offsideLine;
 		}
 
 		public float findOffsideLine() {
-			int _totalPlayers = this.totalPlayers;
 			cBall ball = this.soccerEngine.match.ball;
 			v3d curPos = v3d.pitchPos(this.goalDirection, ball.getPosition(0f), false);
-			float num2 = curPos.vx;
+			float offsideLine = curPos.vx;
 
 			cPlayer lowestPlayer = null;
 			cPlayer secondLowestPlayer = null;
-			float var = 0;
-			float num4 = 0;
+			float lowestX = 0;
+			float secondLowestX = 0;
 			foreach (KeyValuePair<int, cPlayer> allPlayersPitch in teamPos) {
 				cPlayer current = allPlayersPitch.Value;
 
@@ -999,23 +996,23 @@ namespace cyberio {
 				// This mirrors findDestOffsideLine, but it uses live positions instead of
 				// formation slots.
 				curPos = v3d.pitchPos(this.goalDirection, current.getPosition(0f), false);
-				if(secondLowestPlayer == null || curPos.vx < num4) {
-				    if(num4 < var) {
+				if(secondLowestPlayer == null || curPos.vx < secondLowestX) {
+				    if(secondLowestX < lowestX) {
 				        lowestPlayer = secondLowestPlayer;
-				        var = num4;
+				        lowestX = secondLowestX;
 				    }
 				    secondLowestPlayer = current;
-				    num4 = curPos.vx;
-				} else if(lowestPlayer == null || curPos.vx < var) {
+				    secondLowestX = curPos.vx;
+				} else if(lowestPlayer == null || curPos.vx < lowestX) {
 				    lowestPlayer = current;
-				    var = curPos.vx;
+				    lowestX = curPos.vx;
 				}
 			}
 			 
-			var = Mathf.Max(var, num4);
-			num2 = Mathf.Min(num2, var);
+			lowestX = Mathf.Max(lowestX, secondLowestX);
+			offsideLine = Mathf.Min(offsideLine, lowestX);
 
-			return -num2;
+			return -offsideLine;
 		}
 
 		// vulnerable to super fast pass->through player causing offside, but works well on slower passes where the player can move
