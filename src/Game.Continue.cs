@@ -1044,7 +1044,7 @@ namespace cyberio
                 for (int j = 0; j < numFixtures; j++)
                 {
                     Fixture fixt = sched.schedule[i].Fixtures[j];
-                    if (fixt.competitiontype == 2)
+                    if (fixt.competitiontype == (int)Fixture.CompetitionTypes.LeagueFixture)
                     {
                         if (fixt.clubid[0] == clubid || fixt.clubid[1] == clubid)
                         {
@@ -1093,7 +1093,7 @@ namespace cyberio
                     for (int j = 0; j < numFixtures; j = j + 1)
                     {
                         Fixture fixt = sched[i].Fixtures[j];
-                        if (fixt.competitiontype == 5)
+                        if (fixt.competitiontype == Constants.COMPETITION_TYPE_RANDOM_MATCH)
                         {
                             if (fixt.clubid[0] == clubID)
                             {

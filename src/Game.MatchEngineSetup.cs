@@ -160,14 +160,14 @@ public partial class Game : UnityEngine.MonoBehaviour
 			} else{
 				HomeAwayInstructionChoice = true;
 			}
-			if (fixture.competitiontype == 4)
+			if (fixture.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL)
 			{
 				homeInstructionChoice[0] = 1;
 				awayInstructionChoice[0] = 0;
 				homeInstructionChoice[1] = 1;
 				awayInstructionChoice[1] = 0;
 			}
-			else if (fixture.competitiontype == 5)
+			else if (fixture.competitiontype == Constants.COMPETITION_TYPE_RANDOM_MATCH)
 			{
 				homeInstructionChoice[0] = 0;
 				awayInstructionChoice[0] = 2;
@@ -212,11 +212,11 @@ public partial class Game : UnityEngine.MonoBehaviour
 		seData.penalties = false;
 
 		// Competition type 3 always allows extra time and penalties.
-		if (fixture.competitiontype == 3){
+		if (fixture.competitiontype == Constants.COMPETITION_TYPE_CUP){
 			seData.isLeg2 = false;
 			seData.extraTime = true;
 			seData.penalties = true;
-		}else if (fixture.competitiontype == 4){
+		}else if (fixture.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL){
             bool isContinentalFinal = EngineQuick.IsContinentalFinal(fixture);
             var twoLeggedDetails = EngineQuick.IsContinentalSecondLeg(fixture);
 			seData.isLeg2 = twoLeggedDetails.isSecondLeg;
@@ -234,11 +234,11 @@ public partial class Game : UnityEngine.MonoBehaviour
 			}
         }
         //Promotion and relegation playoffs
-        else if (fixture.competitiontype == 7 || fixture.competitiontype == 8)
+        else if (fixture.competitiontype == Constants.COMPETITION_TYPE_PROMOTION_PLAYOFF || fixture.competitiontype == Constants.COMPETITION_TYPE_RELEGATION_PLAYOFF)
         {
             List<Fixture> twoLeggedFixtures = null;
 			//Promotion
-            if (fixture.competitiontype == 7)
+            if (fixture.competitiontype == Constants.COMPETITION_TYPE_PROMOTION_PLAYOFF)
             {
                 twoLeggedFixtures = instance.g_season.Schedule.GetPromotionPlayoffPlayedLegs(fixture.competitionid, fixture.clubid[0]);
             }

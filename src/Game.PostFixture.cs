@@ -243,7 +243,7 @@ namespace cyberio {
 
                     // For type 2 sponsor is scaled again and TV money is added even for away
                     // games, where every other figure is 0.
-                    if (fixture.competitiontype == 2) {
+                    if (fixture.competitiontype == (int)Fixture.CompetitionTypes.LeagueFixture) {
                         float FixedGatePriceValue = Facilities.GetFacilityBoost(58);
                         float fixedawaygatechange = Facilities.GetFacilityBoost(60);
                         sponsor = sponsor * FixedGatePriceValue * fixedawaygatechange;

@@ -444,7 +444,7 @@ namespace cyberio
             }
             // In type 2 fixtures both clubs are expected to share an association. A mismatch is
             // only logged and the match still goes ahead.
-            if (fixture.competitiontype == 2)
+            if (fixture.competitiontype == (int)Fixture.CompetitionTypes.LeagueFixture)
             {
                 short homeAssociationID = Club.GetAssociationID(fixture.clubid[0]);
                 short awayAssociationID = Club.GetAssociationID(fixture.clubid[1]);
@@ -512,7 +512,7 @@ namespace cyberio
                 {
                     helpOn = true;
                 }
-                if (fixture.competitiontype == 4)
+                if (fixture.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL)
                 {
                     //normal
                     tempoChoices[0] = 1;
@@ -520,7 +520,7 @@ namespace cyberio
                     tempoChoices[1] = 1;
                     attackChoices[1] = 0;
                 }
-                else if (fixture.competitiontype == 5)
+                else if (fixture.competitiontype == Constants.COMPETITION_TYPE_RANDOM_MATCH)
                 {
                     //defensive
                     tempoChoices[0] = 0;
@@ -576,7 +576,7 @@ namespace cyberio
                 // Competition type 4 uses the continental competition's own ban list. Type 5
                 // serves no bans at all. Every other type uses the ban list of the fixture's
                 // country association.
-                if (fixture.competitiontype == 4)
+                if (fixture.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL)
                 {
                     for (int j = 0; j < numPlys; j++)
                     {
@@ -594,7 +594,7 @@ namespace cyberio
                         }
                     }
                 }
-                else if (fixture.competitiontype != 5)
+                else if (fixture.competitiontype != Constants.COMPETITION_TYPE_RANDOM_MATCH)
                 {
                     for (int j = 0; j < numPlys; j++)
                     {
@@ -623,14 +623,14 @@ namespace cyberio
             // This is the stadium capacity used for the cap below. It stays 0 for competition
             // types not handled here.
             int stadiumSize = 0;
-            if (fixture.competitiontype == 2)
+            if (fixture.competitiontype == (int)Fixture.CompetitionTypes.LeagueFixture)
             {
                 fixture.attendance = Economy.CalcMatchAttendance(fixture.clubid[0], fixture.clubid[1], fixturetime);
                 fixture.stadiumid = Club.GetStadiumDataID(fixture.clubid[0]);
 				stadiumSize = StadiumData.GetSize(fixture.stadiumid);
                 byte leaguePosition = Club.GetLeaguePosition(fixture.clubid[0]);
             }
-            else if (fixture.competitiontype == 3)
+            else if (fixture.competitiontype == Constants.COMPETITION_TYPE_CUP)
             {
                 if (fixture.stadiumid != Club.GetStadiumDataID(fixture.clubid[0]))
                 {
@@ -645,7 +645,7 @@ namespace cyberio
 					stadiumSize = StadiumData.GetSize(fixture.stadiumid);
                 }
             }
-            else if (fixture.competitiontype == 4)
+            else if (fixture.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL)
             {
                 // The home crowd is raised by 40%. If the away club draws more than that, a
                 // quarter of its crowd is added on top.
@@ -657,7 +657,7 @@ namespace cyberio
                     fixture.attendance += awayCrowdShare;
                 }
             }
-            else if (fixture.competitiontype == 5)
+            else if (fixture.competitiontype == Constants.COMPETITION_TYPE_RANDOM_MATCH)
             {
                 // This competition type draws a quarter of the normal attendance at the home
                 // club's ground.
@@ -921,12 +921,12 @@ namespace cyberio
                     formationCount++;
                 }
                 // Cup shootout scores are stored only after a draw.
-                if (fixture.competitiontype == 3 && matchStats.teams["home"].score == matchStats.teams["away"].score)
+                if (fixture.competitiontype == Constants.COMPETITION_TYPE_CUP && matchStats.teams["home"].score == matchStats.teams["away"].score)
                 {
                     fixture.pen[0] = matchStats.teams["home"].shootout;
                     fixture.pen[1] = matchStats.teams["away"].shootout;
                 }
-                else if (fixture.competitiontype == 4)
+                else if (fixture.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL)
                 {
                     // For type 4 the shootout is stored whenever the second-leg details say
                     // penalties are needed.

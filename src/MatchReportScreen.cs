@@ -437,7 +437,7 @@ namespace cyberio
 
       // Competition type 4 can have two legs. For a second leg the aggregate is shown from the
       // home side's point of view.
-      if(fixture.competitiontype == 4){
+      if(fixture.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL){
           EngineQuick.ContinentalSecondLegDetails legDetails = EngineQuick.IsContinentalSecondLeg (fixture);
 
           if (legDetails.isSecondLeg) {
@@ -754,7 +754,7 @@ namespace cyberio
       // Only competition types 3 and 4 can stretch the timeline to 120 minutes. The switch happens
       // as soon as any event is after minute 90. In other competitions an event past 90 is placed
       // beyond the right edge of the bar.
-      if (fixture.competitiontype == 4 || fixture.competitiontype == 3)
+      if (fixture.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL || fixture.competitiontype == Constants.COMPETITION_TYPE_CUP)
       { 
         for (int i = 0; i < matchEvents.Count; i++)
         {

@@ -324,7 +324,7 @@ namespace cyberio
 				BuildLiveLists();
 			}
 			liveScoresCounter = 0;
-			liveTableIsCup = g_matchday_nextfix != null && g_matchday_nextfix.competitiontype == 4;
+			liveTableIsCup = g_matchday_nextfix != null && g_matchday_nextfix.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL;
 			liveTableBase.Clear();
 			foreach (LiveTableOutput row in seLiveTable)
 			{
@@ -428,11 +428,11 @@ namespace cyberio
 			}
 			seLiveScores = events.OrderBy(e => e.eventTime).ToList();
 
-			if (fixture.competitiontype == 2)
+			if (fixture.competitiontype == (int)Fixture.CompetitionTypes.LeagueFixture)
 			{
 				BuildLeagueLiveTable(fixture, others);
 			}
-			else if (fixture.competitiontype == 4)
+			else if (fixture.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL)
 			{
 				ContinentalComp cc;
 				if (Game.instance.g_continentalCompetitions.TryGetValue(fixture.competitionid, out cc) && cc != null && cc.Status == ContinentalCompStatus.GroupStage)

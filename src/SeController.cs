@@ -165,12 +165,12 @@ namespace cyberio {
 				// Competition type 2 always gets live tables. Type 4 only gets them while its
 				// continental competition is in the group stage. The live table button is hidden
 				// otherwise.
-				if (g_matchday_nextfix.competitiontype == 2) {
+				if (g_matchday_nextfix.competitiontype == (int)Fixture.CompetitionTypes.LeagueFixture) {
 					AddStartGameDrawPoints();
 					DrawLeagueTablesTesting(false);
 					btn.SetActive(true);
 				}
-				else if (g_matchday_nextfix.competitiontype == 4) {
+				else if (g_matchday_nextfix.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL) {
 					ContinentalComp cc = Game.instance.g_continentalCompetitions[g_matchday_nextfix.competitionid];
 
 					if (cc.Status == ContinentalCompStatus.GroupStage) {

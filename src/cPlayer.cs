@@ -1053,7 +1053,7 @@ namespace cyberio
             }
             // This competition type forces rVal to 0, which always breaks at index 0, so it never
             // produces an injury.
-            if (SeController.instance.g_matchday_nextfix.competitiontype == 5)
+            if (SeController.instance.g_matchday_nextfix.competitiontype == Constants.COMPETITION_TYPE_RANDOM_MATCH)
             {
                 rVal = 0.0f;
             }
