@@ -240,7 +240,7 @@ namespace cyberio {
 
       if (shouldGiveReward) {
         // Music is turned back on only when the "Music" pref is 1.
-        AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1 ? true : false);
+        AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1);
         if (rewardVideoType == RewardVideoType.DoubleMatchReward) {
           GiveMatchReward();
         } else if (rewardVideoType == RewardVideoType.ExtraFreePackReward) {
@@ -303,7 +303,7 @@ namespace cyberio {
     //Invoked when the RewardedVideo ad view is about to be closed.
     //Your activity will now regain its focus.
     void RewardedVideoAdClosedEvent() {
-      AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1 ? true : false);
+      AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1);
       AppsFlyerPluginWrapper.TrackRichEvent("rewardvideo-adclosed", new Dictionary<string, string>(){});
       Analytics.CustomEvent("rewardvideo-adclosed", new Dictionary<string, object>{});
       FacebookManager.CustomEvent("rewardvideo-adclosed", new Dictionary<string, object>{});
@@ -360,7 +360,7 @@ namespace cyberio {
     //@param description - string - reason why show failed
     void RewardedVideoAdShowFailedEvent(IronSourceError error) {
       Debug.Log ("Video error: " + error.getErrorCode () + " Description: " + error.getDescription ());
-      AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1 ? true : false);
+      AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1);
 
       // The AppsFlyer wrapper takes string values only, so the code is converted here; the other
       // two services take the int as is.
@@ -387,7 +387,7 @@ namespace cyberio {
     //@param description - string - contains information about the failure.
     void InterstitialAdLoadFailedEvent(IronSourceError error) {
       // Volume is restored from the "Music" pref, as in the closed handler.
-      AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1 ? true : false);
+      AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1);
 
       // Empty when no load has stored a session yet.
       string analyticsAdSessionToken = PlayerPrefs.GetString
@@ -474,7 +474,7 @@ namespace cyberio {
 
     //Invoked when the Interstitial ad closed and the user goes back to the application screen.
     void InterstitialAdClosedEvent() {
-      AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1 ? true : false);
+      AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1);
 
       string analyticsAdSessionToken = PlayerPrefs.GetString
           ("prefanalyticsacquireinterstitialadvert", string.Empty);

@@ -342,7 +342,7 @@ namespace cyberio
 
             // The helper of the ad just shown is hidden above, before the flags move over to the
             // incoming ad.
-            currentAdIsGif = nextAdIsGif == true ? true : false;
+            currentAdIsGif = nextAdIsGif;
             nextAdIsGif = false;
         }
 

@@ -806,7 +806,7 @@ namespace cyberio
         // The side is taken from the player's membership in homePlayers. Anyone not found there is
         // drawn on the away half.
         MatchReportTeam homeAway = homePlayers.ContainsKey(player1) ? MatchReportTeam.Home : MatchReportTeam.Away;
-        isHomeEvent = homeAway == MatchReportTeam.Home ? true : false ;
+        isHomeEvent = homeAway == MatchReportTeam.Home;
         GameObject helperInceident = (isHomeEvent) ? HomeHelperIncident : AwayHelperIncident;
         GameObject teamEvents = (isHomeEvent) ? homeTeamEvents : awayTeamEvents;
 
@@ -984,7 +984,7 @@ namespace cyberio
         }
 
         MatchReportTeam homeAway = homePlayers.ContainsKey(playerID) ? MatchReportTeam.Home : MatchReportTeam.Away;
-        isHomeEvent = homeAway == MatchReportTeam.Home ? true : false ;
+        isHomeEvent = homeAway == MatchReportTeam.Home;
         GameObject matchEvent;
         switch (eventType)
         {

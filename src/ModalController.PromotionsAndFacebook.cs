@@ -95,7 +95,7 @@ namespace cyberio
               xpModal.transform.Find(closeButton).GetComponent<Button>().onClick
               .AddListener(() => {
                   // Closing restores music according to the "Music" preference, where 1 means on.
-                  AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1 ? true : false);
+                  AudioController.Instance.changeVolume(PlayerPrefs.GetInt("Music") == 1);
                   CloseModal();
               });
             // The double-reward offer is hidden on desktop, when no reward video is ready, for VIP

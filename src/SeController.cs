@@ -350,7 +350,7 @@ namespace cyberio {
 			medic.transform.SetParent (this.transform, false);
 			medic.transform.Translate (Vector2.left);
 			medic.transform.localRotation = Quaternion.Euler (0, 0, -90f);
-			medic.transform.Find ("NightShadow").gameObject.SetActive (nightMatch ? true : false);
+			medic.transform.Find ("NightShadow").gameObject.SetActive (nightMatch);
 
 			ballAhead = Instantiate (ballPrefab);
 			ballAhead.SetActive (false);
