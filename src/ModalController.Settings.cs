@@ -15,44 +15,44 @@ namespace cyberio
 		public void ShowSettingsModal()
 		{
 			string correctSettingsModalString = this.GetCorrectSettingsModalString();
-			GameObject original = Resources.Load<GameObject>(correctSettingsModalString);
+			GameObject modalPrefab = Resources.Load<GameObject>(correctSettingsModalString);
 			// A null result means no modal was shown. The method then returns before
 			// settingsPanelActive is set or any field is filled in.
-			GameObject gameObject = this.DisplayModal(original, Translation.GetText("settings"));
-			if (gameObject == null)
+			GameObject modal = this.DisplayModal(modalPrefab, Translation.GetText("settings"));
+			if (modal == null)
 			{
 				return;
 			}
 			this.settingsPanelActive = true;
 			// The "(Clone)" suffix is removed so that ToggleMusic and ToggleSFX can reach this
 			// panel by the fixed path "SettingsModal/BottomPanel/SettingsContents".
-			gameObject.name = "SettingsModal";
-			string @string = PlayerPrefs.GetString("prefservercid", string.Empty);
-			if (!string.IsNullOrEmpty(@string))
+			modal.name = "SettingsModal";
+			string customerID = PlayerPrefs.GetString("prefservercid", string.Empty);
+			if (!string.IsNullOrEmpty(customerID))
 			{
 				// The stored ID is read as a decimal int and shown as uppercase hex between "#D"
 				// and "X", so "255" becomes "#DFFX". A value that is not a decimal number throws
 				// FormatException, and one beyond the int range throws OverflowException. An empty
 				// or missing ID is shown as an empty label.
-				@string = "#D" + Convert.ToString(Convert.ToInt32(@string), 16).ToUpper() + "X";
+				customerID = "#D" + Convert.ToString(Convert.ToInt32(customerID), 16).ToUpper() + "X";
 			}
-			gameObject.transform.Find("TopPanel/CustomerID").GetComponent<Text>().text = @string;
-			GameObject gameObject2 = gameObject.transform.Find("BottomPanel/SettingsContents").gameObject;
-			GameObject gameObject3 = gameObject2.transform.Find("Language/Button").gameObject;
-			gameObject3.GetComponent<Button>().onClick.AddListener(delegate ()
+			modal.transform.Find("TopPanel/CustomerID").GetComponent<Text>().text = customerID;
+			GameObject settingsContents = modal.transform.Find("BottomPanel/SettingsContents").gameObject;
+			GameObject languageButton = settingsContents.transform.Find("Language/Button").gameObject;
+			languageButton.GetComponent<Button>().onClick.AddListener(delegate ()
 			{
 				Instance().ShowLanguageModal();
 			});
-			gameObject2.transform.Find("Tutorial").gameObject.SetActive(false);
+			settingsContents.transform.Find("Tutorial").gameObject.SetActive(false);
 			// The rate-app row appears only on non-desktop builds.
 			if (!Game.isDesktop)
 			{
-				Button btn = gameObject2.transform.Find("RateAppBtn/Button").GetComponent<Button>();
+				Button btn = settingsContents.transform.Find("RateAppBtn/Button").GetComponent<Button>();
 				btn.transform.Find("Text").GetComponent<Text>().text = Translation.GetText("rate-app");
-				GameObject gameObject6 = gameObject2.transform.Find("RateAppBtn/Text").gameObject;
-				gameObject6.transform.GetComponent<Text>().text = Translation.GetText("rate-app");
+				GameObject rateAppText = settingsContents.transform.Find("RateAppBtn/Text").gameObject;
+				rateAppText.transform.GetComponent<Text>().text = Translation.GetText("rate-app");
 
-				gameObject2.transform.Find("RateAppBtn").gameObject.SetActive(true);
+				settingsContents.transform.Find("RateAppBtn").gameObject.SetActive(true);
 				btn.onClick.AddListener(delegate ()
 				{
 					ShowRateAppModal(true);
@@ -60,64 +60,64 @@ namespace cyberio
 			}
 			else
 			{
-				gameObject2.transform.Find("RateAppBtn").gameObject.SetActive(false);
+				settingsContents.transform.Find("RateAppBtn").gameObject.SetActive(false);
 			}
-			gameObject2.transform.Find("LinkDevice").gameObject.SetActive(false);
-			gameObject2.transform.Find("PlayCentre").gameObject.SetActive(false);
+			settingsContents.transform.Find("LinkDevice").gameObject.SetActive(false);
+			settingsContents.transform.Find("PlayCentre").gameObject.SetActive(false);
 
 			string savedLanguage = Translation.GetSavedLanguage();
-			gameObject2.transform.Find("Language/Button/Text").GetComponent<Text>().text =Constants.AVAILABLE_LANGUAGES[savedLanguage];
-			gameObject2.transform.Find("Music/Text").GetComponent<Text>().text = Translation.GetText("music");
+			settingsContents.transform.Find("Language/Button/Text").GetComponent<Text>().text =Constants.AVAILABLE_LANGUAGES[savedLanguage];
+			settingsContents.transform.Find("Music/Text").GetComponent<Text>().text = Translation.GetText("music");
 			// For Music, 1 means on and any other value means off.
 			if (PlayerPrefs.GetInt("Music") == 1)
 			{
-				gameObject2.transform.Find("Music/Button/Text").GetComponent<Text>().text = Translation.GetText("on");
-				gameObject2.transform.Find("Music/Button").GetComponent<Image>().color = Helpers.HexToColour("00AC7BFF");
+				settingsContents.transform.Find("Music/Button/Text").GetComponent<Text>().text = Translation.GetText("on");
+				settingsContents.transform.Find("Music/Button").GetComponent<Image>().color = Helpers.HexToColour("00AC7BFF");
 			}
 			else
 			{
-				gameObject2.transform.Find("Music/Button/Text").GetComponent<Text>().text = Translation.GetText("off");
-				gameObject2.transform.Find("Music/Button").GetComponent<Image>().color = Helpers.HexToColour("FF0000FF");
+				settingsContents.transform.Find("Music/Button/Text").GetComponent<Text>().text = Translation.GetText("off");
+				settingsContents.transform.Find("Music/Button").GetComponent<Image>().color = Helpers.HexToColour("FF0000FF");
 
 			}
-			gameObject2.transform.Find("Music/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+			settingsContents.transform.Find("Music/Button").GetComponent<Button>().onClick.AddListener(delegate ()
 			{
-				Settings.ToggleMusic(gameObject2.transform.Find("Music").gameObject);
+				Settings.ToggleMusic(settingsContents.transform.Find("Music").gameObject);
 			});
 
 			// SFX is stored the other way round from Music: 0 means on and 1 means off. A missing
 			// key reads as 0, so SFX defaults to on, while Music and Shadows default to off.
 			if (PlayerPrefs.GetInt("SFX") == 0)
 			{
-				gameObject2.transform.Find("SFX/Button/Text").GetComponent<Text>().text = Translation.GetText("on");
-				gameObject2.transform.Find("SFX/Button").GetComponent<Image>().color = Helpers.HexToColour("00AC7BFF");
+				settingsContents.transform.Find("SFX/Button/Text").GetComponent<Text>().text = Translation.GetText("on");
+				settingsContents.transform.Find("SFX/Button").GetComponent<Image>().color = Helpers.HexToColour("00AC7BFF");
 			}
 			else
 			{
-				gameObject2.transform.Find("SFX/Button/Text").GetComponent<Text>().text =Translation.GetText("off");
-				gameObject2.transform.Find("SFX/Button").GetComponent<Image>().color = Helpers.HexToColour("FF0000FF");
+				settingsContents.transform.Find("SFX/Button/Text").GetComponent<Text>().text =Translation.GetText("off");
+				settingsContents.transform.Find("SFX/Button").GetComponent<Image>().color = Helpers.HexToColour("FF0000FF");
 			}
-			gameObject2.transform.Find("SFX/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+			settingsContents.transform.Find("SFX/Button").GetComponent<Button>().onClick.AddListener(delegate ()
 			{
-				Settings.ToggleSFX(gameObject2.transform.Find("SFX").gameObject);
+				Settings.ToggleSFX(settingsContents.transform.Find("SFX").gameObject);
 			});
 
 			// For Shadows, 0 means off and any other value means on.
 			if (PlayerPrefs.GetInt("ShadowsEnabled") == 0)
 			{
-				gameObject2.transform.Find("Shadows/Button/Text").GetComponent<Text>().text = Translation.GetText("off");
-				gameObject2.transform.Find("Shadows/Button").GetComponent<Image>().color = Helpers.HexToColour("FF0000FF");
+				settingsContents.transform.Find("Shadows/Button/Text").GetComponent<Text>().text = Translation.GetText("off");
+				settingsContents.transform.Find("Shadows/Button").GetComponent<Image>().color = Helpers.HexToColour("FF0000FF");
 			}
 			else
 			{
-				gameObject2.transform.Find("Shadows/Button/Text").GetComponent<Text>().text = Translation.GetText("on");
-				gameObject2.transform.Find("Shadows/Button").GetComponent<Image>().color = Helpers.HexToColour("00AC7BFF");
+				settingsContents.transform.Find("Shadows/Button/Text").GetComponent<Text>().text = Translation.GetText("on");
+				settingsContents.transform.Find("Shadows/Button").GetComponent<Image>().color = Helpers.HexToColour("00AC7BFF");
 			}
-			gameObject2.transform.Find("Shadows/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+			settingsContents.transform.Find("Shadows/Button").GetComponent<Button>().onClick.AddListener(delegate ()
 			{
-				Settings.ToggleShadows(gameObject2.transform.Find("Shadows").gameObject);
+				Settings.ToggleShadows(settingsContents.transform.Find("Shadows").gameObject);
 			});
-			Button facebookBtn = gameObject2.transform.Find("FacebookConnect/Button").GetComponent<Button>();
+			Button facebookBtn = settingsContents.transform.Find("FacebookConnect/Button").GetComponent<Button>();
 			string facebookStatusText;
 			// Facebook counts as connected when the stored ID exists and is not "0". Upper and
 			// lower case are ignored.
@@ -131,159 +131,159 @@ namespace cyberio
 				facebookStatusText = Translation.GetText("settings-disconnected");
 				facebookBtn.GetComponent<Image>().color = Helpers.HexToColour("FF0000FF");
 			}
-			gameObject2.transform.Find("FacebookConnect/FacebookText").GetComponent<Text>().text = Translation.GetText("facebook");
+			settingsContents.transform.Find("FacebookConnect/FacebookText").GetComponent<Text>().text = Translation.GetText("facebook");
 			facebookBtn.transform.Find("FacebookConnectText").GetComponent<Text>().text = facebookStatusText;
 			facebookBtn.onClick.AddListener(delegate ()
 			{
 				Settings.FacebookConnectToggle(facebookBtn);
 			});
-			gameObject2.transform.Find("SFX/Text").GetComponent<Text>().text = Translation.GetText("sfx");
-			gameObject2.transform.Find("Shadows/Text").GetComponent<Text>().text = Translation.GetText("shadows");
-			gameObject2.transform.Find("Language/Text").GetComponent<Text>().text = Translation.GetText("language");
-			gameObject2.transform.Find("Tutorial/Text").GetComponent<Text>().text = Translation.GetText("tutorial");
-			gameObject2.transform.Find("Exit/Text").GetComponent<Text>().text = Translation.GetText("exit");
-			gameObject2.transform.Find("Exit/Button/Text").GetComponent<Text>().text = Translation.GetText("exit");
-			gameObject2.transform.Find("Save/Text").GetComponent<Text>().text = Translation.GetText("save");
-			gameObject2.transform.Find("Save/Button/Text").GetComponent<Text>().text = Translation.GetText("save");
-			gameObject2.transform.Find("Help/Button/Text").GetComponent<Text>().text = Translation.GetText("select");
-			gameObject2.transform.Find("Currency/Text").GetComponent<Text>().text = Translation.GetText("currency");
-			gameObject2.transform.Find("ChangeName/Text").GetComponent<Text>().text = Translation.GetText("change-name");
-			gameObject2.transform.Find("ChangeName/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+			settingsContents.transform.Find("SFX/Text").GetComponent<Text>().text = Translation.GetText("sfx");
+			settingsContents.transform.Find("Shadows/Text").GetComponent<Text>().text = Translation.GetText("shadows");
+			settingsContents.transform.Find("Language/Text").GetComponent<Text>().text = Translation.GetText("language");
+			settingsContents.transform.Find("Tutorial/Text").GetComponent<Text>().text = Translation.GetText("tutorial");
+			settingsContents.transform.Find("Exit/Text").GetComponent<Text>().text = Translation.GetText("exit");
+			settingsContents.transform.Find("Exit/Button/Text").GetComponent<Text>().text = Translation.GetText("exit");
+			settingsContents.transform.Find("Save/Text").GetComponent<Text>().text = Translation.GetText("save");
+			settingsContents.transform.Find("Save/Button/Text").GetComponent<Text>().text = Translation.GetText("save");
+			settingsContents.transform.Find("Help/Button/Text").GetComponent<Text>().text = Translation.GetText("select");
+			settingsContents.transform.Find("Currency/Text").GetComponent<Text>().text = Translation.GetText("currency");
+			settingsContents.transform.Find("ChangeName/Text").GetComponent<Text>().text = Translation.GetText("change-name");
+			settingsContents.transform.Find("ChangeName/Button").GetComponent<Button>().onClick.AddListener(delegate ()
 			{
 				Instance().ShowUsernameChangeModal(false);
 			});
-			gameObject2.transform.Find("ChangeName/Button/Text").GetComponent<Text>().text = ManagerData.GetName(0);
-            gameObject2.transform.Find("MusicTracks").gameObject.SetActive(true);
+			settingsContents.transform.Find("ChangeName/Button/Text").GetComponent<Text>().text = ManagerData.GetName(0);
+            settingsContents.transform.Find("MusicTracks").gameObject.SetActive(true);
           
           
-            gameObject2.transform.Find("MusicTracks/Button/Text").GetComponent<Text>().text = Translation.GetText("view");
-            Button btnMusicTracks = gameObject2.transform.Find("MusicTracks/Button").GetComponent<Button>();
+            settingsContents.transform.Find("MusicTracks/Button/Text").GetComponent<Text>().text = Translation.GetText("view");
+            Button btnMusicTracks = settingsContents.transform.Find("MusicTracks/Button").GetComponent<Button>();
             btnMusicTracks.onClick.AddListener(delegate ()
             {
                 Instance().ShowMusicTracksModal();
             });
 			// China builds hide the Help row and get no Help listener.
 			if(Game.instance.IsChinaBuild) {
-				gameObject2.transform.Find("Help").gameObject.SetActive(false);
+				settingsContents.transform.Find("Help").gameObject.SetActive(false);
             } else {
-				gameObject2.transform.Find("Help").gameObject.SetActive(true);
+				settingsContents.transform.Find("Help").gameObject.SetActive(true);
 
-				Button btnHelp = gameObject2.transform.Find("Help/Button").GetComponent<Button>();
+				Button btnHelp = settingsContents.transform.Find("Help/Button").GetComponent<Button>();
 				btnHelp.onClick.AddListener(delegate ()
 				{
 					Instance().ShowHelpModal();
 				});
-				gameObject2.transform.Find("Help/Text").GetComponent<Text>().text = Translation.GetText("help");
+				settingsContents.transform.Find("Help/Text").GetComponent<Text>().text = Translation.GetText("help");
 			}
 			// The support blob images are refreshed before the unread count is read for the Help
 			// badge.
 			UI.GetInstance().UpdateSupportBlobImages(true);
 			if (Game.instance.NumUnreadSupportMsgs > 0)
 			{
-				gameObject2.transform.Find("Help/Button/HelpBlob").gameObject.SetActive(true);
-				gameObject2.transform.Find("Help/Button/HelpBlob/Text").GetComponent<Text>().text = Game.instance.NumUnreadSupportMsgs.ToString();
+				settingsContents.transform.Find("Help/Button/HelpBlob").gameObject.SetActive(true);
+				settingsContents.transform.Find("Help/Button/HelpBlob/Text").GetComponent<Text>().text = Game.instance.NumUnreadSupportMsgs.ToString();
 			}
 			else
 			{
-				gameObject2.transform.Find("Help/Button/HelpBlob").gameObject.SetActive(false);
+				settingsContents.transform.Find("Help/Button/HelpBlob").gameObject.SetActive(false);
 			}
 			
-			Button submitBugButton = gameObject2.transform.Find("SubmitBug/Button").GetComponent<Button>();
+			Button submitBugButton = settingsContents.transform.Find("SubmitBug/Button").GetComponent<Button>();
 			submitBugButton.onClick.AddListener(delegate ()
 			{
 				Instance().showSubmitBugModal();
 			});
 			submitBugButton.transform.Find("Text").GetComponent<Text>().text = Translation.GetText("submit-bug");
-			gameObject2.transform.Find("SubmitBug/Text").GetComponent<Text>().text = Translation.GetText("submit-bug");
+			settingsContents.transform.Find("SubmitBug/Text").GetComponent<Text>().text = Translation.GetText("submit-bug");
 			// A nonzero club ID means a game is running. Save and Exit then act on that game, and
 			// Exit tears it down through ExitGame. With no club loaded, Exit quits the application
 			// and the data pack row is offered instead.
 			if (Game.GetCurrentUserClubID() != 0)
 			{
-				gameObject2.transform.Find("MatchdayType").gameObject.SetActive(false);
-				gameObject2.transform.Find("ChangeClub").gameObject.SetActive(false);
-				gameObject2.transform.Find("ForceResults").gameObject.SetActive(false);
-                gameObject2.transform.Find("TrainingDebug").gameObject.SetActive(false);
-                gameObject2.transform.Find("DataPack").gameObject.SetActive(false);
-                gameObject2.transform.Find("Save").gameObject.SetActive(true);
-				gameObject2.transform.Find("Load").gameObject.SetActive(false);
+				settingsContents.transform.Find("MatchdayType").gameObject.SetActive(false);
+				settingsContents.transform.Find("ChangeClub").gameObject.SetActive(false);
+				settingsContents.transform.Find("ForceResults").gameObject.SetActive(false);
+                settingsContents.transform.Find("TrainingDebug").gameObject.SetActive(false);
+                settingsContents.transform.Find("DataPack").gameObject.SetActive(false);
+                settingsContents.transform.Find("Save").gameObject.SetActive(true);
+				settingsContents.transform.Find("Load").gameObject.SetActive(false);
 
-				gameObject2.transform.Find("Save/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+				settingsContents.transform.Find("Save/Button").GetComponent<Button>().onClick.AddListener(delegate ()
 				{
 					Instance().ShowSaveLoadModal(false, false);
 				});
-				gameObject2.transform.Find("Load/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+				settingsContents.transform.Find("Load/Button").GetComponent<Button>().onClick.AddListener(delegate ()
 				{
 					Instance().ShowSaveLoadModal(true, false);
 				});
-				gameObject2.transform.Find("Exit/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+				settingsContents.transform.Find("Exit/Button").GetComponent<Button>().onClick.AddListener(delegate ()
 				{
 					Instance().ExitGame();
 				});
-				gameObject2.transform.Find("Save/Text").GetComponent<Text>().text  = Translation.GetText("save");
-				gameObject2.transform.Find("Save/Button/Text").GetComponent<Text>().text  = Translation.GetText("save");
+				settingsContents.transform.Find("Save/Text").GetComponent<Text>().text  = Translation.GetText("save");
+				settingsContents.transform.Find("Save/Button/Text").GetComponent<Text>().text  = Translation.GetText("save");
 				 
 				if (Constants.CYBERIO_BETA_MODE)
 				{
-					Button button2 = gameObject2.transform.Find("BETA/Button").GetComponent<Button>();
+					Button button2 = settingsContents.transform.Find("BETA/Button").GetComponent<Button>();
 					button2.onClick.AddListener(delegate ()
 					{
 						Instance().ShowSubmitBetaBugModal(string.Empty);
 					});
 					button2.transform.Find("Text").GetComponent<Text>().text = "BETA: " + Translation.GetText("submit-bug");
-					gameObject2.transform.Find("BETA/Text").GetComponent<Text>().text = "BETA: " + Translation.GetText("submit-bug");
+					settingsContents.transform.Find("BETA/Text").GetComponent<Text>().text = "BETA: " + Translation.GetText("submit-bug");
 				}
 				// The BETA row is shown only when the flag is set, and its listener is wired only
 				// in that case.
-				gameObject2.transform.Find("BETA").gameObject.SetActive(Constants.CYBERIO_BETA_MODE);
+				settingsContents.transform.Find("BETA").gameObject.SetActive(Constants.CYBERIO_BETA_MODE);
 			}
 			else
 			{
-				gameObject2.transform.Find("MatchdayType").gameObject.SetActive(false);
-				gameObject2.transform.Find("ChangeClub").gameObject.SetActive(false);
-				gameObject2.transform.Find("ForceResults").gameObject.SetActive(false);
-                gameObject2.transform.Find("TrainingDebug").gameObject.SetActive(false);
-                gameObject2.transform.Find("Exit").gameObject.SetActive(true);
+				settingsContents.transform.Find("MatchdayType").gameObject.SetActive(false);
+				settingsContents.transform.Find("ChangeClub").gameObject.SetActive(false);
+				settingsContents.transform.Find("ForceResults").gameObject.SetActive(false);
+                settingsContents.transform.Find("TrainingDebug").gameObject.SetActive(false);
+                settingsContents.transform.Find("Exit").gameObject.SetActive(true);
 				
-				gameObject2.transform.Find("BETA").gameObject.SetActive(false);
-				gameObject2.transform.Find("Exit/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+				settingsContents.transform.Find("BETA").gameObject.SetActive(false);
+				settingsContents.transform.Find("Exit/Button").GetComponent<Button>().onClick.AddListener(delegate ()
 				{
 					Application.Quit();
 				});
-                gameObject2.transform.Find("DataPack").gameObject.SetActive(true);
+                settingsContents.transform.Find("DataPack").gameObject.SetActive(true);
 
-				Button dataPackButton = gameObject2.transform.Find("DataPack/Button").GetComponent<Button>();
+				Button dataPackButton = settingsContents.transform.Find("DataPack/Button").GetComponent<Button>();
 				// The data pack button shows the name of the pack currently in use.
 				dataPackButton.transform.Find("Text").GetComponent<Text>().text = Game.instance.CurrentNamePackName;
 				dataPackButton.onClick.AddListener(delegate ()
 				{
 					Instance().ShowDataPackModal(false, true);
 				});
-                gameObject2.transform.Find("DataPack/Text").GetComponent<Text>().text = Translation.GetText("data-packs");
+                settingsContents.transform.Find("DataPack/Text").GetComponent<Text>().text = Translation.GetText("data-packs");
 
             }
-            gameObject2.transform.Find("FacebookConnect").gameObject.SetActive(false);
-            gameObject2.transform.Find("Currency/Button/Text").GetComponent<Text>().text = Game.CurrencySymbol;
-            gameObject2.transform.Find("Currency/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+            settingsContents.transform.Find("FacebookConnect").gameObject.SetActive(false);
+            settingsContents.transform.Find("Currency/Button/Text").GetComponent<Text>().text = Game.CurrencySymbol;
+            settingsContents.transform.Find("Currency/Button").GetComponent<Button>().onClick.AddListener(delegate ()
             {
                 ShowCurrencySelectModal();
             });   
-            gameObject2.transform.Find("Credits/Button/Text").GetComponent<Text>().text = Translation.GetText("view");
-            gameObject2.transform.Find("Credits/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+            settingsContents.transform.Find("Credits/Button/Text").GetComponent<Text>().text = Translation.GetText("view");
+            settingsContents.transform.Find("Credits/Button").GetComponent<Button>().onClick.AddListener(delegate ()
             {
                 this.ShowCreditsModal();
             });
 
-            gameObject2.transform.Find("TermsandConditions/Text").GetComponent<Text>().text = Translation.GetText("terms-of-use");
-            gameObject2.transform.Find("TermsandConditions/Button/Text").GetComponent<Text>().text = Translation.GetText("view");
-            gameObject2.transform.Find("TermsandConditions/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+            settingsContents.transform.Find("TermsandConditions/Text").GetComponent<Text>().text = Translation.GetText("terms-of-use");
+            settingsContents.transform.Find("TermsandConditions/Button/Text").GetComponent<Text>().text = Translation.GetText("view");
+            settingsContents.transform.Find("TermsandConditions/Button").GetComponent<Button>().onClick.AddListener(delegate ()
             {
                 Application.OpenURL("https://www.gamestudio.example/terms/");                
             });
 
-            gameObject2.transform.Find("PrivacyPolicy/Text").GetComponent<Text>().text = Translation.GetText("privacy-policy");
-            gameObject2.transform.Find("PrivacyPolicy/Button/Text").GetComponent<Text>().text = Translation.GetText("view");
-            gameObject2.transform.Find("PrivacyPolicy/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+            settingsContents.transform.Find("PrivacyPolicy/Text").GetComponent<Text>().text = Translation.GetText("privacy-policy");
+            settingsContents.transform.Find("PrivacyPolicy/Button/Text").GetComponent<Text>().text = Translation.GetText("view");
+            settingsContents.transform.Find("PrivacyPolicy/Button").GetComponent<Button>().onClick.AddListener(delegate ()
             {
                 Application.OpenURL("https://www.gamestudio.example/privacy/");
             });
@@ -291,21 +291,21 @@ namespace cyberio
 			// Only the exact string "1" counts as accepted. A missing key reads as an empty
 			// string, so the player is treated as not opted in.
 			bool hasAccepted = PlayerPrefs.GetString("hasacceptedtargetedadsnew") == "1";
-			gameObject2.transform.Find("TermsOptIn/Text").GetComponent<Text>().text = Translation.GetText("targeted-adverts-settings");
+			settingsContents.transform.Find("TermsOptIn/Text").GetComponent<Text>().text = Translation.GetText("targeted-adverts-settings");
 			if (hasAccepted)
             {
-                gameObject2.transform.Find("TermsOptIn/Button/Text").GetComponent<Text>().text = Translation.GetText("opt-out-button");
+                settingsContents.transform.Find("TermsOptIn/Button/Text").GetComponent<Text>().text = Translation.GetText("opt-out-button");
 
-                gameObject2.transform.Find("TermsOptIn/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+                settingsContents.transform.Find("TermsOptIn/Button").GetComponent<Button>().onClick.AddListener(delegate ()
                 {
                     ChangeTermsAcceptedFromSettings(false);
                 });
             }
             else
             {
-                gameObject2.transform.Find("TermsOptIn/Button/Text").GetComponent<Text>().text = Translation.GetText("opt-in-button");
+                settingsContents.transform.Find("TermsOptIn/Button/Text").GetComponent<Text>().text = Translation.GetText("opt-in-button");
 
-                gameObject2.transform.Find("TermsOptIn/Button").GetComponent<Button>().onClick.AddListener(delegate ()
+                settingsContents.transform.Find("TermsOptIn/Button").GetComponent<Button>().onClick.AddListener(delegate ()
                 {
                     ChangeTermsAcceptedFromSettings(true);
                 });
@@ -370,19 +370,19 @@ namespace cyberio
         }
         public void ShowCreditsModal()
         {
-            GameObject original = Resources.Load<GameObject>("StartUpFiles/CreditsModal");
-            DisplayModal(original, string.Empty);
+            GameObject modalPrefab = Resources.Load<GameObject>("StartUpFiles/CreditsModal");
+            DisplayModal(modalPrefab, string.Empty);
         }
 
         public void ShowCurrencySelectModal()
         {
-            GameObject gameObject = Instance().ShowCustomDropdownGridModal(Translation.GetText("currency"));
-            if (gameObject == null)
+            GameObject modal = Instance().ShowCustomDropdownGridModal(Translation.GetText("currency"));
+            if (modal == null)
             {
                 return;
             }
-            GameObject btn = gameObject.transform.Find("BottomPanel/ScrollView/Content/Btn").gameObject;
-            GameObject closeBtn = gameObject.transform.Find("BottomPanel/OkButton").gameObject;
+            GameObject btn = modal.transform.Find("BottomPanel/ScrollView/Content/Btn").gameObject;
+            GameObject closeBtn = modal.transform.Find("BottomPanel/OkButton").gameObject;
             // There is no OK button, so picking a currency is the only way this grid commits a
             // choice.
             closeBtn.SetActive(false);            
