@@ -469,7 +469,6 @@ namespace cyberio {
 				for (int i = 0; i < instance.ManagedClub [instance.g_currUser].messages.Count; i++) {
 					Message msg = instance.ManagedClub [instance.g_currUser].messages [i];
 					string text = msg.Text;
-					string @string = msg.Date.ToString ("ddd dd MMM yyyy", CultureInfo.CreateSpecificCulture (locale));
 					int currUserSelectedInbox = instance.ManagedClub [instance.g_currUser].messages.Count - 1;
 				}
 			}
