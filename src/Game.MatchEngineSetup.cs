@@ -210,10 +210,10 @@ public partial class Game : UnityEngine.MonoBehaviour
 		seData.away = LoadTeamToSE(instance.g_tm[1],"away", fixture);
 		seData.extraTime = false;
 		seData.penalties = false;
+		seData.isLeg2 = false;
 
 		// Competition type 3 always allows extra time and penalties.
 		if (fixture.competitiontype == Constants.COMPETITION_TYPE_CUP){
-			seData.isLeg2 = false;
 			seData.extraTime = true;
 			seData.penalties = true;
 		}else if (fixture.competitiontype == Constants.COMPETITION_TYPE_CONTINENTAL){
