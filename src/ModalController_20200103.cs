@@ -285,6 +285,9 @@ namespace cyberio
 					switch (type)
 					{
 					case 1:
+						// The credit balance is taken from the server's total, not added
+						// locally, even when no modal is shown.
+						Game.instance.SaveSMCreditValue(Convert.ToInt32((string)resp["Credits"]));
 						if (activeModal != null)
 						{
 							// VIP players see the reward split across two labels, the original and
@@ -303,9 +306,6 @@ namespace cyberio
 								activeModal.transform.Find("BottomPanel/Panel/Credits/Text").GetComponent<Text>().text = "+"+(string)packInfo["credits"];
 							}
 
-							// The credit balance is taken from the server's total, not added
-							// locally.
-							Game.instance.SaveSMCreditValue(Convert.ToInt32((string)resp["Credits"]));
 							afStr += "-cred";
 							valueStr = resp["Credits"].ToString();
 						}
@@ -346,13 +346,12 @@ namespace cyberio
 						{
 							cash = Game.instance.GetCashAmount(40000000) / 25f;
 						}
+						// The cash is recorded as other income on the current balance sheet
+						// and also added to the budgets, even when no modal is shown.
+						Game.instance.ManagedClub[Game.instance.g_currUser].BalanceSheet[Game.instance.ManagedClub[Game.instance.g_currUser].CurrentBalanceSheet].OtherIncome += cash;
+						Helpers.AddToBudgets(cash);
 						if (activeModal != null)
 						{
-							// The cash is recorded as other income on the current balance sheet
-							// and also added to the budgets.
-							Game.instance.ManagedClub[Game.instance.g_currUser].BalanceSheet[Game.instance.ManagedClub[Game.instance.g_currUser].CurrentBalanceSheet].OtherIncome += cash;
-							
-							Helpers.AddToBudgets(cash);
 							if (Game.instance.VIP == 1)
 							{
 								activeModal.transform.Find("BottomPanel/Panel/Cash").gameObject.SetActive(true);

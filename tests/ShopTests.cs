@@ -1,5 +1,6 @@
 using cyberio;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -51,6 +52,37 @@ public class FreePackTests
 		PlayerLoop.Run(90);
 		Assert.False(Refused());
 		Assert.True(Game.instance.freePackDate >= given);
+	}
+
+	// The reply to a pack opened with no pop-up open (as when the player closes it before the reply)
+	// still pays the cash it holds into the club's accounts.
+	[Fact]
+	public void ACashPacksRewardIsPaidWhenNoPopUpIsOpen()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		ModalController.Instance().CloseAllModals();
+		var game = Game.instance;
+		var club = game.ManagedClub[game.g_currUser];
+		var income = club.BalanceSheet[club.CurrentBalanceSheet].OtherIncome;
+		var now = (int)(System.DateTime.UtcNow - game.epochStart).TotalSeconds + game.serverTimeDifference;
+		var reply = "{\"success\":true,\"Reward\":3,\"st\":\"" + now + "\",\"SessionID\":\"" + PlayerPrefs.GetString("prefssessionid")
+			+ "\",\"CustomerSPData\":{\"FreePackDate\":\"" + game.freePackDate + "\",\"RewardVideoFreePackDate\":\"" + game.RewardVideoFreePackDate + "\"}}";
+		var gameServer = Http.serverUrl;
+		using (var server = new ReplyServer { body = reply })
+		{
+			Http.serverUrl = server.Url;
+			try
+			{
+				ModalController.Instance().openPack(1);
+				PlayerLoop.Run(5);
+			}
+			finally
+			{
+				Http.serverUrl = gameServer;
+			}
+		}
+
+		Assert.True(club.BalanceSheet[club.CurrentBalanceSheet].OtherIncome > income);
 	}
 
 	[Fact]
