@@ -548,6 +548,8 @@ namespace cyberio
             GameObject canvas = UI.GetInstance().gameCanvas;
             GameObject searchScreen = canvas.transform.Find("searchScreen").gameObject;
             searchScreen.transform.Find("Container/Panel/PanelRight/ClubSearch/Button/Text").GetComponent<Text>().text = "Any";
+            clubID = 0;
+            selectedAmount[5] = 0;
         }
 
         public void ToggleButtons(GameObject searchScreen, bool toggle)
@@ -685,6 +687,14 @@ namespace cyberio
             if (leagueID != 0)
             {
                 results = results.Where(kvp => (leagueID == Club.GetLeagueDataId(Player.GetClubID(kvp.Key, game.CurrentDate)))).ToDictionary(i => i.Key, i => i.Value);
+            }
+            if (clubID != 0)
+            {
+                results = results.Where(kvp => (clubID == Player.GetClubID(kvp.Key, game.CurrentDate))).ToDictionary(i => i.Key, i => i.Value);
+            }
+            if (selectedAmount[6] == 1) //rating
+            {
+                results = results.Where(kvp => (Player.GetRating(kvp.Key) >= minRating && Player.GetRating(kvp.Key) <= maxRating)).ToDictionary(i => i.Key, i => i.Value);
             }
             //contract length
             if (selectedAmount[10] == 1) //contract length

@@ -112,6 +112,32 @@ public class ScreenTests
 		Assert.Contains("/RowContent/Name = Northland", countries);
 	}
 
+	// A search for one club's players in a rating range lists only those, and each of them.
+	[Fact]
+	public void TheSearchListsTheChosenClubsPlayersInTheChosenRatingRange()
+	{
+		MatchDayTests.PlayFirstMatchDay();
+		ModalController.Instance().CloseAllModals();
+		const short club = 2;
+		var ratings = Club.GetPlayers(club).Select(p => (int)Player.GetRating(p)).OrderBy(r => r).ToArray();
+		int min = ratings[ratings.Length / 2], max = ratings.Last() - 1;
+		var listed = Club.GetPlayers(club).Where(p => Player.GetRating(p) >= min && Player.GetRating(p) <= max).Select(p => Player.GetName(p, false));
+
+		MatchDayTests.Tap("OverlayCanvas/SideBar/Search");
+		ClubSearchScreen.resetSearch();
+		ClubSearchScreen.SetClubIdToSearch(club, Club.GetName(club));
+		ClubSearchScreen.SetRatingToSearch(min, max);
+		MatchDayTests.Tap("GameCanvas/searchScreen/SearchBtn");
+		var rows = TestScreen.Dump("GameCanvas/searchScreen/SearchResults/ResultsContainer/ScrollView/Panel");
+		ClubSearchScreen.resetSearch();
+
+		var clubs = rows.Split('\n').Where(l => l.Contains("/PlayerClub = ")).ToArray();
+		Assert.Equal(listed.Count(), clubs.Length);
+		Assert.All(clubs, l => Assert.EndsWith("/PlayerClub = " + Club.GetName(club), l));
+		foreach (var name in listed)
+			Assert.Contains("/PlayerName = " + name + "\n", rows);
+	}
+
 	// A text article (box type 4) loads its picture into its own row.
 	[Fact]
 	public void ANewsArticlesPictureLoadsIntoItsOwnRow()
