@@ -761,6 +761,8 @@ namespace cyberio
             playerRowHeader.transform.Find("PlayerName").GetComponent<Button>().onClick.RemoveAllListeners();
             playerRowHeader.transform.Find("PlayerClub").GetComponent<Button>().onClick.RemoveAllListeners();
             playerRowHeader.transform.Find("PlayerValue").GetComponent<Button>().onClick.RemoveAllListeners();
+            playerRowHeader.transform.Find("PlayerAge").GetComponent<Button>().onClick.RemoveAllListeners();
+            playerRowHeader.transform.Find("PlayerNation").GetComponent<Button>().onClick.RemoveAllListeners();
 
             playerRowHeader.transform.Find("PlayerPos").GetComponent<Button>().onClick.AddListener(delegate ()
             {
@@ -778,8 +780,6 @@ namespace cyberio
             {
                 sortListByInt("Value", results);
             });
-            // Age and Nation headers have no RemoveAllListeners above, so their sort handlers pile
-            // up on each redraw and one click sorts several times.
             playerRowHeader.transform.Find("PlayerAge").GetComponent<Button>().onClick.AddListener(delegate ()
             {
                 sortListByInt("Age", results);
