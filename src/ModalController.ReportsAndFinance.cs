@@ -51,11 +51,11 @@ namespace cyberio {
 		public void ShowSubmitBetaBugModal(string defaultErrorMessage = ""){
 			GameObject Modal = Resources.Load<GameObject> ("Modals/SubmitBetaBugReport");
 			GameObject newModal = DisplayModal (Modal, Translation.GetText("beta-report"));
+			if (newModal == null)
+				return;
 			if (defaultErrorMessage != string.Empty) {
 				newModal.GetComponent<HelpSubmitBetaBugReport> ().DefaultToReportBug (defaultErrorMessage);
 			}
-			if (newModal == null)
-				return;
 		}
 
 		public void showSubmitBugModal(){
