@@ -312,9 +312,8 @@ namespace cyberio {
 			int numAvailableSubs = 3 - seTacticInfo.numsubsmade;
 
 			// Each of the three checks opens a window from that minute onward: about 60, 70 and 80
-			// minutes into the match, each moved by its random offset. Only runOnce[0] is cleared
-			// after a sub, so once the 70 or 80 minute mark has passed, the second and third flags
-			// keep this condition true on every later call.
+			// minutes into the match, each moved by its random offset. A sub clears the earliest
+			// flag still set (the windows open in order), so each window gives at most one sub.
 			if (
 				(span.Hours * 60 + span.Minutes >= 60 + this.randomIntervals[0] && this.runOnce[0]) 	||
 				(span.Hours * 60 + span.Minutes >= 70 + this.randomIntervals[1] && this.runOnce[1]) 	||
@@ -364,7 +363,7 @@ namespace cyberio {
 					this.fillSETacticsFromTacticObject(tactics, tacticinfo);
 					cSquad.cChanges changes = match.setTeamTactics(tactics, team);
 
-					this.runOnce[0] = false;
+					this.runOnce[Array.IndexOf(this.runOnce, true)] = false;
 				}
 			}
 		}

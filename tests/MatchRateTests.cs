@@ -74,6 +74,20 @@ public class MatchRateTests
 		Assert.InRange(reds / matches, 0, 0.5);
 	}
 
+	// The AI's late substitutions come one in each of its three windows, from about minutes 60, 70
+	// and 80: the second not before minute 65, the third not before 76 (a hurt player's aside). The
+	// fault this catches made them in consecutive stoppages once the second window had opened.
+	[Fact]
+	public void SeededMatchesSpreadTheAIsLateSubstitutionsOverTheirWindows()
+	{
+		foreach (var side in Played().SelectMany(m => m.teams.Values))
+		{
+			var minutes = side.sub.Where(s => !side.injIDs.Contains(s.playerOff)).Select(s => s.time / 60f).ToArray();
+			if (minutes.Length > 1) Assert.True(minutes[1] >= 65, "second substitution at minute " + minutes[1]);
+			if (minutes.Length > 2) Assert.True(minutes[2] >= 76, "third substitution at minute " + minutes[2]);
+		}
+	}
+
 	// The starters' ratings spread around 6 to 7 with a 10 rare, a match's winners above its losers,
 	// and the quick result engine rates the same fixtures on the same scale. The fault this catches
 	// rated nearly half of a match's starters 10, losers among them.
