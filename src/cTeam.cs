@@ -190,7 +190,7 @@ namespace cyberio {
 			tacticinfo.captain = inst.captain;
 			tacticinfo.cornertakerleft = inst.cornertakerleft;
 			tacticinfo.counterattack = inst.counterattack;
-			tacticinfo.deadballtakerleft = inst.deadballtakerright;
+			tacticinfo.deadballtakerleft = inst.deadballtakerleft;
 			tacticinfo.formationid = inst.formationid;
 			tacticinfo.menbehindball = inst.menbehindball;
 			tacticinfo.mentality = inst.mentality;
