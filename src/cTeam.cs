@@ -138,28 +138,28 @@ namespace cyberio {
 			int _numStarting = this.numStarting;
 			int _totalPlayers = this.totalPlayers;
 
-			// Both branches run the same copy. When inst.plyrinst is null, the copy in the else
-			// branch would dereference a null array.
+			// When inst.plyrinst is null, the else branch makes the array before the copy.
 			if (tacticinfo.plyrinst != null) {
 				if (inst.plyrinst != null) {
 					for (int i = 0; i < _numStarting; i++) {
 						inst.plyrinst[i] = tacticinfo.plyrinst[i];
 					}
 				} else {
+					inst.plyrinst = new int[_numStarting + 1];
 					for (int i = 0; i < _numStarting; i++) {
 						inst.plyrinst[i] = tacticinfo.plyrinst[i];
 					}
 				}
 			}
 
-			// Same shape as the plyrinst copy above: both branches are the same loop, and it needs
-			// inst.playerRoles to be non-null.
+			// Same shape as the plyrinst copy above.
 			if (tacticinfo.playerRoles != null) {
 				if (inst.playerRoles != null) {
 					for (int i = 0; i < _numStarting; i++) {
 						inst.playerRoles[i] = tacticinfo.playerRoles[i];
 					}
 				} else {
+					inst.playerRoles = new int[_numStarting];
 					for (int i = 0; i < _numStarting; i++) {
 						inst.playerRoles[i] = tacticinfo.playerRoles[i];
 					}
